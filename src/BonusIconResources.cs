@@ -1,0 +1,28 @@
+using UnityEngine;
+using Calleza.Enums;
+using System.Linq;
+
+[System.Serializable]
+public class BonusIconResource
+{
+    public BonusType bonusType;
+    public Sprite iconSprite;
+}
+
+public class BonusIconResources : MonoBehaviour
+{
+    public BonusIconResource[] icons;
+    /// <summary>
+    /// Returns the first entry for the type; logs and returns null when none exists.
+    /// </summary>
+    public Sprite GetBonusIcon(BonusType bonusType)
+    {
+        var sprite = icons.FirstOrDefault(res => res.bonusType == bonusType);
+
+        if (sprite != null)
+            return sprite.iconSprite;
+
+        Debug.LogWarningFormat("=== BonusIconResources GetBonusIcon not found. {0}", bonusType );
+            return null;
+    }
+}

@@ -1,0 +1,12 @@
+namespace Calleza.Enums
+{
+	public enum GiftResult
+	{
+	    /// <summary>
+	    /// ERROR is zero, so a default value reads as an error.
+	    /// </summary>
+	    ERROR = 0,
+        SUCCESS = 1,
+        INVALID = 2
+	}
+}

@@ -1,0 +1,37 @@
+using Calleza.Enums;
+using BranoVex.Network.Buffer;
+using BranoVex.Network.Packets;
+
+namespace Calleza.Packets
+{
+    /// <summary>
+    /// Server answer to a claim, echoing fish and evolution ids with the unlock result.
+    /// </summary>
+    public class SM_CLAIM_FISH_RESULT : Packet
+    {
+        public sbyte fishId;
+        public sbyte evolutionId;
+        
+        public FishUnlockResult result;
+
+        public SM_CLAIM_FISH_RESULT()
+        {
+        }
+
+        protected override void ReadPacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
+        {
+            fishId = protocol.ReadSByte(buffer);
+            evolutionId = protocol.ReadSByte(buffer);
+            // Shares the FishUnlockResult enum with SM_UNLOCK_FISH_RESULT; the layout is
+            // identical.
+            result = (FishUnlockResult)protocol.ReadEnum(buffer, typeof(FishUnlockResult));
+        }
+
+        protected override void WritePacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
+        {
+            protocol.WriteSByte(buffer, fishId);
+            protocol.WriteSByte(buffer, evolutionId);
+            protocol.WriteByte(buffer, (byte)result);
+        }
+    }
+}

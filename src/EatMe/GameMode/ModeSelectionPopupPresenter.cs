@@ -1,0 +1,7 @@
+using BranoVex.Util;
+using Calleza.Packets;
+using Calleza.Enums;
+
+namespace EatMe.GameMode
+{
+}

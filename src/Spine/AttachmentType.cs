@@ -1,0 +1,14 @@
+namespace Spine
+{
+    /// <summary>
+    /// Values are implicit, so order decides each number.
+    /// </summary>
+    public enum AttachmentType
+    {
+        Region,
+        Boundingbox,
+        Mesh,
+        Linkedmesh,
+        Path
+    }
+}

@@ -1,0 +1,8 @@
+namespace Spine {
+	/// <summary>
+	/// Values are implicit, so order decides each number.
+	/// </summary>
+	public enum SpacingMode {
+		Length, Fixed, Percent
+	}
+}
