@@ -1,4 +1,3 @@
-using BranoVex.Util.View;
 using UnityEngine;
 
 namespace BranoVex.Util

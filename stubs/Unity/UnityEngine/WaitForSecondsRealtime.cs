@@ -1,0 +1,28 @@
+// Stand-in for Unity's WaitForSecondsRealtime (headless engine stand-in): unscaled real time.
+namespace UnityEngine
+{
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        private float waitUntil = -1f;
+
+        public float waitTime { get; set; }
+
+        public WaitForSecondsRealtime(float time)
+        {
+            waitTime = time;
+        }
+
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (waitUntil < 0f)
+                    waitUntil = Time.realtimeSinceStartup + waitTime;
+                if (Time.realtimeSinceStartup < waitUntil)
+                    return true;
+                waitUntil = -1f;
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for Unity's WaitWhile (headless engine stand-in).
+using System;
+
+namespace UnityEngine
+{
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> predicate;
+
+        public WaitWhile(Func<bool> predicate)
+        {
+            this.predicate = predicate;
+        }
+
+        public override bool keepWaiting { get { return predicate(); } }
+    }
+}
