@@ -1,4 +1,3 @@
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 using UnityEngine;
 using System;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Calleza.Enums;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 using System;
 using BranoVex.Util;

@@ -2,7 +2,6 @@ using System;
 using Calleza.Enums;
 using BranoVex.Util;
 using UnityEngine;
-using UnityEngine.Playables;
 using UnityEngine.UI;
 using BranoVex.UI.Extensions;
 using DG.Tweening;

@@ -99,7 +99,7 @@ namespace BranoVex.Network
             // Send Preloading packets first
             foreach (var pendingPacket in PendingClientPackets.OfType<PreloadingPacket>())
             {
-                SendPacket(pendingPacket);
+                SendPacket((Packet)pendingPacket);
             }
             // Removal happens after the loop because changing the list while OfType enumerates it
             // would throw.

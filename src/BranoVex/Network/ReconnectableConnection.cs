@@ -34,7 +34,7 @@ namespace BranoVex.Network
         private bool isReconnecting;
         private bool isUpdatingServer;
 
-        private TaskManager.RepeatableTask reconnectingTask;
+        private RepeatableTask reconnectingTask;
         private float disconnectionTime;
         private bool internetReachableOnPreviousReconnectionTry;
 

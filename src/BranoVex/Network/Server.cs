@@ -229,7 +229,7 @@ namespace BranoVex.Network
 		private void HandleMasterAuthResponse(SM_MASTER_AUTH_RESPONSE packet)
 		{
 			Debug.Log (string.Format ("[SM_MASTER_AUTH_RESPONSE] {0}", packet.authResponse));
-			if (packet.authResponse == MasterAuthResponse.OK)
+			if (packet.authResponse == MasterAuthResponse.SUCCESS)
 			{
                 MasterServerConnection.OnClientFullyLoaded();
                 hasAuthedBefore = true;

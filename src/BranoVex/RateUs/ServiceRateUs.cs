@@ -8,7 +8,6 @@ using BranoVex.Util;
 using UnityEngine;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
-using UnityEngine.Assertions;
 
 namespace BranoVex.RateUs
 {

@@ -8,7 +8,6 @@ namespace Calleza.Packets
 	using BranoVex.JTUtils;
 	using BranoVex.Network;
 	using BranoVex.Network.Packets;
-	using Calleza.System;
 	using Calleza.Enums;
 
 	/// <summary>

@@ -1,9 +1,7 @@
-using EatMe.Achievement;
 using EatMe.FriendList;
 using BranoVex.Network;
 using BranoVex.Network.Buffer;
 using BranoVex.Network.Packets;
-using BranoVex.Network.Utils.Data.Objects;
 
 namespace Calleza.Packets
 {

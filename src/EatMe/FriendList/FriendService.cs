@@ -26,7 +26,6 @@ using Facebook.Unity;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.GameCenter;
 using Social = UnityEngine.Social;
 using Debug = BranoVex.Util.Debug;
 

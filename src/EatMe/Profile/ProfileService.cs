@@ -13,7 +13,6 @@ using BranoVex.Network;
 using BranoVex.Network.Packets;
 using BranoVex.Platforms.Unity;
 using BranoVex.Util;
-using UnityEngine.Assertions;
 
 namespace EatMe.Profile
 {

@@ -45,6 +45,8 @@ namespace UnityEngine
 
         public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 
+        public static string absoluteURL { get { return ""; } }
+
         public static string dataPath { get { return AppContext.BaseDirectory; } }
 
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
@@ -66,6 +68,8 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
 
         public static bool runInBackground { get; set; }
+
+        public static void SetStackTraceLogType(LogType logType, StackTraceLogType stackTraceType) { }
 
         public static void Quit() { Engine.QuitRequested = true; }
 

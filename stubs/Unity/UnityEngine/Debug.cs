@@ -10,8 +10,12 @@ namespace UnityEngine
 
         public static bool isDebugBuild { get { return false; } }
 
+        public static Logger logger { get; } = new Logger();
+
         internal static void Write(LogType type, object message)
         {
+            if (!logger.logEnabled)
+                return;
             var text = message == null ? "Null" : message.ToString();
             lock (sync)
             {

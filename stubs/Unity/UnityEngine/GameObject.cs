@@ -201,9 +201,15 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
+            var received = false;
             foreach (var c in components.ToArray())
-                if (c is MonoBehaviour)
+                if (c is MonoBehaviour && LifeCycle.HasMethod(c, methodName, value))
+                {
+                    received = true;
                     LifeCycle.CallByName(c, methodName, value);
+                }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)

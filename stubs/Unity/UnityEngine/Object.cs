@@ -109,6 +109,10 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t) { Engine.ScheduleDestroy(obj, t); }
 
+        public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+
+        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
+
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }

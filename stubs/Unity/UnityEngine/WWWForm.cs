@@ -17,6 +17,11 @@ namespace UnityEngine
 
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
+        {
+            AddField(fieldName, System.Convert.ToBase64String(contents));
+        }
+
         public byte[] data { get { return Encoding.UTF8.GetBytes(fields.ToString()); } }
 
         public Dictionary<string, string> headers

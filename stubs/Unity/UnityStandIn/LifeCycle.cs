@@ -50,6 +50,11 @@ namespace UnityStandIn
             return result;
         }
 
+        internal static bool HasMethod(Object target, string name, object value)
+        {
+            return (value == null && Find(target.GetType(), name, 0) != null) || Find(target.GetType(), name, 1) != null;
+        }
+
         internal static object CallByName(Object target, string name, object value)
         {
             var m = value == null ? Find(target.GetType(), name, 0) : null;

@@ -1,4 +1,3 @@
-using MilaDex.Toolbox.DataTypes;
 using BranoVex.Network.Compression;
 using DateTime = System.DateTime;
 

@@ -5,7 +5,6 @@ using EatMe.Tutorial;
 using EatMe.UI.Bubble;
 using BranoVex.Util;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 namespace Assets.EatMe.Scripts.PlayingTogether
 { 

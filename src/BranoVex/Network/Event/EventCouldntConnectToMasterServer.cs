@@ -1,0 +1,8 @@
+using BranoVex.EventDispatcher;
+
+namespace BranoVex.Network.Event
+{
+    public struct EventCouldntConnectToMasterServer : DispatchedEvent
+    {
+    }
+}
