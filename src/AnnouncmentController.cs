@@ -1,3 +1,4 @@
+using AnnouncmentType = EatMe.UI.Announcements.AnnouncementType;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

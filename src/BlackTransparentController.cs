@@ -1,3 +1,4 @@
+using AnnouncmentType = EatMe.UI.Announcements.AnnouncementType;
 using System.Collections;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using BranoVex.Generator.GenTypes;
 using BranoVex.InAppPurchase;
 using BranoVex.Util;
 using UnityEngine;
@@ -29,7 +28,7 @@ public class BuyCurrencyPopupController : PopupViewController<BuyCurrencyPopupCo
         if (Item.CanBuy()) {
             MonoSingleton<ServiceIAP>.Instance.PurchaseConsumableProduct(Item.ProductId);
         }
-		else if (Item.itemType == ProductType.COIN_PACK) {
+		else if (Item.itemType == ProductType.CHIPS) {
 			PopupController<NotEnoughCurrencyPopupController>.Instance.ShowNotEnoughPopup(CurrencyType.DIAMOND,BranoVex.InAppPurchase.AcquireItemSource.NOT_ENOUGH_FOR_COIN_PACKS);
 		}
 		else {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using BranoVex.Util;
 using TMPro;
-using BranoVex.Generator.GenTypes;
 using Calleza.Enums;
 
 /// <summary>
@@ -63,7 +62,7 @@ public class BuyCurrencyPopupView : MonoBehaviour, IView {
 	}
 
 	private void SetAmount (int amount) {
-        if (Item.itemType == ProductType.COIN_PACK)
+        if (Item.itemType == ProductType.CHIPS)
         {
             // Sprite index 0 is the coin icon for coin packs and 1 the premium currency icon;
             // other item types show no amount.

@@ -1,4 +1,3 @@
-using BranoVex.Generator.GenTypes;
 using BranoVex.Util;
 using System;
 using TMPro;

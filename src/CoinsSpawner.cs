@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using EatMe.Pool;
 using Calleza.Packets;
-using Calleza.Utils;
 using UnityEngine;
 
 public class CoinsSpawner : PoolSpawner<CoinController, CoinData>

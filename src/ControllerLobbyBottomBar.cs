@@ -2,23 +2,16 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using BranoVex.Util;
-using BranoVex.Platform;
 using BranoVex.InAppPurchase;
 using Calleza.Packets;
 using Calleza.Enums;
-using EatMe.Scripts.Audio;
 using EatMe.Scripts.Util;
 using EatMe.Scripts.GameData;
-using EatMe.Scripts.FishSpawner;
 using EatMe.FriendList;
 using EatMe.Gifting;
 using EatMe.GameData;
 using EatMe.Tutorial;
-using EatMe.Friends;
-using EatMe.Shop.Data;
-using EatMe.Shop.View;
 using EatMe.UI.Game;
-using EatMe.UI.Map;
 using TMPro;
 using EatMe.UI;
 using EatMe.Config;
@@ -26,7 +19,6 @@ using EatMe.Popup;
 using EatMe.Lobby;
 using EatMe.GameState;
 using EatMe.UI.Lobby_2_0;
-using BranoVex.Localize;
 
 /// <summary>
 /// Lobby bottom bar: it tracks the selected page, locks pages by games played, and raises the

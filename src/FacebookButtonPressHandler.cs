@@ -1,5 +1,3 @@
-using DG.Tweening;
-using BranoVex.Animation;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;

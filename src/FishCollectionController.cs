@@ -5,14 +5,10 @@ using Calleza.Enums;
 using BranoVex.Util;
 using EatMe.FishCollection;
 using EatMe.UI.Lobby_2_0;
-using EatMe.UI.Room;
-using EatMe.Player;
 using EatMe.FishBowl;
-using EatMe.Freebees;
 using EatMe.Tutorial;
-using EatMe.Scripts.Scripts.UI;
 using EatMe.UI.Announcements;
-using EatMe.Scripts.UI;
+using Debug = BranoVex.Util.Debug;
 
 public class FishCollectionController : BranoVex.Util.SingletonController<
     FishCollectionController, IFishCollectionView>, ILobbyPageController
@@ -35,7 +31,7 @@ public class FishCollectionController : BranoVex.Util.SingletonController<
 
 	SM_FISH_EVOLUTION_INFO PiranhaEvo1
 	{
-		get { return Singleton<FishCollectionService>.Instance.GetCollectedFish((sbyte)EnumFishType.PIRANHA).GetEvolutionInfo(1); }
+		get { return Singleton<FishCollectionService>.Instance.GetCollectedFish((sbyte)EatMe.Character.FishType.Piranha).GetEvolutionInfo(1); }
 	}
 
 	bool isTutorialReadyToHatch
@@ -297,7 +293,7 @@ public class FishCollectionController : BranoVex.Util.SingletonController<
 	void OnCenterItemMoveTweenCompleted(int fishId) {
 		// The hatch tutorial starts only when the piranha reaches the centre while its first
 		// evolution is ready to hatch.
-		if (fishId == (int)EnumFishType.PIRANHA && isTutorialReadyToHatch) {
+		if (fishId == (int)EatMe.Character.FishType.Piranha && isTutorialReadyToHatch) {
 			ShowLobbyTutorial(View.GetLobbyTutorialAction(LobbyTutorialState.TAP_FISH_SET));
 		}
 	}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using EatMe.Character;
 using EatMe.Util;
 using BranoVex.Util;
+using EatMe.Scripts.Util;
 using UnityEngine;
 
 public class FishIcon : MonoBehaviour
@@ -65,7 +66,7 @@ public class FishIcon : MonoBehaviour
     /// The model is only swapped when there is none yet or the type changes; evolution and skin are
     /// applied on every call.
     /// </summary>
-    public void SetFish(FishType fish, sbyte evolution, int skinId = 0)
+    public void SetFish(FishType fish, sbyte evolution = 0, int skinId = 0)
     {
         if (currentFish == null || fish != fishType)
         {

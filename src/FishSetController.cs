@@ -6,11 +6,9 @@ using System;
 
 using EatMe.GameData;
 using EatMe.FishCollection;
-using EatMe.Scripts.Core;
 
 using Calleza.Enums;
 using Calleza.Packets;
-using EatMe.Scripts.UI.Incubation;
 
 /// <summary>
 /// Relays clicks from its view as events carrying the fish id, and redraws the view whenever the

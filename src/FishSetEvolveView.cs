@@ -2,7 +2,6 @@ using EatMe.Scripts.Util;
 using EatMe.Tutorial;
 using EatMe.UI;
 using EatMe.UI.Bubble;
-using BranoVex.Localization;
 using BranoVex.Util.TaskManager;
 using Calleza.Enums;
 using Calleza.Packets;

@@ -6,13 +6,11 @@ using EatMe.Util;
 using Calleza.Enums;
 using EatMe.Ads;
 using EatMe.Character;
-using EatMe.Character.Serializable;
 using EatMe.Config;
 using EatMe.FishCollection;
 using EatMe.GameState;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
-using EatMe.Scripts.FishPenetrate;
 using EatMe.UI.Game;
 using BranoVex.Util.TaskManager;
 

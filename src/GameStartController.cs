@@ -6,11 +6,7 @@ using Calleza.Packets;
 
 using EatMe.Character;
 using EatMe.Config;
-using EatMe.GameCurrency.Views;
 using EatMe.Scripts.GameData;
-using EatMe.Sound;
-using EatMe.Support;
-using EatMe.UI.Buttons;
 
 /// <summary>
 /// Starts the match countdown once loading has finished and relays the countdown events from the

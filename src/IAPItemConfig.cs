@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 public class IAPItemConfig {
-	public AppProductType ProductType;
+	public Calleza.Enums.ProductType ProductType;
 	public Sprite Icon;
 
 	public string ProductId {

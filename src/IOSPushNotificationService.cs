@@ -1,5 +1,4 @@
 using EatMe.PushNotification;
-using BranoVex.Platforms.Unity;
 using BranoVex.Util;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using System;
 using BranoVex.Util;
 using EatMe.FishCollection;
 using EatMe.FishBowl;
-using EatMe.Models;
 
 /// <summary>
 /// One requestable item row. Pressing Request reports the item's TemplateId, not its ItemId.

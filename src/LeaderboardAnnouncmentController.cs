@@ -1,3 +1,4 @@
+using AnnouncmentType = EatMe.UI.Announcements.AnnouncementType;
 using EatMe.Scripts.Util;
 using Calleza.Enums;
 using System.Collections.Generic;

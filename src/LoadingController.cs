@@ -1,20 +1,15 @@
 using System;
 using UnityEngine;
-using BranoVex.Platform;
 using BranoVex.Util;
 using BranoVex.Auth;
 using BranoVex.Network;
 using BranoVex.Util.TaskManager;
-using EatMe.Scripts.Pooling;
 using EatMe.Scripts.Util;
 using EatMe.Config;
-using EatMe.TaskManager;
-using EatMe.UI.Globals;
 using EatMe.Popup;
 using Calleza.Packets;
 using Calleza.Enums;
 using EatMe.GameData;
-using BranoVex.Network.Channel;
 
 /// <summary>
 /// Drives the loading bar: each stage lerps from one percent to another over one second, and the

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using EatMe.Scripts.Pooling;
 using EatMe.Scripts.Util;
 using TMPro;
 

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using EatMe.UI.Lobby;
 using Calleza.Enums;
 using BranoVex.Util;
+using EatMe.Scripts.Util;
 
 /// <summary>
 /// Loads all lobby pages, lays them side by side, and slides the container to the active one.

@@ -4,26 +4,20 @@ using EatMe.Config;
 using EatMe.Achievement;
 using System;
 using Calleza.Enums;
-using EatMe.Pet;
-using EatMe.Sleep;
 using EatMe.Shop;
 using EatMe.Tutorial;
 using Calleza;
-using EatMe.BounsCoin;
 
 using BranoVex.Network;
 using BranoVex.Network.Packets;
 using Calleza.Packets;
 using EatMe.FriendList;
 using BranoVex.Util;
-using EatMe.FishReplenish;
 using EatMe.FishBowl;
-using BranoVex.FacebookConnectionHandler;
 using BranoVex.Auth;
 using EatMe.Shell;
 using EatMe.PingPong;
 using SmartLocalization;
-using EatMe.Achievement.Controller;
 using EatMe.Popup;
 using EatMe.UI.Lobby_2_0;
 using EatMe.GameData;
@@ -31,13 +25,8 @@ using EatMe.Scripts.GameData;
 using EatMe.Movement;
 using EatMe.Tapjoy;
 using EatMe.Mission;
-using EatMe.SaleService;
-using EatMe.Chest;
-using EatMe.DailyMissions;
-using EatMe.StarterPack;
 using EatMe.GameState;
 using EatMe.FishCollection;
-using Calleza.Packets.Battle;
 
 public class LobbyService : Singleton<LobbyService>
 {

@@ -9,6 +9,7 @@ using EatMe.FishBowl;
 using EatMe.UI.Bubble;
 using TMPro;
 using BranoVex.Util;
+using Debug = BranoVex.Util.Debug;
 
 /// <summary>
 /// One shop entry: shows title, icon, amount, offer tag and price for a single ShopItem and raises

@@ -11,10 +11,7 @@ using BranoVex.Network.Packets;
 using Calleza.Packets;
 using EatMe.FriendList;
 using EatMe.Mission;
-using EatMe.DailyMissions;
-using EatMe.Sleep;
 using EatMe.Analytics;
-using EatMe.FishReplenish;
 using EatMe.Config;
 using EatMe.Shell;
 using BranoVex.Auth;
@@ -22,22 +19,15 @@ using EatMe.GameData;
 using EatMe.GameState;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
-using BranoVex.Asset;
-using EatMe.FishDictionary;
 using EatMe.DailyReward;
 using EatMe.Tutorial;
 using EatMe.Tapjoy;
 using EatMe.Shop;
 using EatMe.Popup;
-using SimpleJSON;
 using EatMe.UI.Lobby_2_0;
 using EatMe.FishBowl;
-using EatMe.DailyMissions.Popup;
 using BranoVex.Util.TaskManager;
-using Calleza.Packets.Battle;
 using EatMe.FishCollection;
-using EatMe.Breeding;
-using EatMe.FishCollectionEditor2;
 using EatMe.GameOver;
 
 public class LobbyStartPlayPageController : LobbyPage, ILobbyPageController {
@@ -301,7 +291,7 @@ public class LobbyStartPlayPageController : LobbyPage, ILobbyPageController {
 
 	bool isEvoNotified;
 	bool isBreeding;
-    private TaskManager.Task checkUpdate;
+    private Task checkUpdate;
     
     private void OnGetFreeShellsClicked()
     {

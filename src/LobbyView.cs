@@ -1,7 +1,8 @@
 using Calleza.Enums;
-using BranoVex.Analytics;
 using BranoVex.InAppPurchase;
 using BranoVex.Util;
+using Debug = BranoVex.Util.Debug;
+using EatMe.Scripts.Util;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -7,7 +7,6 @@ using SmartLocalization;
 using EatMe.UI.Lobby_2_0;
 using EatMe.Shop;
 using Calleza.Enums;
-using EatMe.Rooms.Tournament;
 
 public class NotEnoughCurrencyPopupController : PopupController<NotEnoughCurrencyPopupController>
 {
@@ -40,7 +39,7 @@ public class NotEnoughCurrencyPopupController : PopupController<NotEnoughCurrenc
         {
             LobbyController.Instance.ChangePageFromOutside(PageType.SHOP);
             // Any currency other than Coins focuses the gems list.
-            ShopService.Instance.SetShopListFocusTo(currency == CurrencyType.Coins ? ProductType.COINS : ProductType.GEMS);
+            ShopService.Instance.SetShopListFocusTo(currency == CurrencyType.Coins ? ProductType.CHIPS : ProductType.PREMIUM_CURRENCY);
         }
         // Always hides, so when the shop is unsupported the button acts as a plain OK.
         Hide();

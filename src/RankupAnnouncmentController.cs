@@ -1,3 +1,4 @@
+using AnnouncmentType = EatMe.UI.Announcements.AnnouncementType;
 using UnityEngine;
 using EatMe.Scripts.Util;
 using BranoVex.Util.TaskManager;

@@ -1,10 +1,8 @@
 using System;
 using Com.LuisPedroFonseca.ProCamera2D;
-using EatMe.Animations;
 using EatMe.Character;
 using UnityEngine.Events;
 using BranoVex.Util.TaskManager;
-using DG.Tweening;
 using UnityEngine;
 
 /// <summary>

@@ -9,7 +9,6 @@ using Calleza.Enums;
 using System.Collections;
 using System.Collections.Generic;
 using EatMe.GameData;
-using EatMe.Backend;
 using EatMe.Skill;
 using EatMe.Scripts.Util;
 using EatMe.Tournament;

@@ -1,12 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
-using Dash.Scripts.Service;
-using Dash.Scripts.State;
-using Dash.Scripts.State.Obstacle;
-using Dash.Scripts.State.SpeedItem;
 using EatMe;
 using EatMe.Config;
 using EatMe.Movement;
-using EatMe.Scripts.Service;
 using EatMe.Scripts.Util;
 using EatMe.UI.Game;
 using BranoVex.Auth;

@@ -3,8 +3,6 @@ using Calleza.Enums;
 using BranoVex.Util;
 using UnityEngine;
 using UnityEngine.UI;
-using BranoVex.UI.Extensions;
-using DG.Tweening;
 using Calleza.Packets;
 using EatMe.GameData;
 using Debug = BranoVex.Util.Debug;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EatMe.Network;
 using EatMe.UI.Lobby;
 using BranoVex.Util;
 using BranoVex.Network;
@@ -8,7 +7,6 @@ using BranoVex.InAppPurchase;
 using SmartLocalization;
 using UnityEngine;
 using Calleza.Enums;
-using Calleza.Client;
 using Calleza.Packets;
 using System.Linq;
 using EatMe.GameData;

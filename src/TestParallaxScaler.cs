@@ -1,5 +1,4 @@
 using Com.LuisPedroFonseca.ProCamera2D;
-using BranoVex.Animation;
 using BranoVex.Util.TaskManager;
 using UnityEngine;
 

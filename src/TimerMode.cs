@@ -5,10 +5,7 @@ using BranoVex.Network;
 using BranoVex.Network.Packets;
 using BranoVex.Util;
 using EatMe.Config;
-using EatMe.Ui.Common;
 using BranoVex.Util.TaskManager;
-using BranoVex.Util.Text;
-using BranoVex.Util.Widgets;
 using EatMe.Scripts.Util;
 using EatMe.Scripts.GameData;
 using Debug = BranoVex.Util.Debug;
@@ -63,8 +60,8 @@ public class TimerMode : MonoSingleton<TimerMode>
 		}
 
 		Debug.LogWarning("================SM_WORLD_GAME_STATE : " + worldGameState.endFrame);
-		// The timer is rebuilt only for states other than GAME.
-		if (worldGameState.state != GameState.GAME)
+		// The timer is rebuilt only for states other than STARTED.
+		if (worldGameState.state != WorldGameState.STARTED)
 		{
 			gameType = worldGameState.gameType;
 			endFrameId = worldGameState.endFrame;

@@ -1,5 +1,6 @@
 using System;
 using BranoVex.Util;
+using EatMe.Scripts.Util;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;

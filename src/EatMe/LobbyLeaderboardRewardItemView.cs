@@ -6,6 +6,7 @@ using Calleza.Enums;
 using EatMe.UI.Bubble;
 using EatMe.Tutorial;
 using BranoVex.Util;
+using Debug = BranoVex.Util.Debug;
 using SmartLocalization;
 using System.Linq;
 
@@ -102,16 +103,16 @@ namespace EatMe
 			{
 				// Currency rewards show the currency amount; every other reward counts as one item
 				// of its rarity.
-				var isGold = rewardType == ProductType.HARD_CURRENCY || rewardType == ProductType.PREMIUM_CURRENCY;
+				var isGold = rewardType == ProductType.CHIPS || rewardType == ProductType.PREMIUM_CURRENCY;
 
 				int amount = 0;
 				string name;
 				if(isGold)
 				{
-					var gold = rewardInfo.reward.rewards.FirstOrDefault(x => x.type == FishBowlRewardType.HARD_CURRENCY || x.type == FishBowlRewardType.PREMIUM_CURRENCY);
+					var gold = rewardInfo.reward.rewards.FirstOrDefault(x => x.type == FishBowlRewardType.GOLD || x.type == FishBowlRewardType.PREMIUM_CURRENCY);
 					amount = gold.max;
 
-					name = rewardType == ProductType.HARD_CURRENCY ? LanguageManager.Instance.GetTextValue("FishBowlReward_GoldTitle") : LanguageManager.Instance.GetTextValue("FishBowlReward_ShellTitle");
+					name = rewardType == ProductType.CHIPS ? LanguageManager.Instance.GetTextValue("FishBowlReward_GoldTitle") : LanguageManager.Instance.GetTextValue("FishBowlReward_ShellTitle");
 				}
 				else
 				{
@@ -123,7 +124,7 @@ namespace EatMe
 				{
 					// Bracket with stars: format takes rank, star count, amount and name, then
 					// plural forms follow the star count.
-					this.bubbleText = string.Format(this.bubbleTop3Format, this.bubbleRankString, this.starCount, amount, name).GetPluralString(this.starCount);
+					this.bubbleText = StringUtil.GetPluralString(string.Format(this.bubbleTop3Format, this.bubbleRankString, this.starCount, amount, name), this.starCount);
 				}
 				else
 				{

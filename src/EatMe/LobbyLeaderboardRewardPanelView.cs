@@ -1,6 +1,4 @@
 using EatMe.FishCollection;
-using EatMe.Sound;
-using BranoVex.Runtime;
 using BranoVex.Util;
 using SmartLocalization;
 using System.Linq;

@@ -8,20 +8,16 @@ using EatMe.Lobby;
 using EatMe.Profile;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
-using EatMe.Sound;
 using EatMe.Tournament;
 using EatMe.UI;
-using EatMe.UI.Button;
 using EatMe.Util;
 using Calleza.Packets;
-using BranoVex.Runtime;
 using BranoVex.Util;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using EatMe.Trophy;
-using BranoVex.Model;
 
 namespace EatMe
 {

@@ -7,9 +7,7 @@ using EatMe.Config;
 using EatMe.Scripts.Util;
 using GameAnalyticsSDK.Utilities;
 using BranoVex.Config;
-using BranoVex.Pool;
 using BranoVex.Util;
-using BranoVex.Util.Timer;
 using BranoVex.Util.TaskManager;
 
 using Debug = BranoVex.Util.Debug;

@@ -15,6 +15,11 @@ namespace BranoVex.Util
             UnityEngine.Debug.Log(message);
         }
 
+        public static void Log(object message, UnityEngine.Object context)
+        {
+            UnityEngine.Debug.Log(message, context);
+        }
+
         public static void LogFormat(string format, params object[] args)
         {
             UnityEngine.Debug.LogFormat(format, args);

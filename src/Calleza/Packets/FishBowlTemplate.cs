@@ -33,7 +33,7 @@ namespace Calleza.Packets
         /// </summary>
         public ProductType GetRewardImageType(bool isSingleItem = false)
         {
-            return (rewards.Length > 1 && !isSingleItem) ? ProductType.FISHBOWL : GetSingleProductType();
+            return (rewards.Length > 1 && !isSingleItem) ? ProductType.CHEST : GetSingleProductType();
         }
 
         /// <summary>

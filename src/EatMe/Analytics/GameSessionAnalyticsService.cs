@@ -7,12 +7,10 @@ using System.Linq;
 using BranoVex.Network;
 using BranoVex.Network.Packets;
 using System;
-using BranoVex.FacebookShare;
 using EatMe.Scripts.TrophyProject;
 using EatMe.FishCollection;
 using BranoVex.Config;
 using EatMe.Scripts.Util;
-using EatMe.EatMe;
 
 namespace EatMe.Analytics
 {

@@ -6,7 +6,6 @@ using BranoVex.Network.Packets;
 using BranoVex.Util;
 using BranoVex.AndroidPlugin.Events;
 using BranoVex.Auth;
-using BranoVex.FacebookShare;
 using System.Collections;
 using GameAnalyticsSDK.Utilities;
 using System;

@@ -1,20 +1,15 @@
 using EatMe.Achievement;
-using EatMe.Achievement.Core;
 using EatMe.Character;
 using EatMe.Config;
-using EatMe.Config.Communication;
 using EatMe.DeathEffect;
 using EatMe.FishCollection;
-using EatMe.GameEngine.Core.World;
 using EatMe.GameState;
 using EatMe.Level;
 using EatMe.Skills;
 using EatMe.Skills.SkillActivator;
-using EatMe.UI.Home.Mission;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
 using BranoVex.Audio;
-using BranoVex.Enums;
 using BranoVex.Util;
 using Calleza.Enums;
 using Calleza.Packets;
@@ -22,11 +17,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using BranoVex.Communication.PacketProcess;
 using EatMe.UI.Game;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Debug = BranoVex.Util.Debug;
+using SkillType = EatMe.Skills.SkillType;
 
 namespace EatMe.Character
 {

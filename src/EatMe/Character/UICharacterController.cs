@@ -1,5 +1,4 @@
 using BranoVex.InAppPurchase;
-using EatMe.ClientServerInterface;
 using EatMe.Tutorial;
 using EatMe.Util;
 using Calleza.Enums;

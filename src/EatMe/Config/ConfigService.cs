@@ -69,7 +69,7 @@ namespace EatMe.Config
             config[ConfigNames.DEFAULT_SOUND_VOLUME] = GetPlayerPref(ConfigNames.DEFAULT_SOUND_VOLUME, packet.DefaultSoundVol);
             // Stored as the enum name string, so GetConfigEnum<MovementType> can parse it whether
             // it came from the packet or from PlayerPrefs.
-            config[ConfigNames.DEFAULT_CONTROLS] = GetPlayerPref(ConfigNames.DEFAULT_CONTROLS, packet.DefaultControlsJoystick ? MovementType.TOUCH : MovementType.BUTTON);
+            config[ConfigNames.DEFAULT_CONTROLS] = GetPlayerPref(ConfigNames.DEFAULT_CONTROLS, packet.DefaultControlsJoystick ? MovementType.JOYSTICK : MovementType.TAP);
             config[ConfigNames.MIN_SCORE_TO_SHOW_BANNER] = packet.MinScoreToShowBanner;
 
             config[ConfigNames.POOR_CONNECTION_MS] = packet.PoorConnectionMs;
@@ -105,8 +105,8 @@ namespace EatMe.Config
 
             config[ConfigNames.MAX_TICKET_COUNT] = packet.maxTournamentTickets;
 
-            config[ConfigNames.INVITE_FRIEND_POPUP_CHANCE] = packet.friendsPopupChance;
-            config[ConfigNames.INVITE_FRIEND_WITH_NO_FRIENDS_CHANCE] = packet.noFriendsPopupChance;
+            config[ConfigNames.RANDOM_INVITE_TO_EXISTING_RATE] = packet.friendsPopupChance;
+            config[ConfigNames.RANDOM_INVITE_TO_FIRST_RATE] = packet.noFriendsPopupChance;
 
             config[ConfigNames.WATCH_VIDEO_LIMIT] = packet.watchingVideoDailyLimit;
 

@@ -1,4 +1,5 @@
 using BranoVex.Util;
+using EatMe.Scripts.Util;
 using Calleza.Enums;
 using Spine;
 using Spine.Unity;

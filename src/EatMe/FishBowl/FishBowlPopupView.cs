@@ -345,7 +345,7 @@ namespace EatMe.FishBowl
 			WatchVideoBtn.gameObject.SetActive(flag);
 			// The button can be visible but disabled while no rewarded ad is loaded. This is
 			// checked only on setup and on timer ticks.
-			WatchVideoBtn.interactable = MonoSingleton<AdsService>.Instance.RewardableVideoAdReady;
+			WatchVideoBtn.interactable = EatMe.Scripts.Util.MonoSingleton<AdsService>.Instance.RewardableVideoAdReady;
 			// The label reads "Open now" when one ad would finish the unlock; otherwise it reads
 			// "Speed up".
 			SpeedupText.text = LanguageManager.Instance.GetTextValue(forceOpenAvailable ? OPEN_NOW_KEY : SPEEDUP_KEY);

@@ -109,7 +109,7 @@ namespace EatMe.FishBowl
                 text = SmartLocalization.LanguageManager.Instance.GetTextValue("PWF_Popup_FB"),
                 callback = () =>
                 {
-                    LoginService.Instance.ConnectToFacebook();
+                    LoginService.Instance.ConnectToFacebook(false);
                 }
             };
 

@@ -16,6 +16,7 @@ using EatMe.FishCollection;
 using EatMe.Config;
 using EatMe.Analytics;
 using EatMe.GameData;
+using EatMe.PushNotification;
 using BranoVex.InAppPurchase;
 using Debug = BranoVex.Util.Debug;
 
@@ -133,7 +134,7 @@ namespace EatMe.FishBowl
         {
             Debug.LogFormat("Unlock fishbowl slot {0} result {1}", unlockBowlResponse.slotId, unlockBowlResponse.result);
 
-            if (unlockBowlResponse.result == ServerResponseResult.SUCCESS)
+            if (unlockBowlResponse.result == FishBowlUnlockResult.SUCCESS)
             {
                 // The notification fires the template's full unlock time from now, on the device
                 // clock, not the server's remaining time. The slot's template must already be set
@@ -147,7 +148,7 @@ namespace EatMe.FishBowl
         {
             Debug.LogFormat("Open fishbowl slot {0} result {1} with {2} rewards", openBowlResponse.slotId, openBowlResponse.result, openBowlResponse.rewards.Length);
 
-            if (openBowlResponse.result == ServerResponseResult.SUCCESS)
+            if (openBowlResponse.result == FishBowlOpenResult.SUCCESS)
             {
                 // Throws KeyNotFoundException if the template list has not been received yet or
                 // does not contain this id.
@@ -156,7 +157,7 @@ namespace EatMe.FishBowl
                 GameDataContainer.PlayerData.TotalOpenedFishBowls++;
 
                 // Show Rewards
-                bool shouldShowRewardPopup = !fishBowlRewardData.All(r => r.Type == FishBowlRewardType.COINS || r.Type == FishBowlRewardType.PREMIUM_CURRENCY);
+                bool shouldShowRewardPopup = !fishBowlRewardData.All(r => r.Type == FishBowlRewardType.GOLD || r.Type == FishBowlRewardType.PREMIUM_CURRENCY);
                 if (shouldShowRewardPopup)
                 {
                     PopupController<FishBowlRewardPopupController>.Instance.Show(fishBowlRewardData, fishbowlTemplate.rarity);
@@ -202,7 +203,7 @@ namespace EatMe.FishBowl
 
         private void LogAnalyticsForReward(FishBowlOpenReward reward, FishBowlRarity rarity)
         {
-            if (reward.type == FishBowlRewardType.COINS)
+            if (reward.type == FishBowlRewardType.GOLD)
             {
                 Singleton<AnalyticsService>.Instance.LogIncreaseCoins(reward.value, rarity.ToString(), "DEFAULT");
             }
@@ -228,7 +229,7 @@ namespace EatMe.FishBowl
                 // not and can come out negative.
                 fishBowlRewardData.BeforeRewardCount = Mathf.Max(0, fishSet.OwnedCardsCount - fishBowlRewardData.Count);
             }
-            else if (fishBowlRewardData.Type == FishBowlRewardType.COINS)
+            else if (fishBowlRewardData.Type == FishBowlRewardType.GOLD)
             {
                 // Coins are cast to int before subtracting, so a balance beyond int range would
                 // wrap.
@@ -407,7 +408,7 @@ namespace EatMe.FishBowl
 
         public bool IsCurrency(FishBowlRewardType type)
         {
-            return (type == FishBowlRewardType.COINS || type == FishBowlRewardType.PREMIUM_CURRENCY);
+            return (type == FishBowlRewardType.GOLD || type == FishBowlRewardType.PREMIUM_CURRENCY);
         }
 
         /// <summary>

@@ -148,7 +148,7 @@ namespace EatMe.FishBowl
                 {
                     if (!PopupController<FishBowlPopupController>.Instance.isVisible)
                     {
-                        return slotView.GetLobbyTutorialAction(fishBowl.Unlocked == false ? LobbyTutorialState.TAP_UNLOCK_FISH_BOWL_SLOT : LobbyTutorialState.TAP_OPEN_FISH_BOWL_SLOT);
+                        return slotView.GetLobbyTutorialAction(fishBowl.Unlocked == false ? LobbyTutorialState.TAP_FISH_BOWL_SLOT : LobbyTutorialState.TAP_OPEN);
                     }
                 }
             }

@@ -12,6 +12,7 @@ using Calleza.Packets;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Debug = BranoVex.Util.Debug;
 
 namespace EatMe.FishBowl
 {

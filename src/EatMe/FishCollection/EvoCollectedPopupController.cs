@@ -7,7 +7,6 @@ namespace EatMe.FishCollection
     using EatMe.Scripts.Util;
     using BranoVex.Audio;
     using BranoVex.Util;
-    using BranoVex.Util.Util.UnityDispatcher;
     using EatMe.Tutorial;
 
     public class EvoCollectedPopupController : PopupViewController<EvoCollectedPopupController, EvoCollectedPopupView>

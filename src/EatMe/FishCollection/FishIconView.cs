@@ -5,7 +5,6 @@ using EatMe.Scripts.Util;
 using EatMe.Tutorial;
 using EatMe.UI.Bubble;
 using BranoVex.Util.TaskManager;
-using BranoVex.Util.Task.TaskActions;
 using BranoVex.Util;
 using TMPro;
 using UnityEngine;

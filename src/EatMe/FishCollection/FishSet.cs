@@ -9,6 +9,7 @@ using BranoVex.Util;
 using SmartLocalization;
 using UnityEngine;
 using Random = System.Random;
+using Debug = BranoVex.Util.Debug;
 
 namespace EatMe.FishCollection
 {

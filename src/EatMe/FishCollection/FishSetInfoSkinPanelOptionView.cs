@@ -1,4 +1,3 @@
-using EatMe.Scripts.Bridge;
 using EatMe.Tutorial;
 using Calleza.Packets;
 using System;

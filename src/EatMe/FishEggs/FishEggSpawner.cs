@@ -5,7 +5,6 @@ using EatMe.Achievement;
 using BranoVex.Audio;
 using EatMe.Scripts.Util;
 using System.Collections.Generic;
-using EatMe.Scripts.Analytics.Tranorama;
 using Calleza.Enums;
 
 namespace EatMe.FishEggs

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using EatMe.Gameplay;
 using Calleza.Packets;
 
 namespace EatMe.Food

@@ -2,10 +2,8 @@ using UnityEngine;
 using EatMe.Scripts.Util;
 using SmartLocalization;
 using Calleza.Packets;
-using EatMe.Scripts.Analytics.Tranorama;
 using BranoVex.Util;
 using EatMe.Tutorial;
-using EatMe.Network;
 
 namespace EatMe.FriendList
 {

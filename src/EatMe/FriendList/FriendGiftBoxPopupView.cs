@@ -4,17 +4,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using EatMe.Character;
 using EatMe.Scripts.Util;
-using EatMe.Scripts.Network.Request;
 using SmartLocalization;
 using BranoVex.Util;
 using BranoVex.Audio;
 using EatMe.Profile;
-using EatMe.Network;
 using Calleza.Packets;
 using Assets.EatMe.Scripts.FriendList;
-using EatMe.SceneManager;
 using EatMe.Achievement;
-using Assets.EatMe.Scripts.Achievement;
 
 namespace EatMe.FriendList
 {

@@ -15,7 +15,6 @@ using EatMe.Scripts.Util;
 using EatMe.UI.Lobby;
 using EatMe.UI.Lobby_2_0;
 using BranoVex.Auth;
-using BranoVex.Enums;
 using BranoVex.InAppPurchase;
 using BranoVex.Network;
 using BranoVex.Network.Packets;

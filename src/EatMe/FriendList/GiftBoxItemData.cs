@@ -1,5 +1,4 @@
 using UnityEngine;
-using Calleza.Util;
 using Calleza.Enums;
 using BranoVex.Util;
 

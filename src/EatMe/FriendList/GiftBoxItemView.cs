@@ -3,7 +3,6 @@ using System.Collections;
 using EatMe.FishBowl;
 using System;
 using UnityEngine.UI;
-using EatMe.Models;
 using System.Collections.Generic;
 
 namespace EatMe.FriendList {

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BranoVex.Share;
 using BranoVex.Auth;
-using BranoVex.Profile;
 using Calleza.Enums;
 using Calleza.Packets;
 using EatMe.Profile;

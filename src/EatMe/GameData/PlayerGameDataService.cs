@@ -7,12 +7,9 @@ using BranoVex.Network.Packets;
 using Calleza.Enums;
 using Calleza.Packets;
 
-using EatMe.GameObject;
 using EatMe.Character;
 using EatMe.Config;
 using EatMe.Scripts.GameData;
-using EatMe.Support;
-using EatMe.GameCurrency.Views;
 using EatMe.Analytics;
 using EatMe.Profile;
 using EatMe.Movement;

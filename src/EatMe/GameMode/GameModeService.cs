@@ -7,10 +7,8 @@ using Calleza.Enums;
 
 using SmartLocalization;
 using EatMe.Scripts.GameData;
-using EatMe.GameObject;
 using EatMe.Character;
 using EatMe.UI.Bubble;
-using EatMe.Support;
 using EatMe.Tutorial;
 using EatMe.GameData;
 using EatMe.Config;

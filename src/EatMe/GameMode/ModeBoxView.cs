@@ -10,7 +10,6 @@ using Calleza.Enums;
 
 using EatMe.GameData;
 using EatMe.UI.Bubble;
-using EatMe.UI.Buttons;
 using EatMe.Tutorial;
 using EatMe.Scripts.GameData;
 

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 using Calleza.Enums;
 
-using EatMe.FishSelection.ClassView;
 using EatMe.Scripts.Util;
 using EatMe.Character;
 

@@ -13,7 +13,6 @@ using EatMe.Scripts.Util;
 using EatMe.Shop;
 using EatMe.UI.Game;
 using EatMe.Util;
-using Everyplay;
 using Calleza.Enums;
 using Calleza.Packets;
 using BranoVex.Audio;

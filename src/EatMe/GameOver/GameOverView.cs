@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Calleza.Enums;
 using EatMe.Ads;
-using Calleza.Items.Configurator;
-using EatMe.Scripts.Network.Business;
 using EatMe.Scripts.Util;
 using EatMe.UI.Loading;
 using BranoVex.Util;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using EatMe.Cache;
 using EatMe.Config;
 using EatMe.GameData;
 using EatMe.GameOver;

@@ -11,7 +11,6 @@ using BranoVex.Network;
 using BranoVex.Network.Event;
 using EatMe.Scripts.GameData;
 using EatMe.Analytics;
-using BranoVex.Popup;
 using EatMe.GameState;
 using SmartLocalization;
 using TapjoyUnity;

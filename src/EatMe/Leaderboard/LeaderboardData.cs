@@ -15,9 +15,4 @@ namespace EatMe.Leaderboard
     {
         TROPHY, TOURNAMENT
     }
-
-    public enum LobbyLeaderboardFriendsState
-    {
-        INACTIVE, WAITING, ACTIVE
-    }
 }

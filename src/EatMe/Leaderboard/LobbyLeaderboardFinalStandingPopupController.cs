@@ -30,7 +30,7 @@ namespace EatMe.Leaderboard
 
         protected void OnRequestProfilePopup(long playerId)
         {
-            Singleton<ProfileService>.Instance.RequestProfilePopupInfo(playerId, isFromLeaderboard:true);
+            Singleton<ProfileService>.Instance.RequestProfilePopupInfo(playerId, true);
         }
     }
 }

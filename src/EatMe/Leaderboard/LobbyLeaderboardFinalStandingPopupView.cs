@@ -1,6 +1,7 @@
 using EatMe.Trophy;
 using BranoVex.Network;
 using BranoVex.Util;
+using EatMe.Scripts.Util;
 using System;
 using System.Linq;
 using UnityEngine;

@@ -6,7 +6,6 @@ using SmartLocalization;
 using EatMe.Util;
 using EatMe.Tournament;
 using BranoVex.Util;
-using EatMe.Sound;
 using EatMe.Profile;
 using EatMe.Trophy;
 

@@ -1,6 +1,5 @@
 using Calleza.Packets;
 using Calleza.Enums;
-using Calleza.Types;
 using System;
 
 namespace EatMe.Mission

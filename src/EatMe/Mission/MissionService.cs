@@ -6,7 +6,6 @@ using BranoVex.Network.Packets;
 using Calleza.Enums;
 using Calleza.Packets;
 using EatMe.Analytics;
-using Calleza.Models;
 using UnityEngine;
 using System;
 using EatMe.Tutorial;
@@ -283,7 +282,7 @@ namespace EatMe.Mission
 
             // New flag: quests use the seen set; daily and weekly compare against the last seen
             // id, and PlayerPrefs.GetInt returns 0 when unset.
-            Mission mission = new Mission(dailyTaskInfo, taskName, string.Format(taskDescription, dailyTaskInfo.maxProgress).GetPluralString((float)dailyTaskInfo.maxProgress), toolTipText,
+            Mission mission = new Mission(dailyTaskInfo, taskName, StringUtil.GetPluralString(string.Format(taskDescription, dailyTaskInfo.maxProgress), (float)dailyTaskInfo.maxProgress), toolTipText,
                 dailyTaskInfo.period == DailyTaskPeriod.NONE ? !seenQuests.Contains(dailyTaskInfo.taskId) :       //New quest always check new
                 dailyTaskInfo.period == DailyTaskPeriod.DAILY ? dailyTaskInfo.taskId != PlayerPrefs.GetInt(MISSION_DAILY_SEENID) :
                 dailyTaskInfo.taskId != PlayerPrefs.GetInt(MISSION_WEEKLY_SEENID));                                   // has never seen before

@@ -71,13 +71,13 @@ namespace EatMe.OfflineReward
         {
             QueueShow();
             offlineRewardId = reward.id;
-            bool hasLeaderboard = (reward.rewardType == OfflineRewardType.TROPHY) || (reward.rewardType == OfflineRewardType.TOURNAMENT);
+            bool hasLeaderboard = (reward.rewardType == OfflineRewardType.TROPHIES_LEADERBOARD) || (reward.rewardType == OfflineRewardType.TOURNAMENT);
             if (hasLeaderboard)
             {
                 rankingId = int.Parse(reward.args[0]);
                 leaderboardId = int.Parse(reward.args[1]);
                 // Group 0 is used for trophy rewards and 1 for tournament rewards.
-                groupId = reward.rewardType == OfflineRewardType.TROPHY ? 0 : 1;
+                groupId = reward.rewardType == OfflineRewardType.TROPHIES_LEADERBOARD ? 0 : 1;
                 // Fetches quietly with false. The reply only puts the player's rank into the
                 // message and does not open the leaderboard.
                 GetLeaderBoardData(false);

@@ -11,6 +11,7 @@ using TMPro;
 using SmartLocalization;
 
 using Calleza.Enums;
+using Calleza.Packets;
 using BranoVex.Util;
 using BranoVex.Audio;
 

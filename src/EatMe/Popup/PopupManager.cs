@@ -146,14 +146,14 @@ namespace EatMe.Popup
 
         public void OnPopupHide(IPopupController controller)
         {
-            // Runs while the hidden popup is still in showingPopups, so activePopup is non-null
-            // and ShowQueuePopup returns without showing anything. The next queued popup appears
-            // only if its Show path reaches here again.
-            if (this.activePopup == controller && this.popupsToShow.Count > 0)
+            // The hidden popup leaves showingPopups first, so when it was the active one the
+            // next queued popup can show.
+            var wasActive = this.activePopup == controller;
+            showingPopups.Remove(controller);
+            if (wasActive && this.popupsToShow.Count > 0)
             {
                 this.ShowQueuePopup();
             }
-            showingPopups.Remove(controller);
             // Fires once each time the last showing popup is removed.
             if (showingPopups.Count == 0 && OnAllPopupClosed != null)
             {

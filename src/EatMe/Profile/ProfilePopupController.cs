@@ -1,4 +1,3 @@
-using EatMe.Notifications;
 using Calleza.Packets;
 using BranoVex.Network;
 using BranoVex.Util;

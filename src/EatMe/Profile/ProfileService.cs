@@ -1,7 +1,6 @@
 using System;
 using EatMe.Character;
 using EatMe.Popup;
-using EatMe.Power;
 using EatMe.PushNotification;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
@@ -11,7 +10,6 @@ using Calleza.Enums;
 using Calleza.Packets;
 using BranoVex.Network;
 using BranoVex.Network.Packets;
-using BranoVex.Platforms.Unity;
 using BranoVex.Util;
 
 namespace EatMe.Profile

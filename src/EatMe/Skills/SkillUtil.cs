@@ -1,7 +1,6 @@
 using UnityEngine;
 using EatMe.Character;
 using Calleza.Enums;
-using Calleza.Modules;
 using BranoVex.Util;
 
 namespace EatMe.Skills

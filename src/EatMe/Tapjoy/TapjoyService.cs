@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using EatMe.Network;
 using BranoVex.InAppPurchase;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;

@@ -1,7 +1,6 @@
 using System;
 using EatMe;
 using SmartLocalization;
-using StackableDecorator;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,5 @@
 using EatMe.FishCollection;
+using EatMe.GameData;
 using EatMe.Tutorial;
 using System;
 using System.Linq;

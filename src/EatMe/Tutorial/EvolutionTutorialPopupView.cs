@@ -6,7 +6,6 @@ using BranoVex.Util;
 using SmartLocalization;
 using EatMe.Character;
 using EatMe.FishCollection;
-using EatMe.Asset;
 using EatMe.UI;
 using EatMe.Scripts.Util;
 using BranoVex.Audio;
@@ -180,7 +179,7 @@ namespace EatMe.Tutorial
 
         public void Show(FishSet fishSet)
         {
-			evoProgressBar.SetFishData (fishSet);
+			evoProgressBar.SetFishData (fishSet, true);
 			// The grid shows the item requirements of evolution 1.
 			itemGrid.UpdateItems(fishSet.GetEvolutionInfo(1).ItemsRequiredStatus);
             StartCoroutine(ShowPage());

@@ -4,6 +4,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Debug = BranoVex.Util.Debug;
 
 namespace EatMe.Tutorial
 {

@@ -1,5 +1,4 @@
 using EatMe.FishCollection;
-using EatMe.UI.FishCustomization;
 
 namespace EatMe.Tutorial
 {
@@ -94,7 +93,8 @@ namespace EatMe.Tutorial
         PROVING_GROUNDS_I,
         PROVING_GROUNDS_II,
         COMPLETE_EVO,
-        BUY_SKIN
+        BUY_SKIN,
+        NONE
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using BranoVex.Util;
+using EatMe.Scripts.Util;
 using UnityEngine;
 
 namespace EatMe.Tutorial

@@ -2,17 +2,12 @@ using System;
 using System.Linq;
 using EatMe.Character;
 using EatMe.FishCollection;
-using EatMe.GlobalData.EvolutionData;
 using Calleza.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 using EatMe.Level;
 using EatMe.Level.Spawn;
 using EatMe.Scripts.Util;
-using EatMe.Tracking;
-using EatMe.Tracking.TrackingEvent;
-using EatMe.Tracking.TrackingEvent.Game;
-using EatMe.Scripts.Audio;
 using EatMe.UI.Game;
 
 namespace EatMe.UI {

@@ -2,7 +2,6 @@ using BranoVex.Util;
 
 using UnityEngine;
 using BranoVex.Audio;
-using BranoVex.Platform.Packets;
 
 namespace EatMe.WebGL
 {

@@ -38,9 +38,9 @@ namespace BranoVex.Util.TaskManager
 
         /// <summary>
         /// With runInstantly the function runs now and is scheduled only if it returns true;
-        /// otherwise the first run comes after the delay.
+        /// otherwise the first run comes after the delay. With no delay it runs every frame.
         /// </summary>
-        public RepeatableTask AddRepetableTask(Func<bool> taskFunction, long delayInMillis, bool runInstantly = false)
+        public RepeatableTask AddRepetableTask(Func<bool> taskFunction, long delayInMillis = 0, bool runInstantly = false)
         {
             var task = new RepeatableTask(taskFunction, delayInMillis);
             if (!runInstantly || task.InvokeTask())

@@ -36,5 +36,21 @@ namespace EatMe.Scripts.Util
                 instance = (T)this;
             }
         }
+
+        /// <summary>
+        /// Turns the component on, so its Update runs again; a subclass adds what it shows.
+        /// </summary>
+        public virtual void Enable()
+        {
+            enabled = true;
+        }
+
+        /// <summary>
+        /// Turns the component off, so its Update stops; a subclass adds what it hides.
+        /// </summary>
+        public virtual void Disable()
+        {
+            enabled = false;
+        }
     }
 }

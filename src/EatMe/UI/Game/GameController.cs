@@ -16,6 +16,7 @@ using EatMe.Skills;
 using Calleza.Enums;
 using EatMe.SeaWeed;
 using Calleza.Packets;
+using SkillType = EatMe.Skills.SkillType;
 
 namespace EatMe.UI.Game
 {

@@ -13,6 +13,7 @@ using EatMe.Scripts.Util;
 using EatMe.FishCollection;
 using EatMe.Skills;
 using System;
+using SkillType = EatMe.Skills.SkillType;
 
 namespace EatMe.UI.Game
 {

@@ -2,9 +2,6 @@ using System;
 using BranoVex.Util;
 using EatMe.Skills;
 using EatMe.Pool;
-using Simple.UIAnimation;
-using EatMe.FX;
-using EatMe.Projectiles;
 using EatMe.FishCollection;
 using Calleza.Packets;
 

@@ -3,7 +3,7 @@ using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 using BranoVex.Util;
-using BranoVex.Languages;
+using EatMe.Scripts.Util;
 
 namespace EatMe.UI.Generic
 {

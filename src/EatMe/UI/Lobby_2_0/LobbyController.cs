@@ -1,6 +1,7 @@
 using UnityEngine;
 using Calleza.Enums;
 using BranoVex.Util;
+using EatMe.Scripts.Util;
 
 namespace EatMe.UI.Lobby_2_0
 {

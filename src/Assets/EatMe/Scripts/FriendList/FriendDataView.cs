@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using EatMe.Scripts.Util;
 using SmartLocalization;
-using Calleza.Packets.Catalog;
 using BranoVex.Util;
 using BranoVex.Util.TaskManager;
 using EatMe.UI.Bubble;
@@ -44,7 +43,7 @@ namespace Assets.EatMe.Scripts.FriendList
 		private string offlineString;
 		private string joinActionString;
 
-		private TaskManager.SingleTask reflashTask;
+		private SingleTask reflashTask;
 
 		void Awake()
 		{

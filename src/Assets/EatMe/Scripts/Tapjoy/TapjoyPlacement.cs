@@ -1,5 +1,4 @@
 using UnityEngine;
-using Calleza.Client;
 using Calleza.Packets;
 using TapjoyUnity;
 using BranoVex.Network;

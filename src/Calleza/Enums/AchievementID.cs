@@ -1,0 +1,9 @@
+namespace Calleza.Enums
+{
+    /// <summary>
+    /// No caller names a member.
+    /// </summary>
+    public enum AchievementID
+    {
+    }
+}

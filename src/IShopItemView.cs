@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a view that shows one ShopItem.
+/// </summary>
+public interface IShopItemView
+{
+}
