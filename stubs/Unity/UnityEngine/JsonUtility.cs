@@ -60,7 +60,7 @@ namespace UnityEngine
             }
         }
 
-        private static object Read(JsonNode node, Type type, object existing)
+        internal static object Read(JsonNode node, Type type, object existing)
         {
             if (node == null)
                 return type.IsValueType ? Activator.CreateInstance(type) : null;

@@ -57,6 +57,17 @@ namespace UnityEngine
             if (Directory.Exists(dir) && (typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance) || systemTypeInstance == typeof(TextAsset)))
                 foreach (var file in Directory.GetFiles(dir, "*.json"))
                     list.Add(Load(path.TrimEnd('/') + "/" + Path.GetFileNameWithoutExtension(file), systemTypeInstance));
+            if (Directory.Exists(dir) && (systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(Object) || typeof(Component).IsAssignableFrom(systemTypeInstance)))
+            {
+                var files = Directory.GetFiles(dir, "*.prefab");
+                Array.Sort(files, StringComparer.Ordinal);
+                foreach (var file in files)
+                {
+                    var loaded = Load(path.TrimEnd('/') + "/" + Path.GetFileNameWithoutExtension(file), systemTypeInstance);
+                    if (loaded != null)
+                        list.Add(loaded);
+                }
+            }
             return list.ToArray();
         }
 
@@ -95,6 +106,12 @@ namespace UnityEngine
                 });
                 so.name = name;
                 return so;
+            }
+            var prefabFile = Path.Combine(Root, path + ".prefab");
+            if ((type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)) && File.Exists(prefabFile))
+            {
+                var described = PrefabFile.Load(prefabFile, name);
+                return typeof(Component).IsAssignableFrom(type) ? (Object)described.GetComponent(type) : described;
             }
             if (type == typeof(TextAsset) || (type == typeof(Object) && file != null && ComponentType(name) == null))
                 return new TextAsset(file == null ? new byte[0] : File.ReadAllBytes(file)) { name = name };

@@ -21,6 +21,7 @@ namespace UnityStandIn
         private static int mainThreadId = -1;
 
         internal static bool CreatingAssets;
+        private static List<Component> deferred;
 
         /// <summary>True once Application.Quit was called; Run stops at the end of that frame.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -122,7 +123,9 @@ namespace UnityStandIn
             if (c == null)
                 return null;
             SceneFiller.Fill(c, go);
-            if (IsLive(go))
+            if (deferred != null && !go.isAsset)
+                deferred.Add(c);
+            else if (IsLive(go))
                 Activate(c);
             return c;
         }
@@ -210,9 +213,13 @@ namespace UnityStandIn
             }
         }
 
+        /// <summary>Awake and OnEnable for a new hierarchy, children before their parents (the
+        /// order Unity's prefab instantiation gives, which scripts calling into children rely on).</summary>
         internal static void ActivateTree(GameObject root)
         {
-            foreach (var go in Tree(root))
+            var tree = Tree(root);
+            tree.Reverse();
+            foreach (var go in tree)
                 if (IsLive(go))
                     foreach (var c in go.components.ToArray())
                         if (!c.destroyed && IsLive(go))
@@ -345,6 +352,30 @@ namespace UnityStandIn
                 {
                     UnityEngine.Debug.LogException(e);
                 }
+            }
+        }
+
+        /// <summary>Loads a scene as Unity does: every object that build creates exists before the
+        /// first Awake runs; then Awake and OnEnable run in the order the components were added.</summary>
+        public static void LoadScene(Action build)
+        {
+            lock (sync)
+            {
+                var outer = deferred;
+                deferred = new List<Component>();
+                List<Component> created;
+                try
+                {
+                    build();
+                }
+                finally
+                {
+                    created = deferred;
+                    deferred = outer;
+                }
+                foreach (var c in created)
+                    if (!c.destroyed && IsLive(c.go))
+                        Activate(c);
             }
         }
 

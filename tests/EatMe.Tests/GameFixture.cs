@@ -1,0 +1,47 @@
+using Calleza.Enums;
+using EatMe.GameState;
+using GameServer;
+using UnityStandIn;
+using Xunit;
+
+namespace EatMe.Tests
+{
+    /// <summary>
+    /// One server stand-in and one game for the job tests: the game is started as example/ starts
+    /// it and has reached the lobby; each test begins there and leaves the game there.
+    /// </summary>
+    public class GameFixture
+    {
+        public GameFixture()
+        {
+            var options = Options.Parse(new[]
+            {
+                "--auth-port", TestEnvironment.AuthPort.ToString(), "--master-port", TestEnvironment.MasterPort.ToString(),
+                "--ws-port", TestEnvironment.WsPort.ToString(), "--config", TestEnvironment.ConfigPath
+            });
+            Server = new Game(GameServer.GameData.Load(options.DataPath), options);
+            new MasterServer(Server, options).Start();
+            new AuthServer(Server, options).Start();
+            Engine.LoadScene(Program.CreateScene);
+            Assert.True(Engine.RunUntil(() => InLobby, 60), "the game did not reach the lobby");
+        }
+
+        public Game Server { get; private set; }
+
+        public static bool InLobby
+        {
+            get { return GameStateService.Instance.CurrentState == Calleza.Enums.GameState.LOBBY && !LoadingController.Instance.isLoading; }
+        }
+
+        /// <summary>The server's account of the signed-in player.</summary>
+        public Account Player
+        {
+            get { return Server.Accounts.Get(BranoVex.Network.Server.INSTANCE.AuthServer.AccountId); }
+        }
+    }
+
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+}
