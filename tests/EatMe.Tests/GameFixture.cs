@@ -1,10 +1,11 @@
 using Calleza.Enums;
 using EatMe.GameState;
+using Calleza.Enums;
 using GameServer;
 using UnityStandIn;
 using Xunit;
 
-namespace EatMe.Tests
+namespace EatMeTests
 {
     /// <summary>
     /// One server stand-in and one game for the job tests: the game is started as example/ starts
@@ -19,7 +20,7 @@ namespace EatMe.Tests
                 "--auth-port", TestEnvironment.AuthPort.ToString(), "--master-port", TestEnvironment.MasterPort.ToString(),
                 "--ws-port", TestEnvironment.WsPort.ToString(), "--config", TestEnvironment.ConfigPath
             });
-            Server = new Game(GameServer.GameData.Load(options.DataPath), options);
+            Server = new Game(GameData.Load(options.DataPath), options);
             new MasterServer(Server, options).Start();
             new AuthServer(Server, options).Start();
             Engine.LoadScene(Program.CreateScene);
@@ -30,7 +31,7 @@ namespace EatMe.Tests
 
         public static bool InLobby
         {
-            get { return GameStateService.Instance.CurrentState == Calleza.Enums.GameState.LOBBY && !LoadingController.Instance.isLoading; }
+            get { return GameStateService.Instance.CurrentState == GameState.LOBBY && !LoadingController.Instance.isLoading; }
         }
 
         /// <summary>The server's account of the signed-in player.</summary>

@@ -16,7 +16,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-namespace EatMe.Tests
+namespace EatMeTests
 {
     public class NetworkTests
     {

@@ -3,7 +3,7 @@ using BranoVex.Util;
 using UnityEngine;
 using Xunit;
 
-namespace EatMe.Tests
+namespace EatMeTests
 {
     public class ShowIntervalTests
     {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-namespace EatMe.Tests
+namespace EatMeTests
 {
     [Collection("Game")]
     public class StartTests

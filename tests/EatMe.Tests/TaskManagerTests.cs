@@ -3,7 +3,7 @@ using BranoVex.Util.TaskManager;
 using UnityStandIn;
 using Xunit;
 
-namespace EatMe.Tests
+namespace EatMeTests
 {
     public class TaskManagerTests
     {

@@ -4,7 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 
-namespace EatMe.Tests
+namespace EatMeTests
 {
     /// <summary>
     /// Before any game or engine code runs, the test process gets its own data folder: a copy of
