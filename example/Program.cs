@@ -4,10 +4,15 @@
 using System;
 using System.Globalization;
 using BranoVex.Auth;
+using Com.LuisPedroFonseca.ProCamera2D;
 using EatMe.Auth;
+using EatMe.CameraSystem;
+using EatMe.Character;
 using EatMe.InAppPurchase;
+using EatMe.Scripts.Util;
 using EatMe.UI.Loading;
 using UnityEngine;
+using UnityStandardAssets.ImageEffects;
 using UnityStandIn;
 
 public static class Program
@@ -36,8 +41,21 @@ public static class Program
         new GameObject("LoadingView", typeof(LoadingView)).transform.SetParent(canvas.transform, false);
         new GameObject("WebSocketWrapper", typeof(WebSocketWrapper));
         new GameObject("EatMeIAPService", typeof(EatMeIAPService));
+        new GameObject("TapjoyPlacement", typeof(Assets.EatMe.Scripts.Tapjoy.TapjoyPlacement));
         new GameObject("EatMeGameLauncher", typeof(EatMeGameLauncher));
         new GameObject("GameLoader", typeof(GameLoader));
         new GameObject("EatMeAuthService", typeof(EatMeAuthService));
+
+        // The game scene: the world camera and the match's services that listen for the world's
+        // packets from the start.
+        var camera = new GameObject("Main Camera", typeof(Camera), typeof(ProCamera2D), typeof(BloomOptimized),
+            typeof(VignetteAndChromaticAberration), typeof(ControllerCamera)) { tag = "MainCamera" }.GetComponent<ControllerCamera>();
+        // The scene leaves the followed character unassigned.
+        UnityEngine.Object.DestroyImmediate(camera.followingCharacter.gameObject);
+        camera.followingCharacter = null;
+        new GameObject("WorldService", typeof(WorldService));
+        new GameObject("CharacterManager", typeof(CharacterManager));
+        new GameObject("TimerMode", typeof(TimerMode));
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("FoodSpawner")).name = "FoodSpawner";
     }
 }

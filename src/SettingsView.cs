@@ -94,6 +94,9 @@ public class SettingsView : MonoBehaviour, IView
     void Awake()
     {
         SetupUI();
+        // Kept as a format string, not shown directly; SetPlayerId fills in {0}. Loaded here, not
+        // in Start, because the popup's first ShowSettings calls SetPlayerId before Start runs.
+        playerIdString = GetTextValue("GenericSetting_PlayerId");
         CloseButton.onClick.AddListener(OnCloseSettings);
         MaskUI.onClick.AddListener(OnCloseSettings);
     }
@@ -137,9 +140,6 @@ public class SettingsView : MonoBehaviour, IView
         ButtonPositionText.text = GetTextValue("GenericSetting_ButtonPosition");
         LeftText.text = GetTextValue("GenericSetting_Left");
         RightText.text = GetTextValue("GenericSetting_Right");
-        // Kept as a format string, not shown directly; SetPlayerId fills in {0}. SetPlayerId must
-        // not run before Start or the format string is still null.
-        playerIdString = GetTextValue("GenericSetting_PlayerId");
         EveryplayFaceCamText.text = GetTextValue("GenericSetting_EveryplayFaceCam");
 
         // Must come after socialString and fbString are loaded, because it writes one of them into

@@ -60,8 +60,9 @@ public class TimerMode : MonoSingleton<TimerMode>
 		}
 
 		Debug.LogWarning("================SM_WORLD_GAME_STATE : " + worldGameState.endFrame);
-		// The timer is rebuilt only for states other than STARTED.
-		if (worldGameState.state != WorldGameState.STARTED)
+		// The timer is rebuilt when the match starts (and when a fish comes back), counting to the
+		// match's end frame; the countdown's end frame is the start frame.
+		if (worldGameState.state == WorldGameState.STARTED)
 		{
 			gameType = worldGameState.gameType;
 			endFrameId = worldGameState.endFrame;

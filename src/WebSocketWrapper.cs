@@ -25,7 +25,7 @@ public class WebSocketWrapper : MonoBehaviour, Socket
 
     private PacketReceivedService packetReceivedService;
 
-    private readonly SocketContext context = new SocketContext();
+    private SocketContext context = new SocketContext();
 
     public event Action OnDisconnectedFromServer;
 
@@ -104,6 +104,8 @@ public class WebSocketWrapper : MonoBehaviour, Socket
     private IEnumerator ConnectRoutine(string url, Action<bool> OnConnectedResult)
     {
         webSocket = new WebSocket(new Uri(url));
+        // Each connection is a new stream from the server, so its decompression starts afresh.
+        context = new SocketContext();
         yield return StartCoroutine(webSocket.Connect());
         // Connected is set only after the connect coroutine finishes, and the result reported is
         // always true.

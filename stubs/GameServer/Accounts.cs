@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using Calleza.Enums;
+using Calleza.Packets;
 
 namespace GameServer
 {
@@ -36,7 +37,23 @@ namespace GameServer
         public bool DailyRewardClaimedToday;
 
         public readonly List<TaskState> Tasks = new List<TaskState>();
+        /// <summary>When the account's last connection closed (epoch ms); 0 before the first.</summary>
+        public long LastSeenMs;
+        /// <summary>Offline rewards given and not claimed yet.</summary>
+        public readonly List<SM_OFFLINE_REWARD> OfflineRewards = new List<SM_OFFLINE_REWARD>();
+        public readonly HashSet<AchievementID> RewardedAchievements = new HashSet<AchievementID>();
+        /// <summary>The client version of the last login, and whether updating has been paid.</summary>
+        public int ClientVersion;
+        public bool UpdateRewarded;
         public readonly HashSet<long> Friends = new HashSet<long>();
+
+        /// <summary>The day of the shop counts below: daily-shop products bought and rewarded videos watched that day.</summary>
+        public DateTime ShopDay;
+        public readonly HashSet<string> DailyBought = new HashSet<string>();
+        public int VideosWatched;
+        /// <summary>The end (epoch ms) of the tournament season the account registered for, and its points in it.</summary>
+        public long TournamentSeasonEndMs;
+        public int TournamentPoints;
 
         public OwnedFish GetFish(sbyte fishId)
         {
@@ -186,6 +203,10 @@ namespace GameServer
                     owned.Evolutions[0].State = FishEvolutionState.UNLOCKED;
                 }
                 account.Fish[fish.fishId] = owned;
+            }
+            foreach (var item in start.items)
+            {
+                account.Items[item.itemId] = item.amount;
             }
             account.Slots = start.slots.Select(t => t < 0
                 ? new BowlSlot { State = FishBowlSlotState.EMPTY }

@@ -48,6 +48,9 @@ namespace GameServer
         private readonly List<MethodInfo> closedHooks = new List<MethodInfo>();
         private readonly HashSet<Type> unhandled = new HashSet<Type>();
 
+        /// <summary>Every packet read from a client, before its handler runs (on the connection's thread).</summary>
+        public event Action<Connection, Packet> PacketReceived;
+
         public Game(GameData data, Options options)
         {
             Data = data;
@@ -137,6 +140,11 @@ namespace GameServer
             if (Log.Verbose)
             {
                 Log.Packet("<- " + connection + " " + Log.Describe(packet));
+            }
+            var received = PacketReceived;
+            if (received != null)
+            {
+                received(connection, packet);
             }
             KeyValuePair<MethodInfo, bool> handler;
             if (!handlers.TryGetValue(packet.GetType(), out handler))
@@ -235,6 +243,7 @@ namespace GameServer
                 earlier.Close();
             }
             connection.Account = account;
+            connection.ClientVersion = packet.clientVersion;
             online[account.Id] = connection;
             Log.Info(connection + ": account " + account.Id + " logged in");
             connection.Send(new SM_MASTER_AUTH_RESPONSE { authResponse = MasterAuthResponse.SUCCESS });

@@ -31,6 +31,13 @@ namespace GameServer
         /// <summary>Store products: PurchaseConfigurationPacketData fields plus what the server needs to grant them.</summary>
         public List<JsonElement> products;
         public List<SalePacketData> sales;
+        /// <summary>The offline, achievement and update rewards (Game.Rewards.cs).</summary>
+        public RewardsDef rewards;
+        /// <summary>The match world's constants, as SM_WORLD_INFO carries them.</summary>
+        public WorldData world;
+        public MatchDef match;
+        /// <summary>The prizes of the leaderboards' places, as SM_LEADERBOARDS_REWARDS lists them.</summary>
+        public List<LeaderboardRewardDef> leaderboardRewards;
 
         public static readonly JsonSerializerOptions Json = new JsonSerializerOptions
         {
@@ -82,11 +89,17 @@ namespace GameServer
             {
                 throw new InvalidDataException("GameData.json lacks one of settings, newAccount, fish, bowlTemplates, slotBowls, dailyRewards, tasks, products, sales");
             }
+            if (rewards == null || Bowl(rewards.welcomeBackBowl) == null)
+            {
+                throw new InvalidDataException("GameData.json: rewards needs welcomeBackBowl, a bowl template");
+            }
             foreach (var bowl in bowlTemplates)
             {
                 if (bowl.rewards == null) bowl.rewards = new FishBowlReward[0];
             }
+            if (leaderboardRewards == null) leaderboardRewards = new List<LeaderboardRewardDef>();
             var bowlIds = slotBowls.Concat(dailyRewards).Concat(tasks.Select(t => t.rewardTemplateId))
+                .Concat(leaderboardRewards.Select(r => r.rewardTemplateId))
                 .Concat(newAccount.slots.Where(s => s >= 0));
             foreach (var id in bowlIds)
             {
@@ -118,6 +131,8 @@ namespace GameServer
         /// <summary>Fish owned from the start (their evolution 0 unlocked).</summary>
         public List<sbyte> fish;
         public sbyte selectedFish;
+        /// <summary>Items held from the start (item template id and amount); none when left out.</summary>
+        public List<SM_ITEM_INFO> items = new List<SM_ITEM_INFO>();
         /// <summary>One entry per bowl slot: a bowl template id in it (locked), or -1 for empty.</summary>
         public List<short> slots;
     }
@@ -145,13 +160,53 @@ namespace GameServer
     public class TaskDef
     {
         public int taskId;
-        /// <summary>The client's DailyTaskType value (its enum has no names yet).</summary>
+        /// <summary>The client's DailyTaskType value (its enum has no names yet), which picks the task's texts.</summary>
         public byte type;
         public DailyTaskPeriod period;
+        /// <summary>The matches to play (with fishId when it names one), counted by Game.CountMatchForTasks.</summary>
         public int maxProgress;
         public short rewardTemplateId;
         /// <summary>-1 when the task is for any fish.</summary>
         public sbyte fishId = -1;
+    }
+
+    /// <summary>LeaderboardRewardInfo's fields, with the bowl given by its template id.</summary>
+    public class LeaderboardRewardDef
+    {
+        public sbyte groupId;
+        public sbyte rankingType;
+        /// <summary>The tournament tier the prize is for; 0 on the trophy boards.</summary>
+        public sbyte tier;
+        public int posStart;
+        public int posEnd;
+        public short rewardTemplateId;
+        public sbyte awards;
+    }
+
+    /// <summary>How a match runs and what it pays (World.cs).</summary>
+    public class MatchDef
+    {
+        public int waitingSec, countdownSec, food, bots, maxSplits, splitMergeSec, godModeSec, continueCostCoin;
+        /// <summary>Match length in seconds by GameType name.</summary>
+        public Dictionary<string, int> lengthSec;
+        public float botSpeed, eatScale, eggLifeSec;
+        public List<string> botNames;
+        /// <summary>Rewards by final place (0 first); places past a list's end get its last value.</summary>
+        public List<int> placeCoins, placeTrophies;
+        public int foodPerCoin, bowlPlaces;
+        public float expPerEvolution, expPerFood, expPerKill, expPerKillStreak;
+    }
+
+    public class RewardsDef
+    {
+        /// <summary>A login after this many hours away brings this bowl as a welcome back bonus.</summary>
+        public int welcomeBackAfterHours;
+        public short welcomeBackBowl;
+        /// <summary>Coins paid once for each achievement.</summary>
+        public int achievementCoins;
+        /// <summary>The newest client version, and the coins paid once for updating to a newer one.</summary>
+        public int latestClientVersion;
+        public int updateCoins;
     }
 
     public class ProductDef

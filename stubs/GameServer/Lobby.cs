@@ -201,7 +201,7 @@ namespace GameServer
                 state = slot.State,
                 stateChangeTimeLeftSec = timeLeft,
                 item = template,
-                mayOpenByVideo = false,
+                mayOpenByVideo = slotId == ExtraBowlSlot && slot.State == FishBowlSlotState.LOCKED,
                 maySpeedUpByVideo = slot.State == FishBowlSlotState.UNLOCKING && timeLeft > 0,
             };
         }

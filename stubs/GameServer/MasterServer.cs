@@ -106,6 +106,8 @@ namespace GameServer
         public readonly int Id = Interlocked.Increment(ref nextId);
         /// <summary>The account that authenticated on this connection; null before.</summary>
         public Account Account;
+        /// <summary>The client version its CM_MASTER_AUTH carried.</summary>
+        public int ClientVersion;
 
         public bool Closed { get { return closed; } }
         public abstract string Kind { get; }

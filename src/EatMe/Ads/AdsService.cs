@@ -132,6 +132,8 @@ namespace EatMe.Ads
         {
             // Reload right away so an interstitial is ready for the next gap.
             RequestInterstitial();
+            // The interstitial stood in front of the continue screen, which follows it.
+            MonoSingleton<WorldService>.Instance.ShowGameContinue();
         }
 
         private void OnInterstitiaAdFailedToLoad(object sender, EventArgs args)
@@ -152,8 +154,8 @@ namespace EatMe.Ads
         }
 
         /// <summary>
-        /// True only when interstitials are enabled, the configured interval has passed since the
-        /// last show, and an ad is loaded.
+        /// True only when interstitials are enabled, ads are not hidden (SM_HIDE_ADS, the no-ads
+        /// purchase), the configured interval has passed since the last show, and an ad is loaded.
         /// </summary>
         public bool IsReadyToShowContinueAdv()
         {
@@ -167,7 +169,7 @@ namespace EatMe.Ads
             {
                 DateTime nextShowTime = this.lastShowAdDateTime.AddSeconds(showEveryXSeconds);
                 var couldShowAdTime = DateTime.Now >= nextShowTime;
-                couldShowAd = couldShowAdTime && interstitial.IsLoaded();
+                couldShowAd = couldShowAdTime && interstitial.IsLoaded() && EatMe.Scripts.GameData.GameDataContainer.AdsEnabled;
             }
 
             return couldShowAd;

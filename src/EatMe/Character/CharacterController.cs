@@ -1059,7 +1059,7 @@ namespace EatMe.Character
         {
             isFishProtectingByShell = _enabled;
             fishShellPrefab.SetActive(_enabled);
-            fishShellPrefab.GetComponentInChildren<Animator>().Rebind();
+            fishShellPrefab.GetComponentInChildren<Animator>(true).Rebind();
         }
 
         public void PlaySuperFoodEffect()

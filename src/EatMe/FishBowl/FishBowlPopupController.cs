@@ -51,6 +51,9 @@ namespace EatMe.FishBowl
 				template = new FishBowlPopupTemplate(fishBowl);
 			}
 
+			// Shown first: SetupView starts the view's coroutine, which needs the view active.
+			Show();
+
 			// Setup runs on every call, including refreshes from OnFishBowlUpdated, so the show
 			// animations and blocker replay each time.
 			View.SetupView(template);
@@ -61,8 +64,6 @@ namespace EatMe.FishBowl
 			{
 				OnFishBowlTimeLeftSecUpdate(fishBowl.TimeLeftUntilUnlockInSec);
 			}
-
-			Show();
 		}
 
 		/// <summary>

@@ -160,6 +160,7 @@ namespace EatMe.FishCollection
             var fish = fishCollection[fishInfoUpdate.fishId];
             // Level-up is detected by comparing the stored level with the level in the packet.
             bool hasFishLeveledUp = fish.Level != fishInfoUpdate.fishLvl;
+            fish.ApplyPartialUpdate(fishInfoUpdate);
             Debug.LogWarning("SM_FISH_INFO_UPDATE received : " + fishInfoUpdate.skinId);
             if ( hasFishLeveledUp && OnFishSetLeveledUp != null)
             {

@@ -1,14 +1,16 @@
 // Stand-in for the Tapjoy SDK's TJPlacement (headless stand-in): a content request succeeds on the
 // next frame once Tapjoy is connected (and fails before), after which the content is ready; showing
 // it displays nothing, uses the content up, and reports it dismissed on the next frame. No placement
-// carries reward or purchase actions, so OnRewardRequest and OnPurchaseRequest are never raised.
+// carries purchase actions; a reward action comes only from a test's own call to GrantReward.
 using System;
+using System.Collections.Generic;
 using UnityStandIn;
 
 namespace TapjoyUnity
 {
     public class TJPlacement
     {
+        private static readonly List<TJPlacement> created = new List<TJPlacement>();
         private readonly string name;
         private bool contentAvailable;
 
@@ -33,7 +35,23 @@ namespace TapjoyUnity
 
         public static TJPlacement CreatePlacement(string placementName)
         {
-            return new TJPlacement(placementName);
+            var placement = new TJPlacement(placementName);
+            created.Add(placement);
+            return placement;
+        }
+
+        /// <summary>
+        /// For tests: Tapjoy grants a reward (an offer completed) through the placement of that
+        /// name, whose OnRewardRequest is raised on the next frame.
+        /// </summary>
+        public static void GrantReward(string placementName, string itemId, int quantity)
+        {
+            var placement = created.FindLast(p => p.name == placementName);
+            Engine.Post(() =>
+            {
+                if (placement != null && OnRewardRequest != null)
+                    OnRewardRequest(placement, new TJActionRequest("reward-" + itemId), itemId, quantity);
+            });
         }
 
         public string GetName()

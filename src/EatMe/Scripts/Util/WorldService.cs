@@ -571,7 +571,8 @@ namespace EatMe.Scripts.Util
 
         /// <summary>
         /// The start of a match: what an earlier match left is cleared and the world's food,
-        /// coins, eggs and sea weed are laid out; the fish follow as spawn packets.
+        /// coins, eggs and sea weed are laid out; the fish follow as spawn packets. The loading that
+        /// the join request started ends here.
         /// </summary>
         [PacketListener]
         private void OnWorldInfo(SM_WORLD_INFO packet)
@@ -604,6 +605,7 @@ namespace EatMe.Scripts.Util
             Singleton<GameController>.Instance.UpdateCoins();
 
             isWorldRunning = true;
+            Singleton<LoadingController>.Instance.LoadCompleted();
         }
 
         [PacketListener]
@@ -851,9 +853,17 @@ namespace EatMe.Scripts.Util
 
         #region match flow
 
+        /// <summary>
+        /// After the player's last fish is eaten, and again when the interstitial that may stand in
+        /// front of the continue screen closes; only while the player has no fish in a running
+        /// world and the match has not ended.
+        /// </summary>
         public void ShowGameContinue()
         {
-            Singleton<GameContinueController>.Instance.ShowGameContinue();
+            if (isWorldRunning && !IsPlayerAlive && !Singleton<GameOverController>.Instance.IsShowing)
+            {
+                Singleton<GameContinueController>.Instance.ShowGameContinue();
+            }
         }
 
         /// <summary>

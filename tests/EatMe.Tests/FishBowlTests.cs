@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BranoVex.Util;
+using Calleza.Enums;
+using EatMe.FishBowl;
+using EatMe.GameData;
+using EatMe.GameOver;
+using EatMe.Popup;
+using EatMe.Scripts.GameData;
+using EatMe.Tutorial;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandIn;
+using Xunit;
+
+namespace EatMeTests
+{
+    [Collection("Game")]
+    public class FishBowlTests
+    {
+        private readonly GameFixture game;
+
+        public FishBowlTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        private static FishBowl[] LockedBowls
+        {
+            get
+            {
+                return Enumerable.Range(0, 4).Select(FishBowlService.Instance.GetFishBowl)
+                    .Where(b => b.State == FishBowlSlotState.LOCKED).OrderBy(b => b.TotalUnlockTimeInSec).ToArray();
+            }
+        }
+
+        /// <summary>Taps the bowl's slot on the lobby's battle page; returns the bowl popup it opens.</summary>
+        private static FishBowlPopupView TapSlot(FishBowl bowl)
+        {
+            var page = UnityEngine.Object.FindObjectOfType<LobbyStartPlayPageView>();
+            page.FishBowlSlotViewPlaceholders[bowl.SlotId].GetComponentInChildren<FishBowlSlotView>().slotButton.onClick.Invoke();
+            var popup = PopupController<FishBowlPopupController>.Instance;
+            Assert.True(Engine.RunUntil(() => popup.isVisible));
+            return popup.GetComponentInChildren<FishBowlPopupView>();
+        }
+
+        /// <summary>Runs the request and frames until the server's word on the bowl's slot is in.</summary>
+        private static void Answered(FishBowl bowl, Action request)
+        {
+            var updated = false;
+            Action onUpdated = () => updated = true;
+            bowl.OnUpdated += onUpdated;
+            request();
+            Assert.True(Engine.RunUntil(() => updated));
+            bowl.OnUpdated -= onUpdated;
+        }
+
+        /// <summary>Opens the bowl now for diamonds; see Rewards.</summary>
+        private static List<string> OpenNow(FishBowl bowl)
+        {
+            TapSlot(bowl).OpenNowButton.onClick.Invoke();
+            return Rewards(bowl);
+        }
+
+        /// <summary>Waits for the opened bowl's reward popup and taps through it, and the fish part
+        /// tutorial it may start, until all is closed; returns the currency amounts it showed.</summary>
+        private static List<string> Rewards(FishBowl bowl)
+        {
+            var rewards = PopupController<FishBowlRewardPopupController>.Instance;
+            Assert.True(Engine.RunUntil(() => rewards.isVisible));
+            Assert.Equal(FishBowlSlotState.EMPTY, bowl.State);
+            var view = rewards.GetComponentInChildren<FishBowlRewardPopupView>();
+            var shown = new List<string>();
+            Assert.True(Engine.RunUntil(() =>
+            {
+                foreach (var tutorial in UnityEngine.Object.FindObjectsOfType<LobbyTutorialActionView>())
+                    tutorial.GetComponentInChildren<Button>().onClick.Invoke();
+                if (rewards.isVisible)
+                {
+                    shown.Add(view.GemAndCoinAmountText.text);
+                    view.CloseButton.onClick.Invoke();
+                }
+                return !rewards.isVisible && !UnityEngine.Object.FindObjectsOfType<LobbyTutorialActionView>().Any();
+            }));
+            var evolution = UnityEngine.Object.FindObjectOfType<EvolutionTutorialPopupController>();
+            if (evolution != null)
+                evolution.OnAndroidBackButtonClicked();
+            return shown;
+        }
+
+        [Fact]
+        public void GuestUnlocksSpeedsUpAndOpensABowlAndFindsItsRewards()
+        {
+            var bowl = LockedBowls.Last();
+            var coins = game.Player.Coins;
+            var items = game.Player.Items.Values.Sum(n => n);
+            var popup = TapSlot(bowl);
+            Answered(bowl, popup.StartUnlockButton.onClick.Invoke);
+            Assert.Equal(FishBowlSlotState.UNLOCKING, bowl.State);
+            Assert.True(popup.WatchVideoBtn.gameObject.activeSelf);
+            Answered(bowl, popup.WatchVideoBtn.onClick.Invoke);
+            Assert.InRange(bowl.TimeLeftUntilUnlockInSec, 1, bowl.TotalUnlockTimeInSec - 30 * 60);
+            var shown = OpenNow(bowl);
+
+            Assert.Contains("+" + (game.Player.Coins - coins), shown);
+            Assert.True(game.Player.Items.Values.Sum(n => n) > items);
+            Assert.Equal(game.Player.Coins, GameDataContainer.PlayerData.coin);
+            Assert.Equal(game.Player.PremiumCurrency, GameDataContainer.PlayerData.PremiumCurrency);
+            Assert.All(game.Player.Items, item => Assert.Equal(item.Value, PlayerGameDataService.Instance.GetItemCount(item.Key)));
+        }
+
+        [Fact]
+        public void OpeningALockedBowlIsRefused()
+        {
+            var bowl = LockedBowls.First();
+            Answered(bowl, () => FishBowlService.Instance.RequestOpenFishBowl(bowl.SlotId));
+            Assert.Equal(FishBowlSlotState.LOCKED, bowl.State);
+            Assert.Equal(FishBowlSlotState.LOCKED, game.Player.Slots[bowl.SlotId].State);
+            Assert.False(PopupController<FishBowlRewardPopupController>.Instance.isVisible);
+        }
+
+        [Fact]
+        public void ASecondUnlockIsRefusedWhileOneRuns()
+        {
+            var first = LockedBowls[0];
+            var second = LockedBowls[1];
+            var popup = TapSlot(first);
+            Answered(first, popup.StartUnlockButton.onClick.Invoke);
+            popup.ClosePopup.onClick.Invoke();
+
+            popup = TapSlot(second);
+            Assert.False(popup.StartUnlockButton.gameObject.activeSelf);
+            Assert.True(popup.tooManyFishBowlProgesssText.gameObject.activeSelf);
+            Answered(second, popup.StartUnlockButton.onClick.Invoke);
+            Assert.Equal(FishBowlSlotState.LOCKED, second.State);
+            popup.ClosePopup.onClick.Invoke();
+            OpenNow(first);
+        }
+
+        [Fact]
+        public void AfterAMatchTheExtraBowlIsSwappedForACommonOneThatAVideoOpens()
+        {
+            var extra = FishBowlService.Instance.GetFishBowl(Game.ExtraBowlSlot);
+            lock (game.Server.Sync) // a match's reward of a rare bowl in the extra slot, as the match's end sends it
+            {
+                game.Player.Slots[Game.ExtraBowlSlot] = new BowlSlot { State = FishBowlSlotState.LOCKED, TemplateId = 2 }; // the rare bowl
+                game.Server.SendTo(game.Player.Id, game.Server.BowlSlot(game.Player, Game.ExtraBowlSlot));
+            }
+            Assert.True(Engine.RunUntil(() => extra.State == FishBowlSlotState.LOCKED));
+            var common = FishBowlService.Instance.GetFishBowl(FishBowlService.Instance.GetLowestRaritySlotIdFromReward());
+            Assert.Equal(FishBowlRarity.COMMON, common.Template.rarity);
+
+            Answered(extra, () => ServiceGameOver.Instance.SwapFishBowl(common.SlotId));
+            Assert.Equal(FishBowlRarity.RARE, common.Template.rarity);
+            Assert.Equal(FishBowlRarity.COMMON, extra.Template.rarity);
+            Assert.True(extra.CanUnlockedByVideo);
+            ServiceGameOver.Instance.UnlockFishBowlForceFully(extra.SlotId, true);
+            Rewards(extra);
+        }
+    }
+}

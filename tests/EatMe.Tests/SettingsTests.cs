@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BranoVex.Audio;
+using BranoVex.Network.Packets;
+using BranoVex.Util;
+using Calleza.Enums;
+using Calleza.Packets;
+using EatMe.Config;
+using EatMe.FishBowl;
+using EatMe.GameMode;
+using EatMe.GameState;
+using EatMe.Lobby;
+using EatMe.Mission;
+using EatMe.Movement;
+using EatMe.Popup;
+using EatMe.Scripts.Util;
+using EatMe.Tutorial;
+using EatMe.UI.Lobby_2_0;
+using EatMe.Util;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandIn;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace EatMeTests
+{
+    [Collection("Game")]
+    public class SettingsTests
+    {
+        private readonly GameFixture game;
+        private readonly ConfigService config = MonoSingleton<ConfigService>.Instance;
+
+        public SettingsTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        /// <summary>The quest popup the lobby shows on entry, closed as the player would.</summary>
+        private static void CloseQuestPopup()
+        {
+            foreach (var quests in Object.FindObjectsOfType<QuestPopupView>())
+                quests.closeButton.onClick.Invoke();
+        }
+
+        private static SettingsView OpenSettings()
+        {
+            Object.FindObjectsOfType<LobbyTopBarView>().Single().setting.onClick.Invoke();
+            Engine.RunFrame();
+            return Object.FindObjectsOfType<SettingsView>().Single();
+        }
+
+        /// <summary>What the game logs while the action and the frames after it run.</summary>
+        private static List<string> Logged(Action action, Func<List<string>, bool> until)
+        {
+            var lines = new List<string>();
+            Application.LogCallback log = (text, stack, type) => lines.Add(text);
+            Application.logMessageReceived += log;
+            action();
+            Assert.True(Engine.RunUntil(() => until(lines), 10));
+            Application.logMessageReceived -= log;
+            return lines;
+        }
+
+        [Fact]
+        public void ChosenVolumesAndControlsAreKeptAndSentInTheNextPlay()
+        {
+            var view = OpenSettings();
+            view.SliderMusic.value = 0.25f;
+            view.SliderSound.value = 0.5f;
+            view.ToggleTapToMove.isOn = true;
+            view.ToggleAlwaysMoveOff.isOn = true;
+            view.CloseButton.onClick.Invoke();
+
+            Assert.Equal(new[] { "0.25", "0.5", "TAP", "False" }, new[] { "DEFAULT_MUSIC_VOLUME", "DEFAULT_SOUND_VOLUME", "DEFAULT_CONTROLS", "DEFAULT_ALWAYS_MOVE" }.Select(PlayerPrefs.GetString));
+            var audio = MonoSingleton<AudioService>.Instance;
+            Assert.True(audio.audioSourceBG1.isPlaying);
+            Assert.Equal(new[] { 0.25f, 0.5f }, new[] { audio.audioSourceBG1.volume, audio.audioSourceSFX.volume });
+            config.Init();
+            Assert.Equal(0.5f, config.GetConfigFloat(ConfigNames.DEFAULT_SOUND_VOLUME));
+            Assert.True(Engine.RunUntil(() => game.Server.AnalyticsCount(game.Player.Id, "MUSIC_VOLUME_STATE_UPDATED") == 2));
+
+            CM_PLAY play = null;
+            Action<GameServer.Connection, Packet> received = (connection, packet) => play = play ?? packet as CM_PLAY;
+            game.Server.PacketReceived += received;
+            LobbyController.Instance.RequestPlayGame(false, true);
+            Assert.True(Engine.RunUntil(() => GameStateService.Instance.CurrentState == GameState.TABLE));
+            game.Server.PacketReceived -= received;
+            Assert.False(play.isJoystick || play.alwaysMove);
+            GameService.Instance.RequestQuit();
+            Assert.True(Engine.RunUntil(() => GameFixture.InLobby));
+            CloseQuestPopup();
+            config.SetPlayerPref(ConfigNames.DEFAULT_CONTROLS, MovementType.JOYSTICK);
+            config.SetPlayerPref(ConfigNames.DEFAULT_ALWAYS_MOVE, true);
+        }
+
+        [Fact]
+        public void ANewPlayersLobbyTutorialRunsStepByStepToItsEnd()
+        {
+            var steps = new[] { ConfigNames.SETUP_PLAYER_NAME, ConfigNames.ATTEMPTED_LOGIN_SOCIAL, ConfigNames.TUTORIAL_LOBBY_WELCOME_TOOLTIP, ConfigNames.TUTORIAL_LETS_BATTLE_CALLOUT };
+            foreach (var step in steps)
+                config.DeletePlayerPref(step);
+            config.Init();
+            CloseQuestPopup();
+
+            var setup = PopupController<SetupNameTutorialPopupController>.Instance.GetComponentInChildren<SetupNameTutorialPopupView>(true);
+            Assert.True(Engine.RunUntil(() => setup.inputNameView.gameObject.activeInHierarchy));
+            setup.inputNameView.inputField.text = "Nemo";
+            setup.inputNameView.enterBtn.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => setup.chooseControlView.gameObject.activeInHierarchy));
+            setup.chooseControlView.joystickBtn.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => game.Player.Name == "Nemo"));
+
+            var socialLogin = PopupController<GenericPopupController>.Instance;
+            Assert.True(Engine.RunUntil(() => socialLogin.isVisible));
+            socialLogin.GetComponentInChildren<GenericPopupView>().ButtonsParent.GetComponentsInChildren<GenericButtonView>().Last().button.onClick.Invoke();
+
+            Func<LobbyTutorialActionView> showing = () => Object.FindObjectsOfType<LobbyTutorialActionView>().SingleOrDefault();
+            Assert.True(Engine.RunUntil(() => showing() != null));
+            showing().GetComponentInChildren<Button>().onClick.Invoke();
+            var page = Object.FindObjectsOfType<LobbyStartPlayPageView>().Single();
+            Assert.True(Engine.RunUntil(() => showing() != null && showing().transform.parent == page.playButton.transform));
+            page.playButton.onClick.Invoke();
+            Assert.True(PopupController<ModeSelectionPopupController>.Instance.isVisible);
+            PopupController<ModeSelectionPopupController>.Instance.OnOuterButtonClicked();
+
+            Engine.Run(1);
+            Assert.Null(showing());
+            Assert.False(PopupManager.Instance.HasAnyPopupShowing);
+            Assert.All(steps, step => Assert.True(config.GetConfigBool(step)));
+            Assert.Equal(MovementType.JOYSTICK, config.GetConfigEnum<MovementType>(ConfigNames.DEFAULT_CONTROLS));
+        }
+
+        [Fact]
+        public void ALockedLobbyPageShowsItsTooltipTillTapped()
+        {
+            Object.FindObjectsOfType<LobbyBottomButtonView>().Single(b => b.stateType == LobbyBottomButtonState.Tournament).button.onClick.Invoke();
+            var tooltip = Object.FindObjectsOfType<LobbyTutorialActionView>().Single();
+            Assert.Equal("Tutorial_PAGE_TOURAMENT_TOOLTIP", tooltip.GetComponentInChildren<Text>().text);
+            tooltip.backgroundTap.onClick.Invoke();
+            Assert.Empty(Object.FindObjectsOfType<LobbyTutorialActionView>());
+        }
+
+        [Fact]
+        public void ShareRateUsAndSupportOpenWhatTheCodeBuilds()
+        {
+            var view = OpenSettings();
+            var lines = Logged(() => { view.OnRateUs(); view.OnOpenSupport(); view.OnShare(); }, l => l.Any(line => line.StartsWith("[Share]")));
+            Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details?id=YOUR_APP_ID", lines);
+            Assert.Contains(lines, line => line.StartsWith("Application.OpenURL: mailto:?subject=Calleza%20Eat%20Me%21%20Support&body=") && line.Contains("Player%20Id%3A%20" + game.Player.Id));
+            Assert.Contains(lines, line => line.StartsWith("[Share]") && line.EndsWith(": Come to eat me! https://app.adjust.com/q9tybo"));
+            Assert.False(PopupController<ControllerPopupSettings>.Instance.isVisible);
+        }
+
+        [Fact]
+        public void AnUnlockingBowlSchedulesItsNotificationAndOpeningItCancelsIt()
+        {
+            var bowl = Enumerable.Range(0, 4).Select(FishBowlService.Instance.GetFishBowl).First(b => b.State == FishBowlSlotState.LOCKED);
+            var alias = "UNLOCK_SLOT_" + bowl.SlotId + "_NOTIFICATION";
+            Object.FindObjectOfType<LobbyStartPlayPageView>().FishBowlSlotViewPlaceholders[bowl.SlotId].GetComponentInChildren<FishBowlSlotView>().slotButton.onClick.Invoke();
+            var popup = PopupController<FishBowlPopupController>.Instance.GetComponentInChildren<FishBowlPopupView>();
+            var type = FishBowlUtil.RarityTypeToLocalToficationType(bowl.Template.rarity);
+            Logged(popup.StartUnlockButton.onClick.Invoke, l => l.Any(line => line.StartsWith("Local notification " + alias + " (" + type + ") scheduled")));
+
+            var rewards = PopupController<FishBowlRewardPopupController>.Instance;
+            Logged(popup.OpenNowButton.onClick.Invoke, l => l.Contains("Local notification " + alias + " cancelled"));
+            // The rewards and the fish part tutorial they show are tapped through.
+            Assert.True(Engine.RunUntil(() =>
+            {
+                foreach (var tutorial in Object.FindObjectsOfType<LobbyTutorialActionView>())
+                    tutorial.GetComponentInChildren<Button>().onClick.Invoke();
+                foreach (var view in rewards.GetComponentsInChildren<FishBowlRewardPopupView>())
+                    view.CloseButton.onClick.Invoke();
+                return !rewards.isVisible && !Object.FindObjectsOfType<LobbyTutorialActionView>().Any();
+            }));
+            Assert.False(PopupController<FishBowlPopupController>.Instance.isVisible);
+        }
+    }
+}

@@ -1,0 +1,212 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using BranoVex.Auth;
+using BranoVex.Network;
+using BranoVex.Util;
+using EatMe.Config;
+using EatMe.GameState;
+using SmartLocalization;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+namespace EatMeTests
+{
+    [Collection("Game")]
+    public class SignInTests
+    {
+        private readonly GameFixture game;
+
+        public SignInTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        [Fact]
+        public void FacebookRememberedAsTheLastSignInSignsInOnTheDevicesGuestWhoKeepsItsCoinsAndGetsTheConnectReward()
+        {
+            var device = "signin-" + Guid.NewGuid().ToString("N");
+            var guest = game.Server.Accounts.Get(long.Parse(ProtocolPeer.GuestAuth(device).GetProperty("account_id").GetString()));
+            guest.Coins = 1234;
+            var prefs = Prefs(device, "Facebook");
+            var log = RunGame(device, prefs, () => guest.ReceivedFbConnectBonus);
+
+            Assert.Contains("as Facebook", log);
+            Assert.Equal(guest.Id, SignedInAccount(log));
+            Assert.NotNull(guest.FacebookId);
+            Assert.Equal(1234 + game.Server.Data.settings.FBConnectBonus, guest.Coins);
+            Assert.Contains("\"LAST_LOGIN_TYPE\":\"Facebook\"", File.ReadAllText(prefs));
+        }
+
+        [Fact]
+        public void GameCenterRememberedAsTheLastSignInReachesTheLobby()
+        {
+            var device = "signin-" + Guid.NewGuid().ToString("N");
+            var log = RunGame(device, Prefs(device, "GAME_CENTER"));
+
+            Assert.Contains("with Game Center access token", log);
+            Assert.NotNull(game.Server.Accounts.Get(SignedInAccount(log)).GameCenterId);
+        }
+
+        [Fact]
+        public void AClientBelowTheServersMinimumVersionGetsTheForcedUpdatePopupAndNoLobby()
+        {
+            game.Server.Options.MinClientVersion = ConfigService.Instance.Config.AuthConfig.ClientVersion + 1;
+            try
+            {
+                SignOut();
+                LoginService.Instance.Login();
+                var popup = PopupController<GenericPopupController>.Instance;
+                Assert.True(Engine.RunUntil(() => popup.isVisible, 10));
+                var view = popup.GetComponentInChildren<GenericPopupView>();
+                Assert.Equal(LanguageManager.Instance.GetTextValue("update_require_title"), view.titleText.text);
+                Engine.RunUntil(() => false, 1);
+                Assert.Equal(Calleza.Enums.GameState.OFFLINE, GameStateService.Instance.CurrentState);
+                Assert.False(Server.INSTANCE.IsConnected());
+
+                view.ButtonsParent.GetComponentsInChildren<GenericButtonView>()[0].button.onClick.Invoke();
+                Assert.False(popup.isVisible);
+            }
+            finally
+            {
+                game.Server.Options.MinClientVersion = 0;
+            }
+            LoginService.Instance.Login();
+            Assert.True(BackInLobby());
+        }
+
+        [Fact]
+        public void WithEnableWebSocketTheClientSignsInOverWebSocketEachTime()
+        {
+            WebSocketWrapper.Instance.EnableWebSocket = true;
+            try
+            {
+                for (var i = 0; i < 2; i++)
+                {
+                    SignOut();
+                    LoginService.Instance.Login();
+                    Assert.True(BackInLobby());
+                    Assert.Equal("ws", game.Server.ConnectionOf(game.Player.Id).Kind);
+                }
+            }
+            finally
+            {
+                SignOut();
+                WebSocketWrapper.Instance.EnableWebSocket = false;
+            }
+            LoginService.Instance.Login();
+            Assert.True(BackInLobby());
+            Assert.Equal("tcp", game.Server.ConnectionOf(game.Player.Id).Kind);
+        }
+
+        [Fact]
+        public void AnUpdatePromptAnsweredLaterIsNotShownAgainTheSameDay()
+        {
+            var rewards = game.Server.Data.rewards;
+            var latest = rewards.latestClientVersion;
+            rewards.latestClientVersion = ConfigService.Instance.Config.AuthConfig.ClientVersion + 1;
+            try
+            {
+                SignOut();
+                LoginService.Instance.Login();
+                var popup = PopupController<GenericPopupController>.Instance;
+                Assert.True(Engine.RunUntil(() => GameFixture.InLobby && popup.isVisible, 20));
+                var view = popup.GetComponentInChildren<GenericPopupView>();
+                Assert.Equal(LanguageManager.Instance.GetTextValue("update_available_title"), view.titleText.text);
+                view.ButtonsParent.GetComponentsInChildren<GenericButtonView>()[1].button.onClick.Invoke();
+                Assert.False(popup.isVisible);
+                Assert.True(PlayerPrefs.HasKey("last_update_later"));
+
+                SignOut();
+                LoginService.Instance.Login();
+                Assert.True(BackInLobby());
+                Engine.RunUntil(() => false, 0.5);
+                Assert.False(popup.isVisible);
+            }
+            finally
+            {
+                rewards.latestClientVersion = latest;
+            }
+        }
+
+        [Fact]
+        public void LoggingOutAndSigningInAgainAsGuestReachesTheGuestsAccount()
+        {
+            var account = game.Player;
+            SignOut();
+            LoginService.Instance.Login();
+            Assert.True(BackInLobby());
+            Assert.Same(account, game.Player);
+        }
+
+        [Fact]
+        public void ADroppedConnectionShowsTheDisconnectPopupAndComesBackToTheLobby()
+        {
+            var dropped = game.Server.ConnectionOf(game.Player.Id);
+            dropped.Close();
+            Assert.True(Engine.RunUntil(() => PopupController<DisconnectPopupController>.Instance.isVisible, 5));
+
+            Assert.True(BackInLobby());
+            Assert.NotSame(dropped, game.Server.ConnectionOf(game.Player.Id));
+        }
+
+        /// <summary>Logs out and waits until the game and the server have let the connection go.</summary>
+        private void SignOut()
+        {
+            var id = game.Player.Id;
+            LoginService.Instance.Logout();
+            Assert.True(Engine.RunUntil(() => GameStateService.Instance.CurrentState == Calleza.Enums.GameState.OFFLINE && !game.Server.IsOnline(id), 5));
+            Engine.RunUntil(() => false, 0.5);
+        }
+
+        private static bool BackInLobby()
+        {
+            return Engine.RunUntil(() => GameFixture.InLobby && Server.INSTANCE.IsConnected()
+                && !PopupController<DisconnectPopupController>.Instance.isVisible, 20);
+        }
+
+        /// <summary>A PlayerPrefs file for a fresh game that signed in with this type last time, as LoginService saves it.</summary>
+        private static string Prefs(string device, string lastLoginType)
+        {
+            var path = Path.Combine(TestEnvironment.Folder, device + ".json");
+            File.WriteAllText(path, "{\"strings\":{\"LAST_LOGIN_TYPE\":\"" + lastLoginType + "\"}}");
+            return path;
+        }
+
+        /// <summary>
+        /// Runs example/ as a fresh game on its own device until it reaches the lobby and the
+        /// condition holds (60 s at most); returns its log.
+        /// </summary>
+        private static string RunGame(string device, string prefs, Func<bool> done = null)
+        {
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
+            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "EatMe.Example.dll"));
+            start.ArgumentList.Add("--seconds");
+            start.ArgumentList.Add("60");
+            start.Environment["UNITY_STANDIN_DEVICE_ID"] = device;
+            start.Environment["UNITY_STANDIN_PLAYERPREFS"] = prefs;
+            start.Environment["UNITY_STANDIN_DATA_PATH"] = Path.Combine(TestEnvironment.Folder, device);
+            var log = new StringBuilder();
+            using (var child = Process.Start(start))
+            {
+                string line;
+                while ((line = child.StandardOutput.ReadLine()) != null && !line.Contains("Updated game state: LOBBY"))
+                    log.AppendLine(line);
+                Assert.True(line != null, "the game did not reach the lobby:\n" + log);
+                SpinWait.SpinUntil(done ?? (() => true), 10000);
+                child.Kill();
+                child.WaitForExit();
+            }
+            return log.ToString();
+        }
+
+        private static long SignedInAccount(string log)
+        {
+            return long.Parse(Regex.Match(log, "Successfully logged in account_id=(\\d+)").Groups[1].Value);
+        }
+    }
+}
