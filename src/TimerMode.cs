@@ -60,9 +60,9 @@ public class TimerMode : MonoSingleton<TimerMode>
 		}
 
 		Debug.LogWarning("================SM_WORLD_GAME_STATE : " + worldGameState.endFrame);
-		// The timer is rebuilt when the match starts (and when a fish comes back), counting to the
-		// match's end frame; the countdown's end frame is the start frame.
-		if (worldGameState.state == WorldGameState.STARTED)
+		// The timer is rebuilt for every state other than WAITING: the countdown's end frame is the
+		// start, and the match's state then brings its end frame.
+		if (worldGameState.state != WorldGameState.WAITING)
 		{
 			gameType = worldGameState.gameType;
 			endFrameId = worldGameState.endFrame;

@@ -239,7 +239,7 @@ namespace GameServer
         {
             return new SM_FRIEND_INFO
             {
-                friendsList = account.Friends.Select(id => Accounts.Get(id)).Where(f => f != null).Select(FriendData).ToArray(),
+                friendsList = account.Friends.Select(id => Accounts.Get(id)).Where(f => f != null).Select(f => FriendOf(account, f)).ToArray(),
                 firstPacket = firstPacket,
             };
         }

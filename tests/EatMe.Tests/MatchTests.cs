@@ -112,8 +112,8 @@ namespace EatMeTests
         }
 
         /// <summary>
-        /// Waits for the match's end and its game-over screen, skips its intro, taps through it and
-        /// closes the popups the lobby shows after a match, as a player would.
+        /// Waits for the match's end and its game-over screen, skips its intro and taps through it
+        /// back to the lobby.
         /// </summary>
         private static void EndMatch(System.Action<GameOverView> check = null)
         {
@@ -127,6 +127,12 @@ namespace EatMeTests
             view.ContinueButton.onClick.Invoke();
             view.RewardPopupView.claimButton.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => GameFixture.InLobby && LobbyController.Instance.IsLobbyShowing && !GameOverController.Instance.IsShowing, 5));
+            CloseLobbyPopups();
+        }
+
+        /// <summary>The popups the lobby shows on coming back from a match, closed as a player would.</summary>
+        internal static void CloseLobbyPopups()
+        {
             Assert.True(Engine.RunUntil(() =>
             {
                 if (PopupController<QuestCompletePopupController>.Instance.isVisible)

@@ -121,6 +121,17 @@ namespace EatMeTests
             }
         }
 
+        /// <summary>Skips other packets up to the first of type T that matches.</summary>
+        public T Expect<T>(Func<T, bool> match) where T : Packet
+        {
+            while (true)
+            {
+                var packet = Expect<T>();
+                if (match(packet))
+                    return packet;
+            }
+        }
+
         private bool ReadFully(byte[] bytes)
         {
             for (var read = 0; read < bytes.Length;)

@@ -98,6 +98,7 @@ namespace EatMeTests
             Assert.True(Engine.RunUntil(() => EatMe.GameState.GameStateService.Instance.CurrentState == GameState.LOBBY, 5));
             world.BackToLobby();
             Assert.True(Engine.RunUntil(() => GameFixture.InLobby && characters.GetAllCharacters().Count() == 0, 5));
+            MatchTests.CloseLobbyPopups();
         }
 
         private void Send(params Packet[] packets)
