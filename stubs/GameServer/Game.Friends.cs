@@ -167,10 +167,16 @@ namespace GameServer
                 }
             }
             var chips = paid * settings.fbFriendInviteChipReward;
-            account.Coins += chips;
-            account.PremiumCurrency += chips > 0 ? 0 : paid * settings.fbFriendInvitePremiumReward;
-            connection.Send(new SM_CHIPS_UPDATED { chips = account.Coins });
-            connection.Send(new SM_PREMIUM_CURRENCY_UPDATED { premiumCurrency = account.PremiumCurrency });
+            if (chips > 0)
+            {
+                account.Coins += chips;
+                connection.Send(new SM_CHIPS_UPDATED { chips = account.Coins });
+            }
+            else if (paid > 0)
+            {
+                account.PremiumCurrency += paid * settings.fbFriendInvitePremiumReward;
+                connection.Send(new SM_PREMIUM_CURRENCY_UPDATED { premiumCurrency = account.PremiumCurrency });
+            }
             connection.Send(new SM_FB_INVITE_RESPONSE { chipsReward = chips });
         }
 

@@ -8,6 +8,7 @@ using EatMe.FriendList;
 using EatMe.GameState;
 using EatMe.Mission;
 using EatMe.Popup;
+using EatMe.Tutorial;
 using EatMe.UI.Lobby;
 using EatMe.UI.Lobby_2_0;
 using GameServer;
@@ -78,6 +79,7 @@ namespace EatMeTests
                 var page = OpenFriends();
                 Befriend(peer);
                 page.startFriendsGameButton.onClick.Invoke();
+                Assert.True(PopupController<CreateFriendsRoomPopupController>.Instance.isVisible);
                 Assert.Equal(PWF_STATE.HOST, peer.Expect<SM_PWF_STATE_UPDATE>().state);
                 peer.Send(new CM_PWF_SET_STATE { state = PWF_STATE.PEER, hostId = game.Player.Id });
                 Assert.True(Engine.RunUntil(() => FriendService.Instance.GetFriends().Any(f => f.PlayerId == peer.AccountId && f.pwfState == PWF_STATE.PEER), 5));
@@ -113,9 +115,10 @@ namespace EatMeTests
         {
             using (var peer = Peer())
             {
+                OpenFriends();
                 peer.Send(new CM_SEND_FRIEND_INVITATION { invitedId = game.Player.Id });
                 Assert.True(Engine.RunUntil(() => FriendService.Instance.FriendRequests.Any(r => r.id == peer.AccountId), 5));
-                OpenFriends();
+                OpenFriends(); // the friends tab tapped again shows the requests
                 var requests = PopupController<FriendRequestPopupController>.Instance;
                 Assert.True(requests.isVisible);
                 requests.GetComponentsInChildren<FriendRequestObject>().Single(r => r.Name.text == NameOf(peer)).RejectButton.onClick.Invoke();
@@ -166,10 +169,10 @@ namespace EatMeTests
             return Object.FindObjectOfType<LobbyFriendsView>().friendGridView.grid.GetComponentsInChildren<FriendDataView>().FirstOrDefault(r => r.name.text == name);
         }
 
-        /// <summary>The friends page, after the quest popup the lobby shows on entry is closed.</summary>
+        /// <summary>The friends page, after the popups the lobby shows on entry are closed.</summary>
         private static LobbyFriendsView OpenFriends()
         {
-            CloseQuestPopup();
+            CloseLobbyPopups();
             LobbyController.Instance.ChangePageFromOutside(PageType.FRIENDS);
             Engine.RunFrame();
             return Object.FindObjectOfType<LobbyFriendsView>();
@@ -188,16 +191,19 @@ namespace EatMeTests
             return view;
         }
 
-        private static void CloseQuestPopup()
+        /// <summary>The quest popup the lobby shows on entry, and the name setup its tutorial shows a new player.</summary>
+        private static void CloseLobbyPopups()
         {
             if (PopupController<QuestPopupController>.Instance.isVisible)
                 Object.FindObjectOfType<QuestPopupView>().closeButton.onClick.Invoke();
+            if (PopupController<SetupNameTutorialPopupController>.Instance.isVisible)
+                PopupController<SetupNameTutorialPopupController>.Instance.OnAndroidBackButtonClicked();
         }
 
         private static void BackToLobby()
         {
             LobbyController.Instance.ChangePageFromOutside(PageType.BATTLE);
-            CloseQuestPopup();
+            CloseLobbyPopups();
             Assert.False(PopupManager.Instance.HasAnyPopupShowing, "left open: " + PopupManager.Instance.activePopup);
         }
     }
