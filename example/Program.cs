@@ -39,6 +39,7 @@ public static class Program
         var ui = new GameObject("DefaultInterface") { tag = "DefaultInterface" };
         ui.transform.SetParent(canvas.transform, false);
         new GameObject("LoadingView", typeof(LoadingView)).transform.SetParent(canvas.transform, false);
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("AudioService")).name = "AudioService";
         new GameObject("WebSocketWrapper", typeof(WebSocketWrapper));
         new GameObject("EatMeIAPService", typeof(EatMeIAPService));
         new GameObject("TapjoyPlacement", typeof(Assets.EatMe.Scripts.Tapjoy.TapjoyPlacement));

@@ -12,8 +12,6 @@ namespace BranoVex.Audio
 {
     public class AudioService : MonoSingleton<AudioService>
     {
-        private const string AUDIO_CLIPS_PATH = "Audio/";
-
         public AudioClipData[] audioClips;
         public AudioMixerData[] audioMixers;
 
@@ -39,15 +37,6 @@ namespace BranoVex.Audio
         {
             base.Awake();
             audios = new List<AudioController>();
-
-            // With no clips wired to the object, every sound's clip is loaded from Resources by
-            // its name.
-            if (audioClips == null || audioClips.Length == 0)
-            {
-                audioClips = System.Enum.GetValues(typeof(Sound)).Cast<Sound>()
-                    .Select(sound => new AudioClipData { name = sound.ToString(), sound = sound, audioClip = Resources.Load<AudioClip>(AUDIO_CLIPS_PATH + sound) })
-                    .ToArray();
-            }
         }
 
         private AudioMixerGroup GetAudioMixerGroup(AudioMixerType mixerType)
