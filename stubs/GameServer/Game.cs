@@ -97,9 +97,17 @@ namespace GameServer
             return online.TryGetValue(accountId, out connection) && !connection.Closed ? connection : null;
         }
 
+        /// <summary>
+        /// Online till the close of its connection is handled (last seen, friends told, world
+        /// left), not only till the connection closed: one who saw it offline and then changed
+        /// the account had the change undone by that handling.
+        /// </summary>
         public bool IsOnline(long accountId)
         {
-            return ConnectionOf(accountId) != null;
+            lock (Sync)
+            {
+                return online.ContainsKey(accountId);
+            }
         }
 
         /// <summary>Sends to the account if it is online; false if not.</summary>

@@ -336,9 +336,14 @@ namespace GameServer
             socket.SendAsync(new ArraySegment<byte>(payload), WebSocketMessageType.Binary, true, CancellationToken.None).GetAwaiter().GetResult();
         }
 
+        /// <summary>
+        /// Closes as a WebSocket server does: a close the client started is answered with the
+        /// server's close (AcceptWs then ends the TCP connection), so the client hears its socket
+        /// closed at once; unanswered, it heard it only seconds later.
+        /// </summary>
         protected override void CloseTransport()
         {
-            if (socket.State == WebSocketState.Open)
+            if (socket.State == WebSocketState.Open || socket.State == WebSocketState.CloseReceived)
             {
                 socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).Wait(1000);
             }
@@ -422,6 +427,8 @@ namespace GameServer
                 return;
             }
             new WsConnection(socket).Run(game);
+            // HttpListener keeps the connection open after the WebSocket is aborted; ended here.
+            context.Response.Abort();
         }
     }
 }

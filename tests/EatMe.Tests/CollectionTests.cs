@@ -80,6 +80,12 @@ namespace EatMeTests
             Assert.Equal(9, stats.GetComponentsInChildren<FishInfoItemView>().Length);
             stats.GetComponentInChildren<FishInfoPopupView>().closeBtn.onClick.Invoke();
             Assert.False(stats.isVisible);
+            // The new guest's piranha selected again: the match tests play its egg.
+            Page.fishSetInfoView.closeBtn.onClick.Invoke();
+            Cards(0).First().selectButton.onClick.Invoke(); // an off-centre card scrolls to the centre
+            Assert.True(Engine.RunUntil(() => Page.FishSetScrollview.CenterItemId == 0, 5));
+            Cards(0).First().selectButton.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => game.Player.SelectedFish == 0, 5));
             BackToLobby();
         }
 
@@ -135,6 +141,7 @@ namespace EatMeTests
         /// <summary>From the lobby, the fish page, the fish's card tapped to the centre, then its evolution's info.</summary>
         private static void OpenFish(sbyte fishId, int evolution)
         {
+            GameFixture.TopBarSettled();
             StartPage.fishParentButton.onClick.Invoke();
             if (Page.FishSetScrollview.CenterItemId != fishId)
             {

@@ -57,6 +57,23 @@ namespace EatMeTests
             bowl.OnUpdated -= onUpdated;
         }
 
+        /// <summary>
+        /// Bowls of these templates (-1: none) in the slots from the first, as the server sends a
+        /// slot; so no bowl an earlier test or match left (or left unlocking) is in the way.
+        /// </summary>
+        internal static void SetSlots(GameFixture game, params short[] templates)
+        {
+            Answered(FishBowlService.Instance.GetFishBowl(templates.Length - 1), () =>
+            {
+                lock (game.Server.Sync)
+                    for (var i = 0; i < templates.Length; i++)
+                    {
+                        game.Player.Slots[i] = new BowlSlot { State = templates[i] < 0 ? FishBowlSlotState.EMPTY : FishBowlSlotState.LOCKED, TemplateId = templates[i] };
+                        game.Server.SendTo(game.Player.Id, game.Server.BowlSlot(game.Player, i));
+                    }
+            });
+        }
+
         /// <summary>Opens the bowl now for diamonds; see Rewards.</summary>
         private static List<string> OpenNow(FishBowl bowl)
         {
@@ -93,6 +110,7 @@ namespace EatMeTests
         [Fact]
         public void GuestUnlocksSpeedsUpAndOpensABowlAndFindsItsRewards()
         {
+            SetSlots(game, 1, 1, 2, -1, -1); // a new guest's
             var bowl = LockedBowls.Last();
             var coins = game.Player.Coins;
             var items = game.Player.Items.Values.Sum(n => n);
@@ -114,6 +132,7 @@ namespace EatMeTests
         [Fact]
         public void OpeningALockedBowlIsRefused()
         {
+            SetSlots(game, 1, 1, 2, -1, -1); // a new guest's
             var bowl = LockedBowls.First();
             Answered(bowl, () => FishBowlService.Instance.RequestOpenFishBowl(bowl.SlotId));
             Assert.Equal(FishBowlSlotState.LOCKED, bowl.State);
@@ -124,6 +143,7 @@ namespace EatMeTests
         [Fact]
         public void ASecondUnlockIsRefusedWhileOneRuns()
         {
+            SetSlots(game, 1, 1, 2, -1, -1); // a new guest's
             var first = LockedBowls[0];
             var second = LockedBowls[1];
             var popup = TapSlot(first);
@@ -142,13 +162,8 @@ namespace EatMeTests
         [Fact]
         public void AfterAMatchTheExtraBowlIsSwappedForACommonOneThatAVideoOpens()
         {
+            SetSlots(game, 1, 1, 2, -1, 2); // a new guest's, and a match's reward of a rare bowl in the extra slot
             var extra = FishBowlService.Instance.GetFishBowl(Game.ExtraBowlSlot);
-            lock (game.Server.Sync) // a match's reward of a rare bowl in the extra slot, as the match's end sends it
-            {
-                game.Player.Slots[Game.ExtraBowlSlot] = new BowlSlot { State = FishBowlSlotState.LOCKED, TemplateId = 2 }; // the rare bowl
-                game.Server.SendTo(game.Player.Id, game.Server.BowlSlot(game.Player, Game.ExtraBowlSlot));
-            }
-            Assert.True(Engine.RunUntil(() => extra.State == FishBowlSlotState.LOCKED));
             var common = FishBowlService.Instance.GetFishBowl(FishBowlService.Instance.GetLowestRaritySlotIdFromReward());
             Assert.Equal(FishBowlRarity.COMMON, common.Template.rarity);
 

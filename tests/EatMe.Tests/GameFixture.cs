@@ -34,6 +34,17 @@ namespace EatMeTests
             get { return GameStateService.Instance.CurrentState == GameState.LOBBY && !LoadingController.Instance.isLoading; }
         }
 
+        /// <summary>
+        /// Gives the lobby's top bar time to count an earlier test's gain up to the player's coins
+        /// and shells (it starts after a delay, and not while a popup is up, which holds it back).
+        /// </summary>
+        public static void TopBarSettled()
+        {
+            var bar = UnityEngine.Object.FindObjectOfType<LobbyTopBarView>();
+            var data = EatMe.Scripts.GameData.GameDataContainer.PlayerData;
+            Engine.RunUntil(() => bar.coinText.text == data.coin.ToString() && bar.diamondText.text == data.PremiumCurrency.ToString(), 3);
+        }
+
         /// <summary>The server's account of the signed-in player.</summary>
         public Account Player
         {

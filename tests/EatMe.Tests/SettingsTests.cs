@@ -156,6 +156,7 @@ namespace EatMeTests
         [Fact]
         public void AnUnlockingBowlSchedulesItsNotificationAndOpeningItCancelsIt()
         {
+            FishBowlTests.SetSlots(game, 1, 1, 2, -1, -1); // a new guest's bowls: the first, a common one, opens for a few shells
             var bowl = Enumerable.Range(0, 4).Select(FishBowlService.Instance.GetFishBowl).First(b => b.State == FishBowlSlotState.LOCKED);
             var alias = "UNLOCK_SLOT_" + bowl.SlotId + "_NOTIFICATION";
             Object.FindObjectOfType<LobbyStartPlayPageView>().FishBowlSlotViewPlaceholders[bowl.SlotId].GetComponentInChildren<FishBowlSlotView>().slotButton.onClick.Invoke();

@@ -98,6 +98,7 @@ namespace EatMeTests
 
         private static LobbyShopView OpenShop()
         {
+            GameFixture.TopBarSettled();
             LobbyController.Instance.ChangePageFromOutside(PageType.SHOP);
             Engine.RunFrame();
             return Object.FindObjectsOfType<LobbyShopView>().Single();

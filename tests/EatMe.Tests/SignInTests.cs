@@ -82,6 +82,8 @@ namespace EatMeTests
         [Fact]
         public void WithEnableWebSocketTheClientSignsInOverWebSocketEachTime()
         {
+            var closed = false;
+            Action heardClosed = () => closed = true;
             WebSocketWrapper.Instance.EnableWebSocket = true;
             try
             {
@@ -95,9 +97,14 @@ namespace EatMeTests
             }
             finally
             {
+                WebSocketWrapper.Instance.OnDisconnectedFromServer += heardClosed;
                 SignOut();
                 WebSocketWrapper.Instance.EnableWebSocket = false;
             }
+            // The game's WebSocket reader still runs: the last WebSocket's close, heard after the
+            // sign-in over TCP, would end that connection.
+            Assert.True(Engine.RunUntil(() => closed, 5), "the WebSocket was not heard closed");
+            WebSocketWrapper.Instance.OnDisconnectedFromServer -= heardClosed;
             LoginService.Instance.Login();
             Assert.True(BackInLobby());
             Assert.Equal("tcp", game.Server.ConnectionOf(game.Player.Id).Kind);
@@ -146,9 +153,14 @@ namespace EatMeTests
         [Fact]
         public void ADroppedConnectionShowsTheDisconnectPopupAndComesBackToTheLobby()
         {
+            var popup = PopupController<DisconnectPopupController>.Instance;
+            var hidden = false; // the reconnection can hide it within the frame that showed it
+            Action onHidden = () => hidden = true;
+            popup.OnDisabled += onHidden;
             var dropped = game.Server.ConnectionOf(game.Player.Id);
             dropped.Close();
-            Assert.True(Engine.RunUntil(() => PopupController<DisconnectPopupController>.Instance.isVisible, 5));
+            Assert.True(Engine.RunUntil(() => popup.isVisible || hidden, 5));
+            popup.OnDisabled -= onHidden;
 
             Assert.True(BackInLobby());
             Assert.NotSame(dropped, game.Server.ConnectionOf(game.Player.Id));

@@ -19,6 +19,7 @@ namespace EatMeTests
         {
             var topBar = Object.FindObjectsOfType<LobbyTopBarView>().Single();
             var account = game.Player;
+            GameFixture.TopBarSettled();
             Assert.Equal(account.Name, topBar.playerName.text);
             Assert.Equal(account.Coins.ToString(), topBar.coinText.text);
             Assert.Equal(account.PremiumCurrency.ToString(), topBar.diamondText.text);

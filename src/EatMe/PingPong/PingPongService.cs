@@ -250,17 +250,23 @@ namespace EatMe.PingPong
     void Pong(SM_PONG packet)
     {
       DateTime now = DateTime.Now;
-      // Round trip from this ping's send time to the moment the pong arrives.
-      PingMs = (int)(now - lastSentPingTime).TotalMilliseconds;
-      lastSentPingTime = DateTime.MinValue;
+      // A pong with no ping waiting has no send time to measure from: the second of two pings,
+      // sent when a state update restarted the pings with one still out. Measured from MinValue
+      // it made the average a large negative, which put every friend "in game" (FriendService).
+      if (lastSentPingTime != DateTime.MinValue)
+      {
+        // Round trip from this ping's send time to the moment the pong arrives.
+        PingMs = (int)(now - lastSentPingTime).TotalMilliseconds;
+        lastSentPingTime = DateTime.MinValue;
 
-      // Running mean, truncated by integer division. The old counter is used in the product before
-      // the pre-increment runs. Example: average 100 over 3 samples plus 140 gives (300 + 140) / 4
-      // = 110.
-      AvgPingMs = (AvgPingMs * PingCounter + PingMs) / ++PingCounter;
+        // Running mean, truncated by integer division. The old counter is used in the product before
+        // the pre-increment runs. Example: average 100 over 3 samples plus 140 gives (300 + 140) / 4
+        // = 110.
+        AvgPingMs = (AvgPingMs * PingCounter + PingMs) / ++PingCounter;
 
-      // A tick is 100 ns, so Ticks / 10000 is local time in milliseconds.
-      calculateServerTimeOffset(now.Ticks/10000, PingMs, packet.serverTimeMs);
+        // A tick is 100 ns, so Ticks / 10000 is local time in milliseconds.
+        calculateServerTimeOffset(now.Ticks/10000, PingMs, packet.serverTimeMs);
+      }
 
       canSendPing = true;
 
