@@ -1,6 +1,5 @@
 using Calleza.Enums;
 using EatMe.GameState;
-using Calleza.Enums;
 using GameServer;
 using UnityStandIn;
 using Xunit;
