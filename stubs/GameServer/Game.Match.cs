@@ -203,8 +203,15 @@ namespace GameServer
                 rewards[player] = reward;
                 account.Coins += reward.coinReward;
                 var trophies = world.Type == GameType.PRACTICE ? 0 : At(match.placeTrophies, place);
-                account.Trophies = Math.Max(0, account.Trophies + trophies);
-                account.BestTrophies = Math.Max(account.BestTrophies, account.Trophies);
+                if (world.Type == GameType.TOURNAMENT) // a tournament match counts for the season's board only
+                {
+                    account.TournamentPoints = Math.Max(0, account.TournamentPoints + trophies);
+                }
+                else
+                {
+                    account.Trophies = Math.Max(0, account.Trophies + trophies);
+                    account.BestTrophies = Math.Max(account.BestTrophies, account.Trophies);
+                }
                 account.GamesPlayed++;
                 account.TopOneCount += place == 0 ? 1 : 0;
                 account.LastGameScore = player.MaxFood;
@@ -242,7 +249,7 @@ namespace GameServer
                 fishType = p.FishId,
                 fishSkinId = p.SkinId,
                 foodCount = (short)p.MaxFood,
-                trophies = p.Account != null ? p.Account.Trophies : 0,
+                trophies = p.Account == null ? 0 : world.Type == GameType.TOURNAMENT ? p.Account.TournamentPoints : p.Account.Trophies,
                 trophiesGain = gains.ContainsKey(p) ? gains[p] : 0,
                 expBarPer = p.Account != null ? ExpBar(p.Account.GetFish(p.FishId)) : 0,
                 isBot = p.Connection == null,
