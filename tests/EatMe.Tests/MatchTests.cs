@@ -144,7 +144,7 @@ namespace EatMeTests
             }, 10), "a popup stays open");
         }
 
-        private static bool SkipTutorial()
+        internal static bool SkipTutorial()
         {
             if (PopupController<FundamentalRulesPopupController>.Instance.isVisible)
             {
@@ -164,7 +164,7 @@ namespace EatMeTests
         }
 
         /// <summary>Touches the screen on the side of the food nearest to the fish.</summary>
-        private static bool Steer(TapControls tap, CharacterController me)
+        internal static bool Steer(TapControls tap, CharacterController me)
         {
             var food = Object.FindObjectsOfType<FoodController>().Where(f => f.IsUsing)
                 .OrderBy(f => (f.transform.position - me.transform.position).sqrMagnitude).First();

@@ -5,7 +5,6 @@ using Calleza.Packets;
 using EatMe.Character;
 using EatMe.Config;
 using EatMe.DailyReward;
-using EatMe.Food;
 using EatMe.GameMode;
 using EatMe.GameOver;
 using EatMe.Mission;
@@ -14,12 +13,10 @@ using EatMe.OfflineReward;
 using EatMe.Popup;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
-using EatMe.Tutorial;
 using EatMe.UI.Game;
 using EatMe.UI.Generic;
 using SmartLocalization;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityStandIn;
 using Xunit;
 
@@ -104,33 +101,10 @@ namespace EatMeTests
             Engine.RunFrame();
             Object.FindObjectOfType<ModeSelectionPopupView>().ModeBoxViews[GameType.DEATH_MATCH].OnJoinButtonClicked();
             var characters = MonoSingleton<CharacterManager>.Instance;
-            Assert.True(Engine.RunUntil(() =>
-            {
-                if (PopupController<FundamentalRulesPopupController>.Instance.isVisible)
-                {
-                    var rules = Object.FindObjectOfType<FundamentalRulesPopupView>();
-                    rules.bgBtn.onClick.Invoke();
-                    rules.interfaceTutorialView.nextButton.onClick.Invoke();
-                }
-                if (PopupController<SplitTutorialPopupController>.Instance.isVisible)
-                {
-                    Object.FindObjectOfType<SplitTutorialPopupView>().panelBtn.onClick.Invoke();
-                }
-                if (PopupController<SkillTutorialPopupController>.Instance.isVisible)
-                {
-                    Object.FindObjectOfType<SkillTutorialPopupView>().panelBtn.onClick.Invoke();
-                }
-                return characters.MyCharacterController != null;
-            }, 20), "no fish in the match");
+            Assert.True(Engine.RunUntil(() => MatchTests.SkipTutorial() && characters.MyCharacterController != null, 20), "no fish in the match");
             var me = characters.MyCharacterController;
             var tap = Object.FindObjectOfType<TapControls>();
-            Assert.True(Engine.RunUntil(() =>
-            {
-                var food = Object.FindObjectsOfType<FoodController>().Where(f => f.IsUsing).OrderBy(f => (f.transform.position - me.transform.position).sqrMagnitude).First();
-                var direction = ((Vector2)(food.transform.position - me.transform.position)).normalized;
-                tap.OnPointerDown(new PointerEventData(null) { position = new Vector2(Screen.width / 2, Screen.height / 2) + direction * 600 });
-                return me.FoodEatenCount >= 5;
-            }, 15), "the fish ate no food");
+            Assert.True(Engine.RunUntil(() => MatchTests.Steer(tap, me) && me.FoodEatenCount >= 5, 15), "the fish ate no food");
             if (inMatch != null)
             {
                 inMatch();
