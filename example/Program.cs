@@ -9,6 +9,7 @@ using EatMe.Auth;
 using EatMe.CameraSystem;
 using EatMe.Character;
 using EatMe.InAppPurchase;
+using EatMe.PingPong;
 using EatMe.Scripts.Util;
 using EatMe.UI.Loading;
 using UnityEngine;
@@ -46,6 +47,8 @@ public static class Program
         new GameObject("EatMeGameLauncher", typeof(EatMeGameLauncher));
         new GameObject("GameLoader", typeof(GameLoader));
         new GameObject("EatMeAuthService", typeof(EatMeAuthService));
+        new GameObject("PingPongService", typeof(PingPongService));
+        new GameObject("ParticleCamera", typeof(Camera), typeof(ControllerParticleCamera));
 
         // The game scene: the world camera and the match's services that listen for the world's
         // packets from the start.

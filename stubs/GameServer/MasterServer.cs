@@ -367,10 +367,22 @@ namespace GameServer
 
         public void Start()
         {
-            tcp.Start();
+            StartTcp();
             ws.Start();
-            new Thread(AcceptTcp) { IsBackground = true, Name = "MasterTcp" }.Start();
             new Thread(AcceptWs) { IsBackground = true, Name = "MasterWs" }.Start();
+        }
+
+        /// <summary>Takes TCP connections (again, after StopTcp).</summary>
+        public void StartTcp()
+        {
+            tcp.Start();
+            new Thread(AcceptTcp) { IsBackground = true, Name = "MasterTcp" }.Start();
+        }
+
+        /// <summary>Takes no new TCP connections until StartTcp: the master is unreachable.</summary>
+        public void StopTcp()
+        {
+            tcp.Stop();
         }
 
         private void AcceptTcp()

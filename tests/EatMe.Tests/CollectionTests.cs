@@ -107,14 +107,14 @@ namespace EatMeTests
             Assert.False(Collected.isVisible);
             Assert.Equal(FishEvolutionState.BREEDING, game.Player.GetFish(PufferFish).Evolutions[1].State);
 
-            SetShells(2);
+            game.SetShells(2);
             var sent = Server.INSTANCE.PacketsSent;
             Locked.SpeedUpBtn.onClick.Invoke();
             var notEnough = PopupController<NotEnoughCurrencyPopupController>.Instance;
             Assert.True(notEnough.isVisible);
             Assert.Equal(sent, Server.INSTANCE.PacketsSent);
             notEnough.ButtonClose.onClick.Invoke();
-            SetShells(shells);
+            game.SetShells(shells);
             BackToLobby();
         }
 
@@ -122,7 +122,7 @@ namespace EatMeTests
         public void AGuestBuysASkinAndWearsIt()
         {
             var shells = game.Player.PremiumCurrency;
-            SetShells(15);
+            game.SetShells(15);
             OpenFish(0, 0);
             Page.fishSetInfoView.customizeBtn.onClick.Invoke();
             var skins = Page.fishSkinPanelView;
@@ -134,7 +134,7 @@ namespace EatMeTests
             Assert.Equal("5", TopBar.diamondText.text);
             skins.backBtn.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Page.fishSetInfoView.gameObject.activeInHierarchy, 5));
-            SetShells(shells);
+            game.SetShells(shells);
             BackToLobby();
         }
 
@@ -182,16 +182,6 @@ namespace EatMeTests
             }
             game.Server.SendTo(game.Player.Id, new SM_ITEM_INFO { itemId = itemId, amount = amount });
             Assert.True(Engine.RunUntil(() => PlayerGameDataService.Instance.GetItemCount(itemId) == amount, 5));
-        }
-
-        private void SetShells(long shells)
-        {
-            lock (game.Server.Sync)
-            {
-                game.Player.PremiumCurrency = shells;
-            }
-            game.Server.SendTo(game.Player.Id, new SM_PREMIUM_CURRENCY_UPDATED { premiumCurrency = shells });
-            Assert.True(Engine.RunUntil(() => GameDataContainer.PlayerData.PremiumCurrency == shells, 5));
         }
     }
 }

@@ -74,9 +74,10 @@ namespace EatMeTests
             });
         }
 
-        /// <summary>Opens the bowl now for diamonds; see Rewards.</summary>
-        private static List<string> OpenNow(FishBowl bowl)
+        /// <summary>Opens the bowl now for diamonds, with shells enough whatever earlier tests spent; see Rewards.</summary>
+        private List<string> OpenNow(FishBowl bowl)
         {
+            game.SetShells(1000);
             TapSlot(bowl).OpenNowButton.onClick.Invoke();
             return Rewards(bowl);
         }

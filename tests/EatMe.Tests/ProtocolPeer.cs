@@ -59,13 +59,13 @@ namespace EatMeTests
 
         /// <summary>The handshake as the client runs it; returns every packet up to the game state
         /// or a refusing auth response.</summary>
-        public List<Packet> Login(string token = null)
+        public List<Packet> Login()
         {
             Expect<SM_MASTER_SERVER_INIT>();
             Send(new CM_ENABLE_STREAM_COMPRESSION());
             Send(new CM_MASTER_AUTH
             {
-                accountId = AccountId, authToken = token ?? Token, deviceType = DeviceType.ANDROID, adKey = "",
+                accountId = AccountId, authToken = Token, deviceType = DeviceType.ANDROID, adKey = "",
                 clientVersion = 1, localTime = DateTimeOffset.Now.ToUnixTimeMilliseconds(), removedPushNotificationKey = "",
                 clientCommonVersion = 1, source = "test"
             });

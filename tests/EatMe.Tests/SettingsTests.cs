@@ -113,7 +113,8 @@ namespace EatMeTests
             Assert.True(Engine.RunUntil(() => game.Player.Name == "Nemo"));
 
             var socialLogin = PopupController<GenericPopupController>.Instance;
-            Assert.True(Engine.RunUntil(() => socialLogin.isVisible));
+            // The quest popup may come back with the battle page before the social sign-in's turn.
+            Assert.True(Engine.RunUntil(() => { CloseQuestPopup(); return socialLogin.isVisible; }));
             socialLogin.GetComponentInChildren<GenericPopupView>().ButtonsParent.GetComponentsInChildren<GenericButtonView>().Last().button.onClick.Invoke();
 
             Func<LobbyTutorialActionView> showing = () => Object.FindObjectsOfType<LobbyTutorialActionView>().SingleOrDefault();

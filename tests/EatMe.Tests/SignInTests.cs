@@ -1,9 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Text;
-using System.Text.RegularExpressions;
-using System.Threading;
 using BranoVex.Auth;
 using BranoVex.Network;
 using BranoVex.Util;
@@ -33,10 +29,10 @@ namespace EatMeTests
             var guest = game.Server.Accounts.Get(long.Parse(ProtocolPeer.GuestAuth(device).GetProperty("account_id").GetString()));
             guest.Coins = 1234;
             var prefs = Prefs(device, "Facebook");
-            var log = RunGame(device, prefs, () => guest.ReceivedFbConnectBonus);
+            var log = GameFixture.RunGame(device, prefs, () => guest.ReceivedFbConnectBonus);
 
             Assert.Contains("as Facebook", log);
-            Assert.Equal(guest.Id, SignedInAccount(log));
+            Assert.Equal(guest.Id, GameFixture.SignedInAccount(log));
             Assert.NotNull(guest.FacebookId);
             Assert.Equal(1234 + game.Server.Data.settings.FBConnectBonus, guest.Coins);
             Assert.Contains("\"LAST_LOGIN_TYPE\":\"Facebook\"", File.ReadAllText(prefs));
@@ -46,10 +42,10 @@ namespace EatMeTests
         public void GameCenterRememberedAsTheLastSignInReachesTheLobby()
         {
             var device = "signin-" + Guid.NewGuid().ToString("N");
-            var log = RunGame(device, Prefs(device, "GAME_CENTER"));
+            var log = GameFixture.RunGame(device, Prefs(device, "GAME_CENTER"));
 
             Assert.Contains("with Game Center access token", log);
-            Assert.NotNull(game.Server.Accounts.Get(SignedInAccount(log)).GameCenterId);
+            Assert.NotNull(game.Server.Accounts.Get(GameFixture.SignedInAccount(log)).GameCenterId);
         }
 
         [Fact]
@@ -166,6 +162,27 @@ namespace EatMeTests
             Assert.NotSame(dropped, game.Server.ConnectionOf(game.Player.Id));
         }
 
+        [Fact]
+        public void AMasterUnreachableForAMomentAfterADropIsReconnectedToWithNoCantConnectPopup()
+        {
+            var cantConnect = PopupController<GenericPopupController>.Instance;
+            var shown = false;
+            game.Master.StopTcp();
+            try
+            {
+                game.Server.ConnectionOf(game.Player.Id).Close();
+                Engine.RunUntil(() => (shown |= cantConnect.isVisible) && false, 3);
+            }
+            finally
+            {
+                game.Master.StartTcp();
+            }
+            // The reconnection gives up 10 s after the drop.
+            Assert.True(Engine.RunUntil(() => (shown |= cantConnect.isVisible) || (GameFixture.InLobby && Server.INSTANCE.IsConnected()), 5));
+            Assert.True(BackInLobby());
+            Assert.False(shown);
+        }
+
         /// <summary>Logs out and waits until the game and the server have let the connection go.</summary>
         private void SignOut()
         {
@@ -187,38 +204,6 @@ namespace EatMeTests
             var path = Path.Combine(TestEnvironment.Folder, device + ".json");
             File.WriteAllText(path, "{\"strings\":{\"LAST_LOGIN_TYPE\":\"" + lastLoginType + "\"}}");
             return path;
-        }
-
-        /// <summary>
-        /// Runs example/ as a fresh game on its own device until it reaches the lobby and the
-        /// condition holds (60 s at most); returns its log.
-        /// </summary>
-        private static string RunGame(string device, string prefs, Func<bool> done = null)
-        {
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
-            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "EatMe.Example.dll"));
-            start.ArgumentList.Add("--seconds");
-            start.ArgumentList.Add("60");
-            start.Environment["UNITY_STANDIN_DEVICE_ID"] = device;
-            start.Environment["UNITY_STANDIN_PLAYERPREFS"] = prefs;
-            start.Environment["UNITY_STANDIN_DATA_PATH"] = Path.Combine(TestEnvironment.Folder, device);
-            var log = new StringBuilder();
-            using (var child = Process.Start(start))
-            {
-                string line;
-                while ((line = child.StandardOutput.ReadLine()) != null && !line.Contains("Updated game state: LOBBY"))
-                    log.AppendLine(line);
-                Assert.True(line != null, "the game did not reach the lobby:\n" + log);
-                SpinWait.SpinUntil(done ?? (() => true), 10000);
-                child.Kill();
-                child.WaitForExit();
-            }
-            return log.ToString();
-        }
-
-        private static long SignedInAccount(string log)
-        {
-            return long.Parse(Regex.Match(log, "Successfully logged in account_id=(\\d+)").Groups[1].Value);
         }
     }
 }

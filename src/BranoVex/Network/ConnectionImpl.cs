@@ -108,7 +108,8 @@ namespace BranoVex.Network
 
         /// <summary>
         /// Uses the first resolved address. If resolving or connecting throws, it retries with the
-        /// stored IpAddress. onConnected(false) is called only when both attempts throw.
+        /// stored IpAddress. onConnected gets the attempt's result, or false at once when both
+        /// attempts throw.
         /// </summary>
         private void Connect(string hostName, int port, Action<bool> onConnected)
         {
@@ -120,7 +121,7 @@ namespace BranoVex.Network
                     var result = Dns.GetHostEntry(hostName);
                     socket = socketProvider.GetSocket(result.AddressList[0].AddressFamily);
                     socket.OnDisconnectedFromServer += Disconnect;
-                    socket.BeginConnect(new IPEndPoint(result.AddressList[0], port), OnConnected);
+                    socket.BeginConnect(new IPEndPoint(result.AddressList[0], port), onConnected);
                 }
                 catch (System.Exception e)
                 {
@@ -134,7 +135,7 @@ namespace BranoVex.Network
                         // A null IpAddress throws here and ends in the failure branch below.
                         socket = socketProvider.GetSocket(IpAddress.AddressFamily);
                         socket.OnDisconnectedFromServer += Disconnect;
-                        socket.BeginConnect(new IPEndPoint(IpAddress, port), OnConnected);
+                        socket.BeginConnect(new IPEndPoint(IpAddress, port), onConnected);
                     }
                     catch (System.Exception x)
                     {
