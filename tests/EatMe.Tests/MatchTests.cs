@@ -1,9 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using BranoVex.Network.Packets;
 using BranoVex.Util;
 using Calleza.Enums;
 using Calleza.Packets;
 using EatMe.Character;
+using EatMe.Config;
 using EatMe.FishEggs;
 using EatMe.Food;
 using EatMe.GameMode;
@@ -16,6 +18,7 @@ using EatMe.Scripts.Util;
 using EatMe.Tutorial;
 using EatMe.UI.Game;
 using EatMe.UI.Lobby_2_0;
+using SmartLocalization;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityStandIn;
@@ -47,7 +50,24 @@ namespace EatMeTests
         {
             var coins = game.Player.Coins;
             PopupController<ControllerPopupSettings>.Instance.SetMovementControls(MovementType.TAP);
-            var me = Play(GameType.DEATH_MATCH);
+            // The fundamental rules come first, and their first phase runs before a tap.
+            ConfigService.Instance.ResetCount(ConfigNames.SHOW_FUNDAMENTAL_RULES_COUNT);
+            var errors = new List<string>();
+            Application.LogCallback onLog = (text, trace, type) =>
+            {
+                if (type == LogType.Error && text.Contains("PopupView"))
+                    errors.Add(text);
+            };
+            Application.logMessageReceived += onLog;
+            var me = Play(GameType.DEATH_MATCH, () =>
+            {
+                Assert.True(Engine.RunUntil(() => PopupController<FundamentalRulesPopupController>.Instance.isVisible, 5));
+                var rules = Object.FindObjectOfType<FundamentalRulesPopupView>();
+                var secondPhase = LanguageManager.Instance.GetTextValue("FundamentalRules_Header_2");
+                Assert.True(Engine.RunUntil(() => rules.headerText.text == secondPhase, 3), "the rules' first phase did not run");
+            });
+            Application.logMessageReceived -= onLog;
+            Assert.Empty(errors);
             var tap = Object.FindObjectOfType<TapControls>();
             Assert.True(Engine.RunUntil(() => Steer(tap, me) && me.FoodEatenCount >= 10, 15), "the fish ate too little");
             var view = Object.FindObjectOfType<GameView>();
@@ -101,11 +121,12 @@ namespace EatMeTests
         /// From the lobby: play, the mode, the first games' tutorial popups skipped; returns the
         /// player's fish once the match has started.
         /// </summary>
-        private CharacterController Play(GameType mode)
+        private CharacterController Play(GameType mode, System.Action beforeTutorialSkipped = null)
         {
             Object.FindObjectsOfType<LobbyStartPlayPageView>().Single().playButton.onClick.Invoke();
             Engine.RunFrame();
             Object.FindObjectOfType<ModeSelectionPopupView>().ModeBoxViews[mode].OnJoinButtonClicked();
+            beforeTutorialSkipped?.Invoke();
             var characters = MonoSingleton<CharacterManager>.Instance;
             Assert.True(Engine.RunUntil(() => SkipTutorial() && characters.MyCharacterController != null, 20), "no fish in the match");
             return characters.MyCharacterController;

@@ -8,8 +8,9 @@ namespace BranoVex.Util
 {
     /// <summary>
     /// A popup with one instance per type. Reading Instance the first time has PopupManager load it
-    /// (Resources/Popup/&lt;type name&gt;); it starts hidden. Show and Hide switch its object on and
-    /// off and report to PopupManager, which keeps the topmost popup; QueueShow shows it after the
+    /// (Resources/Popup/&lt;type name&gt;); it starts hidden. Show and Hide show and hide it through
+    /// its CanvasGroup, keeping its object active so that its view can start coroutines before
+    /// Show, and report to PopupManager, which keeps the topmost popup; QueueShow shows it after the
     /// popups before it, in the lobby.
     /// </summary>
     public class PopupController<T> : MonoBehaviour, IPopupController where T : PopupController<T>
@@ -30,7 +31,7 @@ namespace BranoVex.Util
         }
 
         /// <summary>
-        /// Raised whenever the popup's object is switched off, by Hide or with its parent.
+        /// Raised whenever a visible popup goes away, by Hide or with its parent switched off.
         /// </summary>
         public event Action OnDisabled;
 
@@ -41,7 +42,7 @@ namespace BranoVex.Util
 
         public bool isVisible
         {
-            get { return gameObject.activeInHierarchy; }
+            get { return isPopupShown && gameObject.activeInHierarchy; }
         }
 
         protected virtual void Awake()
@@ -50,13 +51,12 @@ namespace BranoVex.Util
             {
                 instance = (T)this;
             }
-            gameObject.SetActive(false);
+            SetShown(false);
         }
 
         public virtual void Show()
         {
-            isPopupShown = true;
-            gameObject.SetActive(true);
+            SetShown(true);
             // A popup shown later draws over the ones already up.
             transform.SetAsLastSibling();
             MonoSingleton<PopupManager>.Instance.OnPopupShown(this);
@@ -64,9 +64,25 @@ namespace BranoVex.Util
 
         public virtual void Hide()
         {
-            isPopupShown = false;
-            gameObject.SetActive(false);
+            var wasVisible = isVisible;
+            SetShown(false);
+            if (wasVisible && OnDisabled != null)
+            {
+                OnDisabled();
+            }
             MonoSingleton<PopupManager>.Instance.OnPopupHide(this);
+        }
+
+        /// <summary>
+        /// A hidden popup is not seen and takes no touch.
+        /// </summary>
+        private void SetShown(bool shown)
+        {
+            isPopupShown = shown;
+            var canvasGroup = GetComponent<CanvasGroup>() ?? gameObject.AddComponent<CanvasGroup>();
+            canvasGroup.alpha = shown ? 1f : 0f;
+            canvasGroup.interactable = shown;
+            canvasGroup.blocksRaycasts = shown;
         }
 
         public void QueueShow()
@@ -84,7 +100,7 @@ namespace BranoVex.Util
 
         void OnDisable()
         {
-            if (OnDisabled != null)
+            if (isPopupShown && OnDisabled != null)
             {
                 OnDisabled();
             }
