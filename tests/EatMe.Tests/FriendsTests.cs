@@ -15,6 +15,7 @@ using GameServer;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using SmartLocalization;
 using Object = UnityEngine.Object;
 
 namespace EatMeTests
@@ -35,14 +36,15 @@ namespace EatMeTests
             using (var peer = Peer())
             {
                 var search = Search(OpenFriends(), peer.AccountId);
-                Assert.Equal("SearchById_FoundFriendHeader", search.Heading.text);
+                Assert.Equal(LanguageManager.Instance.GetTextValue("SearchById_FoundFriendHeader"), search.Heading.text);
+                Assert.Equal(string.Format(LanguageManager.Instance.GetTextValue("SearchById_InviteString"), NameOf(peer)), search.InviteText.text);
                 Assert.True(search.FriendFoundGroup.activeSelf);
                 search.InviteButton.onClick.Invoke();
                 Assert.Equal(game.Player.Name, peer.Expect<SM_FRIEND_INVITATION>().inviterData.displayName);
                 peer.Send(new CM_FRIEND_INVITATION_RESPONSE { inviterId = game.Player.Id, accept = true });
                 Assert.True(peer.Expect<SM_NEW_FRIEND_DATA>().friendData.online);
                 Assert.True(Engine.RunUntil(() => Row(peer) != null, 5));
-                Assert.Equal("Friends_online", Row(peer).status.text);
+                Assert.Equal(LanguageManager.Instance.GetTextValue("Friends_online"), Row(peer).status.text);
                 lock (game.Server.Sync)
                     Assert.Contains(game.Player.Id, Account(peer).Friends);
                 BackToLobby();
@@ -104,7 +106,7 @@ namespace EatMeTests
             lock (game.Server.Sync)
                 unknown = game.Server.Accounts.All.Max(a => a.Id) + 1000;
             var search = Search(OpenFriends(), unknown);
-            Assert.Equal("SearchById_InvalidIdHeader", search.Heading.text);
+            Assert.Equal(LanguageManager.Instance.GetTextValue("SearchById_InvalidIdHeader"), search.Heading.text);
             Assert.False(search.FriendFoundGroup.activeSelf);
             search.CloseButton.onClick.Invoke();
             BackToLobby();

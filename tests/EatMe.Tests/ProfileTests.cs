@@ -9,6 +9,7 @@ using EatMe.Profile;
 using EatMe.Scripts.GameData;
 using EatMe.Tutorial;
 using GameServer;
+using SmartLocalization;
 using UnityStandIn;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -57,6 +58,7 @@ namespace EatMeTests
             var view = Object.FindObjectOfType<ProfilePopupView>();
             Assert.Equal(new[] { "Finley", game.Player.Trophies.ToString(), game.Player.GamesPlayed.ToString() },
                 new[] { view.playerName.text, view.trophyText.text, view.GamePlayerdValue.ValueText.text });
+            Assert.Equal(string.Format(LanguageManager.Instance.GetTextValue("GenericSetting_PlayerId"), game.Player.Id), view.playerId.text);
             view.CloseBtn.onClick.Invoke();
             Assert.False(profile.isVisible);
         }

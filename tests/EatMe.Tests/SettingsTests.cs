@@ -14,6 +14,7 @@ using EatMe.Lobby;
 using EatMe.Mission;
 using EatMe.Movement;
 using EatMe.Popup;
+using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
 using EatMe.Tutorial;
 using EatMe.UI.Lobby_2_0;
@@ -22,6 +23,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using SmartLocalization;
 using Object = UnityEngine.Object;
 
 namespace EatMeTests
@@ -67,6 +69,7 @@ namespace EatMeTests
         public void ChosenVolumesAndControlsAreKeptAndSentInTheNextPlay()
         {
             var view = OpenSettings();
+            Assert.Equal(string.Format(LanguageManager.Instance.GetTextValue("GenericSetting_PlayerId"), game.Player.Id), view.PlayerIDText.text);
             view.SliderMusic.value = 0.25f;
             view.SliderSound.value = 0.5f;
             view.ToggleTapToMove.isOn = true;
@@ -138,7 +141,9 @@ namespace EatMeTests
         {
             Object.FindObjectsOfType<LobbyBottomButtonView>().Single(b => b.stateType == LobbyBottomButtonState.Tournament).button.onClick.Invoke();
             var tooltip = Object.FindObjectsOfType<LobbyTutorialActionView>().Single();
-            Assert.Equal("Tutorial_PAGE_TOURAMENT_TOOLTIP", tooltip.GetComponentInChildren<Text>().text);
+            var remain = config.GetConfigInt(ConfigNames.BATTLE_COUNT_TO_UNLOCK_TOURAMENT) - GameDataContainer.PlayerData.PlayerStats.gamesPlayed;
+            Assert.Equal(StringUtil.GetPluralString(string.Format(LanguageManager.Instance.GetTextValue("Tutorial_PAGE_TOURAMENT_TOOLTIP"), remain), remain),
+                tooltip.GetComponentInChildren<Text>().text);
             tooltip.backgroundTap.onClick.Invoke();
             Assert.Empty(Object.FindObjectsOfType<LobbyTutorialActionView>());
         }
