@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using BranoVex.Audio;
+using BranoVex.Auth;
+using BranoVex.Network;
 using BranoVex.Network.Packets;
 using BranoVex.Util;
 using Calleza.Enums;
@@ -14,10 +17,12 @@ using EatMe.Lobby;
 using EatMe.Mission;
 using EatMe.Movement;
 using EatMe.Popup;
+using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
 using EatMe.Tutorial;
 using EatMe.UI.Lobby_2_0;
 using EatMe.Util;
+using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
@@ -147,11 +152,76 @@ namespace EatMeTests
         public void ShareRateUsAndSupportOpenWhatTheCodeBuilds()
         {
             var view = OpenSettings();
-            var lines = Logged(() => { view.OnRateUs(); view.OnOpenSupport(); view.OnShare(); }, l => l.Any(line => line.StartsWith("[Share]")));
+            var lines = Logged(() =>
+            {
+                view.RateUsObject.GetComponent<Button>().onClick.Invoke();
+                view.SupportText.GetComponentInParent<Button>().onClick.Invoke();
+                view.ShareObject.GetComponent<Button>().onClick.Invoke();
+            }, l => l.Any(line => line.StartsWith("[Share]")));
             Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details?id=YOUR_APP_ID", lines);
             Assert.Contains(lines, line => line.StartsWith("Application.OpenURL: mailto:?subject=Calleza%20Eat%20Me%21%20Support&body=") && line.Contains("Player%20Id%3A%20" + game.Player.Id));
             Assert.Contains(lines, line => line.StartsWith("[Share]") && line.EndsWith(": Come to eat me! https://app.adjust.com/q9tybo"));
             Assert.False(PopupController<ControllerPopupSettings>.Instance.isVisible);
+        }
+
+        [Fact]
+        public void AGuestsRestoreTapShowsTheRestorePopupAndGrantsNothingAndFacebookTapLinksTheAccountPayingTheRewardOnce()
+        {
+            var account = game.Player;
+            var coins = account.Coins;
+            var shells = account.PremiumCurrency;
+            var purchases = 0;
+            Action<GameServer.Connection, Packet> received = (connection, packet) => purchases += packet is CM_STORE_PURCHASE ? 1 : 0;
+            game.Server.PacketReceived += received;
+            try
+            {
+                var view = OpenSettings();
+                view.RestorePurchaseObject.GetComponent<Button>().onClick.Invoke();
+                var popup = PopupController<GenericPopupController>.Instance;
+                Assert.True(popup.isVisible);
+                var message = popup.GetComponentInChildren<GenericPopupView>();
+                Assert.Equal(LanguageManager.Instance.GetTextValue("GenericPopup_RestorePurchaseTitle"), message.titleText.text);
+                message.ButtonsParent.GetComponentsInChildren<GenericButtonView>()[0].button.onClick.Invoke();
+                Assert.False(popup.isVisible);
+
+                view.FacebookLoginObject.onClick.Invoke();
+                Assert.True(Engine.RunUntil(() => LoginService.Instance.IsLoggedInToFacebook && GameFixture.InLobby && Server.INSTANCE.IsConnected(), 20));
+                Engine.RunUntil(() => false, 1);
+                Assert.Equal(account.Id, game.Player.Id);
+                Assert.NotNull(account.FacebookId);
+                Assert.Equal(coins + game.Server.Data.settings.FBConnectBonus, account.Coins);
+                Assert.Equal(account.Coins, GameDataContainer.PlayerData.coin);
+                Assert.Equal(shells, account.PremiumCurrency);
+                Assert.Equal(0, purchases);
+                Assert.False(view.FacebookLoginObject.gameObject.activeSelf);
+                view.CloseButton.onClick.Invoke();
+            }
+            finally
+            {
+                game.Server.PacketReceived -= received;
+                SignInAsGuestAgain();
+            }
+            CloseQuestPopup();
+        }
+
+        /// <summary>
+        /// Back to the device's guest, as a first start signs in: the Facebook session ended and
+        /// no saved sign-in type (LoginService keeps it in private state, so it is reset here).
+        /// </summary>
+        private void SignInAsGuestAgain()
+        {
+            var login = LoginService.Instance;
+            login.DisconnectFacebook();
+            PlayerPrefs.DeleteKey("LAST_LOGIN_TYPE");
+            PlayerPrefs.DeleteKey("HAS_LOGGED_INTO_FB");
+            typeof(LoginService).GetMethod("LoadLastLogin", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(login, null);
+            typeof(LoginService).GetProperty("ConnectedToFacebook").SetValue(login, false);
+            var id = game.Player.Id;
+            login.Logout();
+            Assert.True(Engine.RunUntil(() => GameStateService.Instance.CurrentState == GameState.OFFLINE && !game.Server.IsOnline(id), 5));
+            login.Login();
+            Assert.True(Engine.RunUntil(() => GameFixture.InLobby && Server.INSTANCE.IsConnected(), 20));
+            Assert.False(login.IsLoggedInToFacebook);
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events.UnityEvent (headless engine stand-in): Invoke calls every listener in order.
+// Stand-in for Unity's UnityEngine.Events.UnityEvent (headless engine stand-in): Invoke calls the persistent calls, then every listener in order.
 using System;
 
 namespace UnityEngine.Events
@@ -12,6 +12,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistentCalls();
             foreach (var d in CallsToInvoke())
                 ((UnityAction)d)();
         }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.Events.UnityEventBase (headless engine stand-in): the runtime
 // listener list. It is readonly, so a copy made by Instantiate starts with its own empty list, as
-// Unity does for listeners added from code. Listeners whose target is a destroyed Object are
-// skipped, as Unity does.
+// Unity does for listeners added from code; the persistent calls are prefab data and are copied.
+// Listeners whose target is a destroyed Object are skipped, as Unity does.
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +11,9 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> listeners = new List<Delegate>();
+
+        [SerializeField]
+        private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         protected void AddDelegate(Delegate listener)
         {
@@ -24,6 +27,13 @@ namespace UnityEngine.Events
         }
 
         public void RemoveAllListeners() { listeners.Clear(); }
+
+        /// <summary>Calls the persistent calls, which Unity calls before the listeners added from code.</summary>
+        protected void InvokePersistentCalls()
+        {
+            foreach (var call in m_PersistentCalls)
+                call.Invoke();
+        }
 
         /// <summary>The listeners to call now: a snapshot, so listeners added or removed during a call take effect next time.</summary>
         protected List<Delegate> CallsToInvoke()
