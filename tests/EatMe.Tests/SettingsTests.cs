@@ -184,13 +184,14 @@ namespace EatMeTests
                 message.ButtonsParent.GetComponentsInChildren<GenericButtonView>()[0].button.onClick.Invoke();
                 Assert.False(popup.isVisible);
 
-                view.FacebookLoginObject.onClick.Invoke();
-                Assert.True(Engine.RunUntil(() => LoginService.Instance.IsLoggedInToFacebook && GameFixture.InLobby && Server.INSTANCE.IsConnected(), 20));
-                Engine.RunUntil(() => false, 1);
+                // Linked, the game signs in again as Facebook.
+                Logged(view.FacebookLoginObject.onClick.Invoke, l => l.Contains("[SM_MASTER_AUTH_RESPONSE] SUCCESS"));
+                var paid = coins + game.Server.Data.settings.FBConnectBonus;
+                Assert.True(Engine.RunUntil(() => GameFixture.InLobby && GameDataContainer.PlayerData.coin == paid, 5));
+                Assert.True(LoginService.Instance.IsLoggedInToFacebook);
                 Assert.Equal(account.Id, game.Player.Id);
                 Assert.NotNull(account.FacebookId);
-                Assert.Equal(coins + game.Server.Data.settings.FBConnectBonus, account.Coins);
-                Assert.Equal(account.Coins, GameDataContainer.PlayerData.coin);
+                Assert.Equal(paid, account.Coins);
                 Assert.Equal(shells, account.PremiumCurrency);
                 Assert.Equal(0, purchases);
                 Assert.False(view.FacebookLoginObject.gameObject.activeSelf);
