@@ -72,6 +72,7 @@ namespace EatMeTests
         [Fact]
         public void ChosenVolumesAndControlsAreKeptAndSentInTheNextPlay()
         {
+            var sent = game.Server.AnalyticsCount(game.Player.Id, "MUSIC_VOLUME_STATE_UPDATED");
             var view = OpenSettings();
             Assert.Equal(string.Format(LanguageManager.Instance.GetTextValue("GenericSetting_PlayerId"), game.Player.Id), view.PlayerIDText.text);
             view.SliderMusic.value = 0.25f;
@@ -86,7 +87,7 @@ namespace EatMeTests
             Assert.Equal(new[] { 0.25f, 0.5f }, new[] { audio.audioSourceBG1.volume, audio.audioSourceSFX.volume });
             config.Init();
             Assert.Equal(0.5f, config.GetConfigFloat(ConfigNames.DEFAULT_SOUND_VOLUME));
-            Assert.True(Engine.RunUntil(() => game.Server.AnalyticsCount(game.Player.Id, "MUSIC_VOLUME_STATE_UPDATED") == 2));
+            Assert.True(Engine.RunUntil(() => game.Server.AnalyticsCount(game.Player.Id, "MUSIC_VOLUME_STATE_UPDATED") == sent + 2));
 
             CM_PLAY play = null;
             Action<GameServer.Connection, Packet> received = (connection, packet) => play = play ?? packet as CM_PLAY;
