@@ -54,15 +54,17 @@ namespace GameServer
     {
         public const string Usage =
             "GameServer [--auth-port N] [--master-port N] [--ws-port N] [--min-client-version N] [--log]\n"
-            + "           [--data GameData.json] [--config CallezaTollBoxConfig.json]\n"
+            + "           [--data GameData.json] [--config CallezaTollBoxConfig.json] [--match-seconds N]\n"
             + "Defaults: the auth port and path of the client config's auth URL (else 8090 and /auth),\n"
-            + "master 9090, ws 9091, min client version 0 (never force an update).";
+            + "master 9090, ws 9091, min client version 0 (never force an update), matches as long as the data says.";
 
         public int AuthPort = 8090;
         public string AuthPath = "/auth";
         public int MasterPort = 9090;
         public int WsPort = 9091;
         public int MinClientVersion;
+        /// <summary>Every match's length in seconds instead of the data's; 0 keeps the data's.</summary>
+        public int MatchSeconds;
         public bool Log;
         public string DataPath = Path.Combine(AppContext.BaseDirectory, "GameData.json");
         public string ConfigPath;
@@ -80,6 +82,7 @@ namespace GameServer
                     case "--master-port": options.MasterPort = Int(args, ++i); break;
                     case "--ws-port": options.WsPort = Int(args, ++i); break;
                     case "--min-client-version": options.MinClientVersion = Int(args, ++i); break;
+                    case "--match-seconds": options.MatchSeconds = Int(args, ++i); break;
                     case "--log": options.Log = true; break;
                     case "--data": options.DataPath = Value(args, ++i); break;
                     case "--config": options.ConfigPath = Value(args, ++i); break;

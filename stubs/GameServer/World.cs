@@ -45,7 +45,7 @@ namespace GameServer
             Type = type;
             CountdownFrame = Frames(match.waitingSec);
             StartFrame = CountdownFrame + Frames(match.countdownSec);
-            EndFrame = StartFrame + Frames(match.lengthSec[type.ToString()]);
+            EndFrame = StartFrame + Frames(game.Options.MatchSeconds > 0 ? game.Options.MatchSeconds : match.lengthSec[type.ToString()]);
             for (var i = 0; i < match.food; i++)
             {
                 food[nextFoodId++] = RandomPoint();

@@ -23,7 +23,7 @@ namespace EatMeTests
             var options = Options.Parse(new[]
             {
                 "--auth-port", TestEnvironment.AuthPort.ToString(), "--master-port", TestEnvironment.MasterPort.ToString(),
-                "--ws-port", TestEnvironment.WsPort.ToString(), "--config", TestEnvironment.ConfigPath
+                "--ws-port", TestEnvironment.WsPort.ToString(), "--config", TestEnvironment.ConfigPath, "--match-seconds", "20"
             });
             Server = new Game(GameData.Load(options.DataPath), options);
             Master = new MasterServer(Server, options);

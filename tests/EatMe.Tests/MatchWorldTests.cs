@@ -1,0 +1,86 @@
+using System.Linq;
+using BranoVex.Util;
+using Calleza.Enums;
+using EatMe.Character;
+using EatMe.GameMode;
+using EatMe.Scripts.GameData;
+using EatMe.Scripts.Util;
+using EatMe.UI.Game;
+using EatMe.UI.Lobby_2_0;
+using UnityStandIn;
+using Xunit;
+using CharacterController = EatMe.Character.CharacterController;
+using Object = UnityEngine.Object;
+
+namespace EatMeTests
+{
+    /// <summary>What the server stand-in's match world holds and times, as the player meets it in a match.</summary>
+    [Collection("Game")]
+    public class MatchWorldTests
+    {
+        private readonly GameFixture game;
+        private readonly CharacterManager characters = MonoSingleton<CharacterManager>.Instance;
+
+        public MatchWorldTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        [Fact]
+        public void APlayerWhoCannotPayComesBackFreeWhenTheCountdownEndsInAMatchOfTheDataLength()
+        {
+            var coins = game.Player.Coins;
+            var me = Play(0);
+            lock (game.Server.Sync)
+                game.Player.Coins = GameDataContainer.ContinueCostCoin - 1;
+            Assert.True(Engine.RunUntil(() => { lock (game.Server.Sync) return game.Server.WorldOf(game.Player.Id).Frame >= game.Server.WorldOf(game.Player.Id).StartFrame + 50; }, 10));
+            EatenByABot(me);
+            Assert.False(Engine.RunUntil(() => characters.MyCharacterController != null, 4), "back before the countdown ended");
+            Assert.True(Engine.RunUntil(() => characters.MyCharacterController != null, 6), "the fish did not come back");
+            Assert.False(GameContinueController.Instance.IsShowing);
+            Assert.Equal(GameDataContainer.ContinueCostCoin - 1, game.Player.Coins);
+            Leave();
+            game.Player.Coins = coins;
+        }
+
+        /// <summary>
+        /// From the lobby: play a death match of the given length (0: the data's), the tutorial
+        /// popups skipped; returns the player's fish once the match has started.
+        /// </summary>
+        private CharacterController Play(int seconds)
+        {
+            var length = game.Server.Options.MatchSeconds;
+            game.Server.Options.MatchSeconds = seconds;
+            Object.FindObjectsOfType<LobbyStartPlayPageView>().Single().playButton.onClick.Invoke();
+            Engine.RunFrame();
+            Object.FindObjectOfType<ModeSelectionPopupView>().ModeBoxViews[GameType.DEATH_MATCH].OnJoinButtonClicked();
+            Assert.True(Engine.RunUntil(() => MatchTests.SkipTutorial() && characters.MyCharacterController != null, 20), "no fish in the match");
+            game.Server.Options.MatchSeconds = length;
+            return characters.MyCharacterController;
+        }
+
+        /// <summary>A bot made big swims onto the player's fish, whose shield is off; waits for the continue screen.</summary>
+        private void EatenByABot(CharacterController me)
+        {
+            var id = game.Player.Id;
+            lock (game.Server.Sync)
+            {
+                var mine = game.Server.WorldOf(id).Eaters.First(e => e.Owner.Id == id);
+                var bot = game.Server.WorldOf(id).Eaters.First(e => e.Owner.Account == null);
+                mine.GodModeTill = 0;
+                bot.Food = 100;
+                bot.Position = mine.Position;
+            }
+            Assert.True(Engine.RunUntil(() => !me.IsAlive && GameContinueController.Instance.IsShowing, 8), "no continue screen");
+        }
+
+        /// <summary>Out of the match as a player leaves it: eaten, then back from the continue screen.</summary>
+        private void Leave()
+        {
+            EatenByABot(characters.MyCharacterController);
+            Object.FindObjectOfType<GameContinueView>().BackButton.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => GameFixture.InLobby && LobbyController.Instance.IsLobbyShowing, 5));
+            MatchTests.CloseLobbyPopups();
+        }
+    }
+}
