@@ -21,7 +21,9 @@ namespace GameServer
 
         public long Coins, PremiumCurrency;
         public int GamesPlayed, TopOneCount, Trophies, BestTrophies, LastGameScore, BestScore, Awards;
-        public int TotalOpenedBowls;
+        public int TotalOpenedBowls, Karma;
+        /// <summary>Tournament seasons won (first place), by tier (BRONZE first).</summary>
+        public readonly int[] TierWins = new int[5];
         public bool ReceivedFbConnectBonus, DisplayAds = true;
 
         public readonly SortedDictionary<sbyte, OwnedFish> Fish = new SortedDictionary<sbyte, OwnedFish>();

@@ -109,7 +109,8 @@ namespace GameServer
 
         /// <summary>
         /// One gift a day to each friend (INVALID otherwise), into a box that is not full (ERROR
-        /// otherwise). The receiver hears its box's count; the giver sees when it may give again.
+        /// otherwise). The receiver hears its box's count; the giver's karma rises and it sees when
+        /// it may give again.
         /// </summary>
         [PacketHandler]
         private void OnGiveGift(Connection connection, CM_GIVE_GIFT packet)
@@ -128,6 +129,7 @@ namespace GameServer
             else
             {
                 giftDays[Tuple.Create(me.Id, friend.Id)] = DateTime.Today;
+                me.Karma += Data.rewards.karmaPerGift;
                 giftBoxes[friend.Id] = GiftBox(friend.Id) + 1;
                 SendTo(friend.Id, new SM_SELF_GIFT_COUNT { count = (sbyte)giftBoxes[friend.Id] });
                 connection.Send(new SM_NEW_FRIEND_DATA { friendData = FriendOf(me, friend) });

@@ -21,6 +21,8 @@ namespace GameServer
 
         /// <summary>The final standings of finished seasons by leaderboard id: the season's end in epoch seconds.</summary>
         private readonly Dictionary<int, LeaderboardEntryPD[]> finishedBoards = new Dictionary<int, LeaderboardEntryPD[]>();
+        /// <summary>Each account's rank when a board was last ranked, by (board, account id).</summary>
+        private readonly Dictionary<Tuple<string, long>, int> lastRanks = new Dictionary<Tuple<string, long>, int>();
 
         /// <summary>The player's own profile at login, another's from a board, a popup or a search by id.</summary>
         [PacketHandler]
@@ -111,27 +113,35 @@ namespace GameServer
                 rankingType = packet.rankingType,
                 leaderboardId = 0,
                 resetTimeLeftSec = resetAt == default(DateTime) ? 0 : (int)Math.Ceiling((resetAt - DateTime.Now).TotalSeconds),
-                entries = Entries(ranked, points, tournament),
+                entries = Entries(ranked, points, tournament, packet.groupId + "/" + packet.rankingType + (packet.rankingType == FriendsRanking ? "/" + me.Id : string.Empty)),
             });
         }
 
-        private static LeaderboardEntryPD[] Entries(List<Account> ranked, Func<Account, int> points, bool tournament)
+        /// <summary>The board's rows; rankDiff is the places each account rose since the board was last ranked (0 the first time).</summary>
+        private LeaderboardEntryPD[] Entries(List<Account> ranked, Func<Account, int> points, bool tournament, string board)
         {
-            return ranked.Take(LeaderboardRows).Select((a, i) => new LeaderboardEntryPD
+            return ranked.Take(LeaderboardRows).Select((a, i) =>
             {
-                playerId = a.Id,
-                playerName = a.Name,
-                points = points(a),
-                rank = i + 1,
-                stars = tournament ? (sbyte)a.Awards : (sbyte)0,
-                rankDiff = 0,
+                var key = Tuple.Create(board, a.Id);
+                int earlier;
+                var diff = lastRanks.TryGetValue(key, out earlier) ? earlier - (i + 1) : 0;
+                lastRanks[key] = i + 1;
+                return new LeaderboardEntryPD
+                {
+                    playerId = a.Id,
+                    playerName = a.Name,
+                    points = points(a),
+                    rank = i + 1,
+                    stars = tournament ? (sbyte)a.Awards : (sbyte)0,
+                    rankDiff = diff,
+                };
             }).ToArray();
         }
 
         /// <summary>
-        /// Ends the seasons past their end: the board is kept as the final standing, and each
-        /// player whose place has a prize in its tier gets the prize as an offline reward and the
-        /// place's stars. An online player hears at once.
+        /// Ends the seasons past their end: the board is kept as the final standing, the first
+        /// place counts a win of its tier, and each player whose place has a prize in its tier
+        /// gets the prize as an offline reward and the place's stars. An online player hears at once.
         /// </summary>
         private void CloseFinishedSeasons()
         {
@@ -140,12 +150,13 @@ namespace GameServer
             {
                 var id = (int)(season / 1000);
                 var ranked = Accounts.All.Where(a => a.TournamentSeasonEndMs == season).OrderByDescending(a => a.TournamentPoints).ThenBy(a => a.Id).ToList();
-                finishedBoards[id] = Entries(ranked, a => a.TournamentPoints, true);
+                finishedBoards[id] = Entries(ranked, a => a.TournamentPoints, true, "season/" + id);
                 for (var place = 1; place <= ranked.Count; place++)
                 {
                     var account = ranked[place - 1];
                     account.TournamentSeasonEndMs = 0;
                     var tier = Math.Min((int)EatMe.GameData.TournamentTier.LEGENDARY, (int)EatMe.GameData.TournamentTier.BRONZE + account.Awards / StarsPerTier);
+                    account.TierWins[tier - 1] += place == 1 ? 1 : 0;
                     var prize = Data.leaderboardRewards.FirstOrDefault(r => r.groupId == TournamentGroup && r.tier == tier && place >= r.posStart && place <= r.posEnd);
                     if (prize != null)
                     {

@@ -207,6 +207,8 @@ namespace GameServer
         /// <summary>The newest client version, and the coins paid once for updating to a newer one.</summary>
         public int latestClientVersion;
         public int updateCoins;
+        /// <summary>The giver's karma a gift given raises.</summary>
+        public int karmaPerGift;
     }
 
     public class ProductDef

@@ -122,6 +122,11 @@ namespace GameServer
                 topOneCnt = account.TopOneCount,
                 gamesPlayed = account.GamesPlayed,
                 registrationDate = account.RegistrationMs,
+                tierOneWins = account.TierWins[0],
+                tierTwoWins = account.TierWins[1],
+                tierThreeWins = account.TierWins[2],
+                tierFourWins = account.TierWins[3],
+                tierFiveWins = account.TierWins[4],
             };
         }
 
@@ -135,7 +140,7 @@ namespace GameServer
                 selectedFish = account.SelectedFish,
                 collectedFishes = account.CollectedFish.Select(f => f.FishId).ToArray(),
                 fishSkinId = selected != null ? selected.SkinId : (sbyte)0,
-                karma = 0,
+                karma = account.Karma,
             };
         }
 

@@ -56,8 +56,12 @@ namespace EatMeTests
             {
                 var page = OpenFriends();
                 Befriend(peer);
+                var karma = game.Player.Karma;
                 Row(peer).giftButton.onClick.Invoke();
                 peer.Expect<SM_SELF_GIFT_COUNT>(p => p.count == 1);
+                // The giver's karma rose, as its profile shows others.
+                peer.Send(new CM_PROFILE_REQUEST { uniqueId = game.Player.Id });
+                Assert.Equal(karma + game.Server.Data.rewards.karmaPerGift, peer.Expect<SM_PROFILE_RESPONSE>().publicInfo.karma);
                 var coins = Account(peer).Coins;
                 peer.Send(new CM_CLAIM_GIFT_ITEM());
                 var claim = peer.Expect<SM_CLAIM_GIFT_RESPONSE>();

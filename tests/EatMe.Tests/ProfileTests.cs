@@ -97,6 +97,7 @@ namespace EatMeTests
             view.tournamentJoinPanelView.joinButton.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => game.Server.IsRegistered(game.Player) && view.rankPanel.canvasGroup.alpha == 1, 5));
             var stars = GameDataContainer.PlayerData.TotalStarsCollected;
+            var wins = game.Player.TierWins[0];
             lock (game.Server.Sync)
             {
                 game.Player.TournamentSeasonEndMs = Game.NowMs() - 1; // the season is over
@@ -115,6 +116,37 @@ namespace EatMeTests
             standing.closeBtn.onClick.Invoke();
             reward.claimBtn.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => PopupManager.Instance.activePopup == null, 5), "left open: " + PopupManager.Instance.activePopup);
+            // The first place of a bronze season is a bronze win on the profile's tournament row.
+            Object.FindObjectOfType<LobbyTopBarView>().playerNameBtn.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => PopupController<ProfilePopupController>.Instance.isVisible, 5));
+            var profile = Object.FindObjectOfType<ProfilePopupView>();
+            Assert.True(Engine.RunUntil(() => profile.TournamentValue.ValueText1.text == (wins + 1).ToString(), 5), "bronze wins: " + profile.TournamentValue.ValueText1.text);
+            profile.CloseBtn.onClick.Invoke();
+            ControllerLobbyBottomBar.Instance.OnStartPlayTapped();
+            CloseQuestPopup();
+        }
+
+        [Fact]
+        public void TheTournamentBoardShowsThePlacesThePlayerLostSinceItWasLastRanked()
+        {
+            CloseQuestPopup();
+            ControllerLobbyBottomBar.Instance.OnTournamentTapped();
+            var view = Object.FindObjectOfType<LobbyLeaderboardView>();
+            view.tournamentJoinPanelView.joinButton.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => game.Server.IsRegistered(game.Player) && view.rankPanel.canvasGroup.alpha == 1, 5));
+            Account rival;
+            lock (game.Server.Sync)
+            {
+                rival = game.Server.Accounts.FindOrCreate(LoginKind.Guest, "rival-" + Guid.NewGuid(), null);
+                rival.TournamentSeasonEndMs = game.Player.TournamentSeasonEndMs;
+                rival.TournamentPoints = game.Player.TournamentPoints + 100;
+            }
+            ControllerLobbyBottomBar.Instance.OnTournamentTapped();
+            var diff = view.rankPanel.bottomPlayerDock.GetComponentInChildren<LobbyLeaderboardRankItemView>().rankDiffView;
+            Assert.True(Engine.RunUntil(() => diff.rankDiffText.text == "1", 5), "rank diff " + diff.rankDiffText.text);
+            Assert.Equal(diff.rankDownColor, diff.rankDiffText.color);
+            lock (game.Server.Sync)
+                rival.TournamentSeasonEndMs = 0;
             ControllerLobbyBottomBar.Instance.OnStartPlayTapped();
             CloseQuestPopup();
         }
