@@ -2,9 +2,11 @@
 // (CM_BUY_PRODUCT) is checked against the account's currency and paid for; a store product the
 // client reports paid (CM_STORE_PURCHASE) is delivered; today's daily shop sells each of its
 // products once a day; a fully watched video gives shells up to the settings' daily limit; a
-// Tapjoy giveaway gives its coins. Sales of the data file apply to the product they name.
+// Tapjoy giveaway gives its coins. Sales of the data file apply to the product they name. An
+// online account whose day changes gets the renewed daily shop.
 using System;
 using System.Linq;
+using System.Threading;
 using Calleza.Enums;
 using Calleza.Packets;
 
@@ -12,10 +14,22 @@ namespace GameServer
 {
     public partial class Game
     {
+        /// <summary>Checks each second for online accounts whose shop day is over.</summary>
+        private Timer shopDayTimer;
+
         [OnAuthed]
         private void SendDailyShop(Connection connection)
         {
             connection.Send(DailyShop(connection.Account));
+            shopDayTimer = shopDayTimer ?? new Timer(_ => { lock (Sync) RenewDailyShops(); }, null, 1000, 1000);
+        }
+
+        private void RenewDailyShops()
+        {
+            foreach (var connection in OnlineConnections.Where(c => c.Account.ShopDay != DateTime.Today))
+            {
+                connection.Send(DailyShop(connection.Account));
+            }
         }
 
         /// <summary>Every product of the DAILY_CHIPS_STORE market is on offer each day, until midnight.</summary>

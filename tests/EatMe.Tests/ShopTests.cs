@@ -38,6 +38,22 @@ namespace EatMeTests
         }
 
         [Fact]
+        public void ADailyItemBoughtIsOnSaleAgainWhenThePlayersDayChangesOnline()
+        {
+            var item = Items(OpenShop().DailyItemGrid).First();
+            lock (game.Server.Sync)
+            {
+                game.Player.DailyBought.Add(item.Item.ProductId);
+                game.Server.SendTo(game.Player.Id, game.Server.DailyShop(game.Player));
+            }
+            Assert.True(Engine.RunUntil(() => item.IsItemAlreadyBought, 5));
+            lock (game.Server.Sync)
+                game.Player.ShopDay = System.DateTime.Today.AddDays(-1); // the shop's day is over
+            Assert.True(Engine.RunUntil(() => !item.IsItemAlreadyBought, 5), "still bought");
+            BackToLobby();
+        }
+
+        [Fact]
         public void ARealMoneyPurchaseFailsUnpaidAndCreditsNothing()
         {
             var shells = game.Player.PremiumCurrency;
