@@ -13,5 +13,8 @@ namespace GameServer
         public sbyte Evolution;
         public int GodModeTill, MergeFrame, SpeedUpTill;
         public float SpeedUp;
+        /// <summary>The sea weed holding the fish (-1: none) and the frame it lets go.</summary>
+        public short TrappedBy = -1;
+        public int TrappedTill;
     }
 }

@@ -195,6 +195,11 @@ namespace GameServer
         public List<int> placeCoins, placeTrophies;
         public int foodPerCoin, bowlPlaces;
         public float expPerEvolution, expPerFood, expPerKill, expPerKillStreak;
+        /// <summary>Coins and sea weeds the world holds; a coin's value (its type) is drawn from coinValues.</summary>
+        public int coins, seaWeeds;
+        public List<int> coinValues;
+        /// <summary>How long sea weed holds a fish it caught.</summary>
+        public float coinRadius, seaWeedRadius, seaWeedTrapSec;
     }
 
     public class RewardsDef

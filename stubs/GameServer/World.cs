@@ -1,8 +1,8 @@
 // Part of the stand-in for the game's servers: one match world. Its frames run on a timer at the
 // world's FrameDuration: WAITING while the bots join, COUNTDOWN, then STARTED until the end frame.
 // Each started frame moves every eater (a player's toward its input, a bot plainly), lets eaters
-// eat the food, eggs and smaller eaters they touch, grows and evolves them by food count, and sends
-// the frame to the players in the world. Everything here runs under Game.Sync.
+// eat the food, coins, eggs and smaller eaters they touch, grows and evolves them by food count,
+// lets sea weed catch the big fish that touch it, and sends the frame to the players in the world. Everything here runs under Game.Sync.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,14 +26,18 @@ namespace GameServer
         private readonly List<EaterEatData> eatenEaters = new List<EaterEatData>();
         private readonly List<ItemEatenData> eatenFood = new List<ItemEatenData>(), eatenEggs = new List<ItemEatenData>();
         private readonly List<FoodData> newFood = new List<FoodData>();
-        private short nextFoodId, nextEggId;
-        private long nextEaterId = 1;
+        private readonly List<ItemEatenData> eatenCoins = new List<ItemEatenData>();
+        private readonly List<SeaWeedData> newSeaWeeds = new List<SeaWeedData>();
+        private short nextFoodId, nextEggId, nextSeaWeedId;
+        private long nextEaterId = 1, nextCoinId;
 
         public readonly GameType Type;
         public readonly WorldData Info;
         public readonly int CountdownFrame, StartFrame, EndFrame;
         public readonly List<WorldPlayer> Players = new List<WorldPlayer>();
         public readonly List<Eater> Eaters = new List<Eater>();
+        public readonly Dictionary<long, CoinData> Coins = new Dictionary<long, CoinData>();
+        public readonly Dictionary<short, SeaWeedData> SeaWeeds = new Dictionary<short, SeaWeedData>();
         public int Frame;
         public bool Ended;
 
@@ -49,6 +53,14 @@ namespace GameServer
             for (var i = 0; i < match.food; i++)
             {
                 food[nextFoodId++] = RandomPoint();
+            }
+            for (var i = 0; i < match.coins; i++)
+            {
+                NewCoin();
+            }
+            for (var i = 0; i < match.seaWeeds; i++)
+            {
+                NewSeaWeed();
             }
             timer = new Timer(_ => { lock (game.Sync) Step(); }, null, Info.FrameDuration, Info.FrameDuration);
         }
@@ -71,6 +83,30 @@ namespace GameServer
         private float Half
         {
             get { return Info.WorldWidthAndHeight / 2f; }
+        }
+
+        private CoinData NewCoin()
+        {
+            var at = RandomPoint();
+            var coin = new CoinData
+            {
+                CoinId = nextCoinId++,
+                type = (sbyte)match.coinValues[random.Next(match.coinValues.Count)],
+                radius = match.coinRadius,
+                StartPosition = new NetVector2(at.X, at.Y),
+                EndPosition = new NetVector2(at.X, at.Y),
+                Velocity = new NetVector2(0, 0),
+            };
+            Coins[coin.CoinId] = coin;
+            return coin;
+        }
+
+        private SeaWeedData NewSeaWeed()
+        {
+            var at = RandomPoint();
+            var weed = new SeaWeedData { SeaWeedId = nextSeaWeedId++, radius = match.seaWeedRadius, Position = new NetVector2(at.X, at.Y) };
+            SeaWeeds[weed.SeaWeedId] = weed;
+            return weed;
         }
 
         private Vector2 RandomPoint()
@@ -101,9 +137,9 @@ namespace GameServer
                 WorldData = Info,
                 frame = Frame,
                 food = food.Select(f => Food(f.Key, f.Value)).ToArray(),
-                coins = new CoinData[0],
+                coins = Coins.Values.ToArray(),
                 fishEggs = eggs.Select(EggData).ToArray(),
-                seaWeeds = new SeaWeedData[0],
+                seaWeeds = SeaWeeds.Values.ToArray(),
             });
             connection.Send(GameState(State));
             foreach (var other in Players)
@@ -222,6 +258,12 @@ namespace GameServer
             foreach (var eater in Eaters)
             {
                 var owner = eater.Owner;
+                if (eater.TrappedBy >= 0)
+                {
+                    eater.Start = eater.Position;
+                    eater.Velocity = Vector2.Zero;
+                    continue;
+                }
                 if (owner.Connection == null && (owner.Direction == Vector2.Zero || Frame % Frames(3) == 0))
                 {
                     var angle = random.NextDouble() * Math.PI * 2;
@@ -238,12 +280,22 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Food, then eggs, then eaters: a fish eats a smaller one (eatScale times smaller) whose
-        /// centre it covers, unless that one is shielded; pieces of one owner merge once the merge
-        /// time after their split has passed.
+        /// Food, coins (paid to the eater's account, a new coin spawned), sea weed, eggs, then
+        /// eaters: a fish eats a smaller one (eatScale times smaller) whose centre it covers,
+        /// unless that one is shielded; pieces of one owner merge once the merge time after their
+        /// split has passed. A fish the client can see trapped (its scale at least
+        /// SeaWeedAffectingRadius) that touches a free sea weed is held for the trap time; then the
+        /// weed is gone and grows again elsewhere.
         /// </summary>
         private void Eat()
         {
+            foreach (var eater in Eaters.Where(e => e.TrappedBy >= 0 && e.TrappedTill <= Frame))
+            {
+                events.Add(new SM_RESUME_MOVEMENT { frame = Frame, eaterId = eater.Id, seaWeedId = eater.TrappedBy });
+                SeaWeeds.Remove(eater.TrappedBy);
+                eater.TrappedBy = -1;
+                newSeaWeeds.Add(NewSeaWeed());
+            }
             foreach (var eater in Eaters)
             {
                 var reach = Radius(eater.Food) + Info.DefaultFoodRadius;
@@ -255,6 +307,26 @@ namespace GameServer
                     var id = nextFoodId++;
                     food[id] = RandomPoint();
                     newFood.Add(Food(id, food[id]));
+                }
+                foreach (var coin in Coins.Values.Where(c => Vector2.Distance(At(c.StartPosition), eater.Position) < Radius(eater.Food) + c.radius).ToList())
+                {
+                    Coins.Remove(coin.CoinId);
+                    eatenCoins.Add(new ItemEatenData { eaterId = eater.Id, itemId = coin.CoinId });
+                    events.Add(new SM_SPAWN_COIN { frame = Frame, coins = new[] { NewCoin() } });
+                    var account = eater.Owner.Account;
+                    if (account != null)
+                    {
+                        account.Coins += coin.type;
+                        eater.Owner.Connection.Send(new SM_CHIPS_UPDATED { chips = account.Coins });
+                    }
+                }
+                var weed = eater.TrappedBy >= 0 || 2 * Radius(eater.Food) < Info.SeaWeedAffectingRadius ? null
+                    : SeaWeeds.Values.FirstOrDefault(w => !Eaters.Any(e => e.TrappedBy == w.SeaWeedId) && Vector2.Distance(At(w.Position), eater.Position) < Radius(eater.Food) + w.radius);
+                if (weed != null)
+                {
+                    eater.TrappedBy = weed.SeaWeedId;
+                    eater.TrappedTill = Frame + Frames(match.seaWeedTrapSec);
+                    events.Add(new SM_EATER_TRAPPED { frame = Frame, eaterId = eater.Id, seaWeedId = weed.SeaWeedId });
                 }
                 foreach (var egg in eggs.Where(g => g.Layer.Owner != eater.Owner && Vector2.Distance(g.Position, eater.Position) < Radius(eater.Food)).ToList())
                 {
@@ -403,15 +475,17 @@ namespace GameServer
             {
                 frame = Frame,
                 eaters = Eaters.Select(Movement).ToArray(),
-                coins = new CoinData[0],
+                coins = Coins.Values.ToArray(),
                 fishEggs = eggs.Select(EggData).ToArray(),
                 eatenEaters = eatenEaters.ToArray(),
                 eatenFood = eatenFood.ToArray(),
                 newFood = newFood.ToArray(),
-                eatenCoins = new ItemEatenData[0],
+                eatenCoins = eatenCoins.ToArray(),
                 eatenFishEggs = eatenEggs.ToArray(),
-                newSeaWeeds = new SeaWeedData[0],
+                newSeaWeeds = newSeaWeeds.ToArray(),
             };
+            eatenCoins.Clear();
+            newSeaWeeds.Clear();
             eatenEaters.Clear();
             eatenFood.Clear();
             newFood.Clear();
@@ -445,6 +519,11 @@ namespace GameServer
         private static SM_PLAYER_JOINED_WORLD Joined(WorldPlayer player)
         {
             return new SM_PLAYER_JOINED_WORLD { playerId = player.Id, name = player.Name, fishId = player.FishId, skinId = player.SkinId, isBot = player.Connection == null };
+        }
+
+        private static Vector2 At(NetVector2 position)
+        {
+            return new Vector2(position.X, position.Y);
         }
 
         private static FoodData Food(short id, Vector2 position)

@@ -3,9 +3,9 @@ using BranoVex.Util;
 using Calleza.Enums;
 using EatMe.Character;
 using EatMe.GameMode;
+using EatMe.SeaWeed;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
-using EatMe.UI.Game;
 using EatMe.UI.Lobby_2_0;
 using UnityStandIn;
 using Xunit;
@@ -41,6 +41,51 @@ namespace EatMeTests
             Assert.Equal(GameDataContainer.ContinueCostCoin - 1, game.Player.Coins);
             Leave();
             game.Player.Coins = coins;
+        }
+
+        [Fact]
+        public void AFishThatTouchesACoinEatsItAndThePlayerIsPaidItsValue()
+        {
+            Play(game.Server.Options.MatchSeconds);
+            Calleza.Packets.CoinData coin;
+            long coins;
+            lock (game.Server.Sync)
+            {
+                var world = game.Server.WorldOf(game.Player.Id);
+                coin = world.Coins.Values.First();
+                coins = game.Player.Coins;
+                world.Eaters.First(e => e.Owner.Id == game.Player.Id).Position = new System.Numerics.Vector2(coin.StartPosition.X, coin.StartPosition.Y);
+            }
+            var spawner = CoinsSpawner.GetInstance();
+            Assert.NotNull(spawner.GetCoin(coin.CoinId));
+            Assert.True(Engine.RunUntil(() => spawner.GetCoin(coin.CoinId) == null, 5), "the coin was not eaten");
+            Assert.True(game.Player.Coins >= coins + coin.type);
+            Assert.True(Engine.RunUntil(() => GameDataContainer.PlayerData.coin == game.Player.Coins, 3), "the game holds " + GameDataContainer.PlayerData.coin + " coins");
+            Leave();
+        }
+
+        [Fact]
+        public void ABigFishThatTouchesSeaWeedIsHeldForTheTrapTimeThenTheWeedIsGone()
+        {
+            var me = Play(game.Server.Options.MatchSeconds);
+            Calleza.Packets.SeaWeedData weed;
+            lock (game.Server.Sync)
+            {
+                var world = game.Server.WorldOf(game.Player.Id);
+                weed = world.SeaWeeds.Values.First();
+                var mine = world.Eaters.First(e => e.Owner.Id == game.Player.Id);
+                mine.Food = 40;
+                mine.Position = new System.Numerics.Vector2(weed.Position.X, weed.Position.Y);
+            }
+            var plants = MonoSingleton<SeaWeedSpawner>.Instance.GetAllSeaWeed();
+            Assert.True(Engine.RunUntil(() => plants[weed.SeaWeedId].ElectricEffect.gameObject.activeSelf, 5), "the fish was not trapped");
+            var at = me.transform.position;
+            Engine.RunUntil(() => false, 1);
+            Assert.True((me.transform.position - at).magnitude < 0.1f, "a trapped fish swam");
+            Assert.True(Engine.RunUntil(() => !plants.ContainsKey(weed.SeaWeedId), game.Server.Data.match.seaWeedTrapSec + 1), "not released");
+            Assert.True((me.transform.position - at).magnitude < 0.5f, "released too early");
+            Assert.Equal(game.Server.Data.match.seaWeeds, plants.Count);
+            Leave();
         }
 
         /// <summary>
