@@ -125,6 +125,8 @@ namespace EatMeTests
             EatenByABot(characters.MyCharacterController);
             Object.FindObjectOfType<GameContinueView>().BackButton.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => GameFixture.InLobby && LobbyController.Instance.IsLobbyShowing, 5));
+            // The continue screen's countdown runs on in the lobby; its resume must not reach the next match.
+            Engine.RunUntil(() => GameContinueController.Instance.respawnTime <= 0, 6);
             MatchTests.CloseLobbyPopups();
         }
     }
