@@ -195,6 +195,11 @@ namespace GameServer
         public List<int> placeCoins, placeTrophies;
         public int foodPerCoin, bowlPlaces;
         public float expPerEvolution, expPerFood, expPerKill, expPerKillStreak;
+        /// <summary>Coins and sea weeds the world holds; a coin's value (its type) is drawn from coinValues.</summary>
+        public int coins, seaWeeds;
+        public List<int> coinValues;
+        /// <summary>How long sea weed holds a fish it caught.</summary>
+        public float coinRadius, seaWeedRadius, seaWeedTrapSec;
     }
 
     public class RewardsDef
@@ -207,6 +212,8 @@ namespace GameServer
         /// <summary>The newest client version, and the coins paid once for updating to a newer one.</summary>
         public int latestClientVersion;
         public int updateCoins;
+        /// <summary>The giver's karma a gift given raises.</summary>
+        public int karmaPerGift;
     }
 
     public class ProductDef
