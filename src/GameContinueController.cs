@@ -179,6 +179,7 @@ public class GameContinueController : SingletonController<GameContinueController
 
     private void OnBackButtonClicked()
     {
+        CancelPendingTimeoutTask();
         Singleton<GameService>.Instance.RequestQuit();
         MonoSingleton<WorldService>.Instance.BackToLobby();
         HideGameContinue();

@@ -1,7 +1,10 @@
 using System.Linq;
+using BranoVex.Network.Packets;
 using BranoVex.Util;
 using Calleza.Enums;
+using Calleza.Packets;
 using EatMe.Character;
+using EatMe.Config;
 using EatMe.GameMode;
 using EatMe.SeaWeed;
 using EatMe.Scripts.GameData;
@@ -123,10 +126,15 @@ namespace EatMeTests
         private void Leave()
         {
             EatenByABot(characters.MyCharacterController);
+            var resumed = false;
+            System.Action<GameServer.Connection, Packet> onPacket = (connection, packet) => resumed |= packet is CM_RESUME;
+            game.Server.PacketReceived += onPacket;
             Object.FindObjectOfType<GameContinueView>().BackButton.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => GameFixture.InLobby && LobbyController.Instance.IsLobbyShowing, 5));
-            // The continue screen's countdown runs on in the lobby; its resume must not reach the next match.
-            Engine.RunUntil(() => GameContinueController.Instance.respawnTime <= 0, 6);
+            // The continue screen's countdown ends with the match left: no resume from the lobby.
+            Engine.RunUntil(() => resumed, ConfigService.Instance.GetConfigInt(ConfigNames.CONTINUE_COUNTDOWN_SEC) + 1);
+            game.Server.PacketReceived -= onPacket;
+            Assert.False(resumed, "the countdown resumed the match from the lobby");
             MatchTests.CloseLobbyPopups();
         }
     }
