@@ -92,19 +92,10 @@ namespace EatMeTests
         public void AnEatenFishGetsTheContinueScreenWhereTooFewCoinsFallBackToAFreeResume()
         {
             var me = Play(GameType.DEATH_MATCH);
-            var id = game.Player.Id;
             var coins = game.Player.Coins;
             lock (game.Server.Sync)
-            {
-                var mine = game.Server.WorldOf(id).Eaters.Single(e => e.Owner.Id == id);
-                var bot = game.Server.WorldOf(id).Eaters.First(e => e.Owner.Account == null);
-                mine.GodModeTill = 0;
-                bot.Food = 100;
-                bot.Position = mine.Position;
                 game.Player.Coins = GameDataContainer.ContinueCostCoin - 1;
-            }
-            Assert.True(Engine.RunUntil(() => !me.IsAlive, 5), "the fish was not eaten");
-            Assert.True(Engine.RunUntil(() => GameContinueController.Instance.IsShowing, 5), "no continue screen");
+            MatchWorldTests.EatenByABot(game, me);
             var view = Object.FindObjectOfType<GameContinueView>();
             Assert.True(view.RespawnButton.interactable);
 
@@ -121,7 +112,7 @@ namespace EatMeTests
         /// From the lobby: play, the mode, the first games' tutorial popups skipped; returns the
         /// player's fish once the match has started.
         /// </summary>
-        private CharacterController Play(GameType mode, System.Action beforeTutorialSkipped = null)
+        internal static CharacterController Play(GameType mode, System.Action beforeTutorialSkipped = null)
         {
             Object.FindObjectsOfType<LobbyStartPlayPageView>().Single().playButton.onClick.Invoke();
             Engine.RunFrame();

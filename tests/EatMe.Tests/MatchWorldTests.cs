@@ -5,7 +5,6 @@ using Calleza.Enums;
 using Calleza.Packets;
 using EatMe.Character;
 using EatMe.Config;
-using EatMe.GameMode;
 using EatMe.SeaWeed;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
@@ -37,7 +36,7 @@ namespace EatMeTests
             lock (game.Server.Sync)
                 game.Player.Coins = GameDataContainer.ContinueCostCoin - 1;
             Assert.True(Engine.RunUntil(() => { lock (game.Server.Sync) return game.Server.WorldOf(game.Player.Id).Frame >= game.Server.WorldOf(game.Player.Id).StartFrame + 50; }, 10));
-            EatenByABot(me);
+            EatenByABot(game, me);
             Assert.False(Engine.RunUntil(() => characters.MyCharacterController != null, 4), "back before the countdown ended");
             Assert.True(Engine.RunUntil(() => characters.MyCharacterController != null, 6), "the fish did not come back");
             Assert.False(GameContinueController.Instance.IsShowing);
@@ -99,16 +98,13 @@ namespace EatMeTests
         {
             var length = game.Server.Options.MatchSeconds;
             game.Server.Options.MatchSeconds = seconds;
-            Object.FindObjectsOfType<LobbyStartPlayPageView>().Single().playButton.onClick.Invoke();
-            Engine.RunFrame();
-            Object.FindObjectOfType<ModeSelectionPopupView>().ModeBoxViews[GameType.DEATH_MATCH].OnJoinButtonClicked();
-            Assert.True(Engine.RunUntil(() => MatchTests.SkipTutorial() && characters.MyCharacterController != null, 20), "no fish in the match");
+            var me = MatchTests.Play(GameType.DEATH_MATCH);
             game.Server.Options.MatchSeconds = length;
-            return characters.MyCharacterController;
+            return me;
         }
 
         /// <summary>A bot made big swims onto the player's fish, whose shield is off; waits for the continue screen.</summary>
-        private void EatenByABot(CharacterController me)
+        internal static void EatenByABot(GameFixture game, CharacterController me)
         {
             var id = game.Player.Id;
             lock (game.Server.Sync)
@@ -125,7 +121,7 @@ namespace EatMeTests
         /// <summary>Out of the match as a player leaves it: eaten, then back from the continue screen.</summary>
         private void Leave()
         {
-            EatenByABot(characters.MyCharacterController);
+            EatenByABot(game, characters.MyCharacterController);
             var resumed = false;
             System.Action<GameServer.Connection, Packet> onPacket = (connection, packet) => resumed |= packet is CM_RESUME;
             game.Server.PacketReceived += onPacket;
