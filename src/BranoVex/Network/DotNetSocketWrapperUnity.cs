@@ -3,6 +3,8 @@ using System.Net;
 using System.Threading;
 using BranoVex.Network.Buffer;
 using BranoVex.Network.Packets;
+using BranoVex.Util.TaskManager;
+using EatMe.Scripts.Util;
 using MilaDex.BranoVex.Network;
 using Debug = BranoVex.Util.Debug;
 
@@ -11,7 +13,7 @@ namespace BranoVex.Network
     /// <summary>
     /// A TCP socket for the master connection. A background thread receives; each chunk is added
     /// to the read state and handed to the packet received service, which takes out the whole
-    /// frames. Callbacks run on that thread.
+    /// frames. Callbacks run on that thread, except the disconnection, raised on the main thread.
     /// </summary>
     public class DotNetSocketWrapperUnity : Socket
     {
@@ -110,11 +112,16 @@ namespace BranoVex.Network
             }
             if (!closed)
             {
-                if (OnDisconnectedFromServer != null)
+                // Raised on the main thread, where the connection's own disconnection handling
+                // runs; the socket counts as connected until then.
+                MonoSingleton<UnityTaskManager>.Instance.AddTask(() =>
                 {
-                    OnDisconnectedFromServer();
-                }
-                closed = true;
+                    if (!closed && OnDisconnectedFromServer != null)
+                    {
+                        OnDisconnectedFromServer();
+                    }
+                    closed = true;
+                });
             }
         }
 
