@@ -32,7 +32,7 @@ namespace EatMeTests
         public void APlayerWhoCannotPayComesBackFreeWhenTheCountdownEndsInAMatchOfTheDataLength()
         {
             var coins = game.Player.Coins;
-            var me = Play(0);
+            var me = Play();
             lock (game.Server.Sync)
                 game.Player.Coins = GameDataContainer.ContinueCostCoin - 1;
             Assert.True(Engine.RunUntil(() => { lock (game.Server.Sync) return game.Server.WorldOf(game.Player.Id).Frame >= game.Server.WorldOf(game.Player.Id).StartFrame + 50; }, 10));
@@ -48,7 +48,7 @@ namespace EatMeTests
         [Fact]
         public void AFishThatTouchesACoinEatsItAndThePlayerIsPaidItsValue()
         {
-            Play(game.Server.Options.MatchSeconds);
+            Play();
             Calleza.Packets.CoinData coin;
             long coins;
             lock (game.Server.Sync)
@@ -69,7 +69,7 @@ namespace EatMeTests
         [Fact]
         public void ABigFishThatTouchesSeaWeedIsHeldForTheTrapTimeThenTheWeedIsGone()
         {
-            var me = Play(game.Server.Options.MatchSeconds);
+            var me = Play();
             Calleza.Packets.SeaWeedData weed;
             lock (game.Server.Sync)
             {
@@ -91,13 +91,13 @@ namespace EatMeTests
         }
 
         /// <summary>
-        /// From the lobby: play a death match of the given length (0: the data's), the tutorial
-        /// popups skipped; returns the player's fish once the match has started.
+        /// From the lobby: play a death match of the data's length, not the fixture's short one, so
+        /// that it runs on however slowly the test goes; returns the player's fish.
         /// </summary>
-        private CharacterController Play(int seconds)
+        private CharacterController Play()
         {
             var length = game.Server.Options.MatchSeconds;
-            game.Server.Options.MatchSeconds = seconds;
+            game.Server.Options.MatchSeconds = 0;
             var me = MatchTests.Play(GameType.DEATH_MATCH);
             game.Server.Options.MatchSeconds = length;
             return me;

@@ -27,7 +27,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
-using SmartLocalization;
 using Object = UnityEngine.Object;
 
 namespace EatMeTests
