@@ -103,7 +103,7 @@ namespace EatMeTests
             return me;
         }
 
-        /// <summary>A bot made big swims onto the player's fish, whose shield is off; waits for the continue screen.</summary>
+        /// <summary>A bot made big swims onto the player's fish, made small and its shield off; waits for the continue screen.</summary>
         internal static void EatenByABot(GameFixture game, CharacterController me)
         {
             var id = game.Player.Id;
@@ -111,6 +111,8 @@ namespace EatMeTests
             {
                 var mine = game.Server.WorldOf(id).Eaters.First(e => e.Owner.Id == id);
                 var bot = game.Server.WorldOf(id).Eaters.First(e => e.Owner.Account == null);
+                // Small enough for the bot: a fish's reach stops growing, so a large one is eaten by none.
+                mine.Food = 10;
                 mine.GodModeTill = 0;
                 bot.Food = 100;
                 bot.Position = mine.Position;
