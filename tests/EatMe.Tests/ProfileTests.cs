@@ -90,14 +90,21 @@ namespace EatMeTests
             CloseQuestPopup();
         }
 
-        [Fact]
-        public void AFinishedSeasonPaysThePlaceAndShowsTheFinalStanding()
+        /// <summary>From the lobby: the tournament page, its join button tapped; returns the page once the player is on the board.</summary>
+        private LobbyLeaderboardView JoinTournament()
         {
             CloseQuestPopup();
             ControllerLobbyBottomBar.Instance.OnTournamentTapped();
             var view = Object.FindObjectOfType<LobbyLeaderboardView>();
             view.tournamentJoinPanelView.joinButton.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => game.Server.IsRegistered(game.Player) && view.rankPanel.canvasGroup.alpha == 1, 5));
+            return view;
+        }
+
+        [Fact]
+        public void AFinishedSeasonPaysThePlaceAndShowsTheFinalStanding()
+        {
+            var view = JoinTournament();
             var stars = GameDataContainer.PlayerData.TotalStarsCollected;
             var wins = game.Player.TierWins[0];
             lock (game.Server.Sync)
@@ -131,11 +138,7 @@ namespace EatMeTests
         [Fact]
         public void TheTournamentBoardShowsThePlacesThePlayerLostSinceItWasLastRanked()
         {
-            CloseQuestPopup();
-            ControllerLobbyBottomBar.Instance.OnTournamentTapped();
-            var view = Object.FindObjectOfType<LobbyLeaderboardView>();
-            view.tournamentJoinPanelView.joinButton.onClick.Invoke();
-            Assert.True(Engine.RunUntil(() => game.Server.IsRegistered(game.Player) && view.rankPanel.canvasGroup.alpha == 1, 5));
+            var view = JoinTournament();
             Account rival;
             lock (game.Server.Sync)
             {

@@ -2,17 +2,14 @@ using System.Linq;
 using BranoVex.Util;
 using Calleza.Enums;
 using Calleza.Packets;
-using EatMe.Character;
 using EatMe.Config;
 using EatMe.DailyReward;
-using EatMe.GameMode;
 using EatMe.GameOver;
 using EatMe.Mission;
 using EatMe.Movement;
 using EatMe.OfflineReward;
 using EatMe.Popup;
 using EatMe.Scripts.GameData;
-using EatMe.Scripts.Util;
 using EatMe.UI.Game;
 using EatMe.UI.Generic;
 using SmartLocalization;
@@ -97,12 +94,7 @@ namespace EatMeTests
             // A game over's intro left running clears the world when it ends, the next match's too.
             Assert.True(Engine.RunUntil(() => !Object.FindObjectsOfType<GameOverView>().Any(v => v.IsPlayingIntroSequence), 15));
             PopupController<ControllerPopupSettings>.Instance.SetMovementControls(MovementType.TAP);
-            Object.FindObjectsOfType<LobbyStartPlayPageView>().Single().playButton.onClick.Invoke();
-            Engine.RunFrame();
-            Object.FindObjectOfType<ModeSelectionPopupView>().ModeBoxViews[GameType.DEATH_MATCH].OnJoinButtonClicked();
-            var characters = MonoSingleton<CharacterManager>.Instance;
-            Assert.True(Engine.RunUntil(() => MatchTests.SkipTutorial() && characters.MyCharacterController != null, 20), "no fish in the match");
-            var me = characters.MyCharacterController;
+            var me = MatchTests.Play(GameType.DEATH_MATCH);
             var tap = Object.FindObjectOfType<TapControls>();
             Assert.True(Engine.RunUntil(() => MatchTests.Steer(tap, me) && me.FoodEatenCount >= 5, 15), "the fish ate no food");
             if (inMatch != null)

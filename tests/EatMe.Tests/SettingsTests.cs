@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using BranoVex.Audio;
 using BranoVex.Auth;
-using BranoVex.Network;
 using BranoVex.Network.Packets;
 using BranoVex.Util;
 using Calleza.Enums;
@@ -221,11 +220,9 @@ namespace EatMeTests
             PlayerPrefs.DeleteKey("HAS_LOGGED_INTO_FB");
             typeof(LoginService).GetMethod("LoadLastLogin", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(login, null);
             typeof(LoginService).GetProperty("ConnectedToFacebook").SetValue(login, false);
-            var id = game.Player.Id;
-            login.Logout();
-            Assert.True(Engine.RunUntil(() => GameStateService.Instance.CurrentState == GameState.OFFLINE && !game.Server.IsOnline(id), 5));
+            SignInTests.SignOut(game);
             login.Login();
-            Assert.True(Engine.RunUntil(() => GameFixture.InLobby && Server.INSTANCE.IsConnected(), 20));
+            Assert.True(SignInTests.BackInLobby());
             Assert.False(login.IsLoggedInToFacebook);
         }
 

@@ -54,7 +54,7 @@ namespace EatMeTests
             game.Server.Options.MinClientVersion = ConfigService.Instance.Config.AuthConfig.ClientVersion + 1;
             try
             {
-                SignOut();
+                SignOut(game);
                 LoginService.Instance.Login();
                 var popup = PopupController<GenericPopupController>.Instance;
                 Assert.True(Engine.RunUntil(() => popup.isVisible, 10));
@@ -85,7 +85,7 @@ namespace EatMeTests
             {
                 for (var i = 0; i < 2; i++)
                 {
-                    SignOut();
+                    SignOut(game);
                     LoginService.Instance.Login();
                     Assert.True(BackInLobby());
                     Assert.Equal("ws", game.Server.ConnectionOf(game.Player.Id).Kind);
@@ -94,7 +94,7 @@ namespace EatMeTests
             finally
             {
                 WebSocketWrapper.Instance.OnDisconnectedFromServer += heardClosed;
-                SignOut();
+                SignOut(game);
                 WebSocketWrapper.Instance.EnableWebSocket = false;
             }
             // The game's WebSocket reader still runs: the last WebSocket's close, heard after the
@@ -114,7 +114,7 @@ namespace EatMeTests
             rewards.latestClientVersion = ConfigService.Instance.Config.AuthConfig.ClientVersion + 1;
             try
             {
-                SignOut();
+                SignOut(game);
                 LoginService.Instance.Login();
                 var popup = PopupController<GenericPopupController>.Instance;
                 Assert.True(Engine.RunUntil(() => GameFixture.InLobby && popup.isVisible, 20));
@@ -124,7 +124,7 @@ namespace EatMeTests
                 Assert.False(popup.isVisible);
                 Assert.True(PlayerPrefs.HasKey("last_update_later"));
 
-                SignOut();
+                SignOut(game);
                 LoginService.Instance.Login();
                 Assert.True(BackInLobby());
                 Engine.RunUntil(() => false, 0.5);
@@ -140,7 +140,7 @@ namespace EatMeTests
         public void LoggingOutAndSigningInAgainAsGuestReachesTheGuestsAccount()
         {
             var account = game.Player;
-            SignOut();
+            SignOut(game);
             LoginService.Instance.Login();
             Assert.True(BackInLobby());
             Assert.Same(account, game.Player);
@@ -184,7 +184,7 @@ namespace EatMeTests
         }
 
         /// <summary>Logs out and waits until the game and the server have let the connection go.</summary>
-        private void SignOut()
+        internal static void SignOut(GameFixture game)
         {
             var id = game.Player.Id;
             LoginService.Instance.Logout();
@@ -192,7 +192,7 @@ namespace EatMeTests
             Engine.RunUntil(() => false, 0.5);
         }
 
-        private static bool BackInLobby()
+        internal static bool BackInLobby()
         {
             return Engine.RunUntil(() => GameFixture.InLobby && Server.INSTANCE.IsConnected()
                 && !PopupController<DisconnectPopupController>.Instance.isVisible, 20);
