@@ -109,13 +109,17 @@ namespace EatMeTests
             var id = game.Player.Id;
             lock (game.Server.Sync)
             {
-                var mine = game.Server.WorldOf(id).Eaters.First(e => e.Owner.Id == id);
-                var bot = game.Server.WorldOf(id).Eaters.First(e => e.Owner.Account == null);
-                // Small enough for the bot: a fish's reach stops growing, so a large one is eaten by none.
-                mine.Food = 10;
-                mine.GodModeTill = 0;
-                bot.Food = 100;
-                bot.Position = mine.Position;
+                // None left when a roaming bot was first.
+                var mine = game.Server.WorldOf(id).Eaters.FirstOrDefault(e => e.Owner.Id == id);
+                if (mine != null)
+                {
+                    var bot = game.Server.WorldOf(id).Eaters.First(e => e.Owner.Account == null);
+                    // Small enough for the bot: a fish's reach stops growing, so a large one is eaten by none.
+                    mine.Food = 10;
+                    mine.GodModeTill = 0;
+                    bot.Food = 100;
+                    bot.Position = mine.Position;
+                }
             }
             Assert.True(Engine.RunUntil(() => !me.IsAlive && GameContinueController.Instance.IsShowing, 8), "no continue screen");
         }
