@@ -7,6 +7,7 @@ using EatMe.FishCollection;
 using EatMe.GameData;
 using EatMe.Scripts.GameData;
 using EatMe.UI.Lobby_2_0;
+using SmartLocalization;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -55,6 +56,10 @@ namespace EatMeTests
             // The new account holds the parts of the shark's first two evolutions: it hatches the
             // shark, claims it once bred and plays it.
             OpenFish(Shark, 0);
+            // Its parts, items 3 and 31, named by item whatever their rarity.
+            var parts = Locked.GetComponentsInChildren<PartsView>().Select(p => p.PartName.text).ToList();
+            Assert.Equal(new[] { "ItemName_3", "ItemName_31" }.Select(LanguageManager.Instance.GetTextValue), parts);
+            Assert.DoesNotContain(parts, name => name.StartsWith("ItemName_"));
             Locked.HatchBtn.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Locked.CollectBtn.gameObject.activeInHierarchy, 5));
             Locked.CollectBtn.onClick.Invoke();

@@ -10,6 +10,7 @@ using EatMe.Popup;
 using EatMe.Scripts.GameData;
 using EatMe.Tutorial;
 using GameServer;
+using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
@@ -83,7 +84,7 @@ namespace EatMeTests
         }
 
         /// <summary>Waits for the opened bowl's reward popup and taps through it, and the fish part
-        /// tutorial it may start, until all is closed; returns the currency amounts it showed.</summary>
+        /// tutorial it may start, until all is closed; returns the currency amounts and item names it showed.</summary>
         private static List<string> Rewards(FishBowl bowl)
         {
             var rewards = PopupController<FishBowlRewardPopupController>.Instance;
@@ -97,7 +98,7 @@ namespace EatMeTests
                     tutorial.GetComponentInChildren<Button>().onClick.Invoke();
                 if (rewards.isVisible)
                 {
-                    shown.Add(view.GemAndCoinAmountText.text);
+                    shown.Add(view.ItemRewardObject.activeSelf ? view.ItemNameText.text : view.GemAndCoinAmountText.text);
                     view.CloseButton.onClick.Invoke();
                 }
                 return !rewards.isVisible && !UnityEngine.Object.FindObjectsOfType<LobbyTutorialActionView>().Any();
@@ -114,7 +115,7 @@ namespace EatMeTests
             SetSlots(game, 1, 1, 2, -1, -1); // a new guest's
             var bowl = LockedBowls.Last();
             var coins = game.Player.Coins;
-            var items = game.Player.Items.Values.Sum(n => n);
+            var items = game.Player.Items.ToDictionary(i => i.Key, i => i.Value);
             var popup = TapSlot(bowl);
             Answered(bowl, popup.StartUnlockButton.onClick.Invoke);
             Assert.Equal(FishBowlSlotState.UNLOCKING, bowl.State);
@@ -124,7 +125,11 @@ namespace EatMeTests
             var shown = OpenNow(bowl);
 
             Assert.Contains("+" + (game.Player.Coins - coins), shown);
-            Assert.True(game.Player.Items.Values.Sum(n => n) > items);
+            var got = game.Player.Items.Where(i => i.Value > items.GetValueOrDefault(i.Key)).ToList();
+            Assert.NotEmpty(got);
+            // One name an item whatever its rarity: the template id's last digit is the rarity.
+            Assert.All(got, i => Assert.Contains(LanguageManager.Instance.GetTextValue("ItemName_" + i.Key / 10), shown));
+            Assert.DoesNotContain(shown, s => s.StartsWith("ItemName_"));
             Assert.Equal(game.Player.Coins, GameDataContainer.PlayerData.coin);
             Assert.Equal(game.Player.PremiumCurrency, GameDataContainer.PlayerData.PremiumCurrency);
             Assert.All(game.Player.Items, item => Assert.Equal(item.Value, PlayerGameDataService.Instance.GetItemCount(item.Key)));
