@@ -4,6 +4,7 @@ namespace GooglePlayGames.BasicApi
     public enum CommonStatusCodes
     {
         Success = 0,
-        SignInRequired = 4
+        SignInRequired = 4,
+        DeveloperError = 10
     }
 }

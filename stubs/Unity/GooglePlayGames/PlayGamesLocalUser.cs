@@ -42,7 +42,7 @@ namespace GooglePlayGames
             }
         }
 
-        /// <summary>Empty: the default client configuration does not ask for the player's email.</summary>
+        /// <summary>Empty: the stand-in player has no email address.</summary>
         public string Email { get { return string.Empty; } }
 
         public Texture2D image { get { return picture ?? (picture = new Texture2D(1, 1)); } }

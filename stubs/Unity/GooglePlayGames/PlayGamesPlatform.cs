@@ -1,6 +1,7 @@
 // Stand-in for Google Play Games' PlayGamesPlatform (headless stand-in): Activate makes it
 // Social.Active; sign-in succeeds for the local player (PlayGamesLocalUser) on the next frame, and
-// the server auth code is "gpg-standin:" followed by the player id. The player has no friends;
+// the server auth code, when the configuration asked for one, is "gpg-standin:" followed by the
+// player id. The player has no friends;
 // achievement progress and scores are kept and loaded back; the Play Games UI shows nothing.
 using System;
 using System.Collections.Generic;
@@ -16,12 +17,14 @@ namespace GooglePlayGames
         internal const string AuthCodePrefix = "gpg-standin:";
 
         private static PlayGamesPlatform instance;
+        private readonly PlayGamesClientConfiguration configuration;
         private readonly PlayGamesLocalUser user;
         private readonly List<PlayGamesAchievement> achievements = new List<PlayGamesAchievement>();
         private readonly Dictionary<string, long> scores = new Dictionary<string, long>();
 
         private PlayGamesPlatform(PlayGamesClientConfiguration configuration)
         {
+            this.configuration = configuration;
             user = new PlayGamesLocalUser(this);
         }
 
@@ -70,12 +73,13 @@ namespace GooglePlayGames
 
         public void GetServerAuthCode(Action<CommonStatusCodes, string> callback)
         {
-            var signedIn = user.authenticated;
-            var code = signedIn ? AuthCodePrefix + user.id : null;
+            var status = !user.authenticated ? CommonStatusCodes.SignInRequired
+                : configuration.IsRequestingAuthCode ? CommonStatusCodes.Success : CommonStatusCodes.DeveloperError;
+            var code = status == CommonStatusCodes.Success ? AuthCodePrefix + user.id : null;
             Engine.Post(() =>
             {
                 if (callback != null)
-                    callback(signedIn ? CommonStatusCodes.Success : CommonStatusCodes.SignInRequired, code);
+                    callback(status, code);
             });
         }
 

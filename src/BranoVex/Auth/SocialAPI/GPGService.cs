@@ -46,8 +46,11 @@ namespace BranoVex.Auth.SocialAPI
         /// </summary>
         public override void Initialize()
         {
-            // The default configuration has no extra scopes requested.
-            PlayGamesClientConfiguration config = new PlayGamesClientConfiguration.Builder().Build();
+            // The configuration requests the player email and a server auth code.
+            PlayGamesClientConfiguration config = new PlayGamesClientConfiguration.Builder()
+                .RequestEmail()
+                .RequestServerAuthCode(false)
+                .Build();
             PlayGamesPlatform.InitializeInstance(config);
             PlayGamesPlatform.DebugLogEnabled = UnityEngine.Debug.isDebugBuild;
             PlayGamesPlatform.Activate();
