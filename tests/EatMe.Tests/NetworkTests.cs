@@ -53,7 +53,7 @@ namespace EatMeTests
 
         private static byte[] Payload(Packet packet)
         {
-            var buffer = ByteBuffer.allocate(16 * 1024);
+            var buffer = ByteBuffer.allocate(64 * 1024);
             packet.SetPacketId(Factory.GetPacketId(packet));
             Protocol.WritePacketId(buffer, packet.PacketId.Id);
             packet.WritePacket(Protocol, buffer, Factory);
@@ -203,9 +203,10 @@ namespace EatMeTests
                 server.Send(Frame(new SM_ENABLE_STREAM_COMPRESSION()));
                 var deflater = new ZlibCodec(CompressionMode.Compress);
                 deflater.InitializeDeflate(CompressionLevel.Default, false);
-                foreach (var time in new[] { 7L, 8L, 9L })
+                // A packet that inflates past 16 KB comes first: the pongs after it still read back.
+                foreach (var packet in new Packet[] { new SM_PURCHASE_RESULT { productId = new string('x', 20000) }, Pong(7), Pong(8), Pong(9) })
                 {
-                    var deflated = Deflate(deflater, Payload(Pong(time)));
+                    var deflated = Deflate(deflater, Payload(packet));
                     var frame = new byte[deflated.Length + 2];
                     frame[0] = (byte)(frame.Length >> 8);
                     frame[1] = (byte)frame.Length;

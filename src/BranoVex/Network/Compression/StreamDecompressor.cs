@@ -39,8 +39,8 @@ namespace BranoVex.Network.Compression
 
 		/// <summary>
 		/// Returns the input unchanged while disabled. Otherwise the result wraps the shared
-		/// outBuf, so the next call overwrites it. At most outputSize (16 KB) bytes come back per
-		/// call.
+		/// outBuf, so the next call overwrites it. outBuf starts at outputSize (16 KB) and grows
+		/// when a message inflates to more than it holds.
 		/// </summary>
 		public ByteBuffer decompress(ByteBuffer compressed)
 	    {
@@ -54,20 +54,35 @@ namespace BranoVex.Network.Compression
             compressor.NextIn = compressed.arrayOffset() + compressed.Position;
             compressor.OutputBuffer = outBuf;
             int resultLength = 0;
-            compressor.AvailableBytesOut = outputSize;
+            compressor.AvailableBytesOut = outBuf.Length;
             compressor.NextOut = 0;
-            compressor.Inflate(FlushType.Sync);
-            resultLength = outputSize - compressor.AvailableBytesOut;
+            inflateAll();
+            resultLength = outBuf.Length - compressor.AvailableBytesOut;
             compressor.InputBuffer = SYNC_FLUSH;
             compressor.AvailableBytesIn = SYNC_FLUSH.Length;
             compressor.NextIn = 0;
-            compressor.AvailableBytesOut = outputSize - resultLength;
+            compressor.AvailableBytesOut = outBuf.Length - resultLength;
             compressor.NextOut = resultLength;
-            compressor.Inflate(FlushType.Sync);
-            resultLength = outputSize - compressor.AvailableBytesOut;
+            inflateAll();
+            resultLength = outBuf.Length - compressor.AvailableBytesOut;
             ByteBuffer buf = ByteBuffer.wrap(outBuf);
             buf.limit(resultLength);
             return buf;
+        }
+
+        private void inflateAll()
+        {
+            compressor.Inflate(FlushType.Sync);
+            while (compressor.AvailableBytesOut == 0)
+            {
+                byte[] bigger = new byte[outBuf.Length * 2];
+                System.Array.Copy(outBuf, bigger, outBuf.Length);
+                compressor.OutputBuffer = bigger;
+                compressor.NextOut = outBuf.Length;
+                compressor.AvailableBytesOut = bigger.Length - outBuf.Length;
+                outBuf = bigger;
+                compressor.Inflate(FlushType.Sync);
+            }
         }
     }
 }
