@@ -74,7 +74,7 @@ namespace BranoVex.Network
 
         public void FocusOnWindowTab(bool focus)
         {
-            OnPaused(focus);
+            OnPaused(!focus);
         }
 
         [EventListener]
