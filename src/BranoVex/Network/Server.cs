@@ -64,9 +64,9 @@ namespace BranoVex.Network
 		{
 			get
 			{
-				// ServerTimeDiffInSec is UTC now minus server time, so adding it moves away from
-				// the server clock rather than toward it.
-				return DateTime.UtcNow.AddSeconds(ServerTimeDiffInSec);
+				// ServerTimeDiffInSec is UTC now minus server time, so subtracting it moves toward
+				// the server clock.
+				return DateTime.UtcNow.AddSeconds(-ServerTimeDiffInSec);
 			}
 		}
 
