@@ -52,6 +52,16 @@ namespace EatMeTests
         }
 
         [Fact]
+        public void AResumeWithNoPauseBeforeItKeepsQueuedTasksOnTime()
+        {
+            var runs = 0;
+            UnityTaskManager.Instance.AddTask(() => runs++, 100);
+            // The engine tells of a resume at start-up, before any pause.
+            UnityTaskManager.Instance.gameObject.SendMessage("OnApplicationPause", false);
+            Assert.True(Engine.RunUntil(() => runs > 0, 5));
+        }
+
+        [Fact]
         public void InstantRunThatReturnsFalseIsNotScheduled()
         {
             var runs = 0;

@@ -32,7 +32,8 @@ namespace BranoVex.Util.TaskManager
             }
             else
             {
-				activeTasks.ForEach (t => {if(t!=null) t.NextStartTime += (DateTime.Now - startPausedTime).Ticks;});
+				if (startPausedTime != default(DateTime)) activeTasks.ForEach (t => {if(t!=null) t.NextStartTime += (DateTime.Now - startPausedTime).Ticks;});
+				startPausedTime = default(DateTime);
             }
         }
 
