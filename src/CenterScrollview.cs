@@ -38,8 +38,8 @@ public class CenterScrollview : MonoBehaviour, IPointerDownHandler, IPointerUpHa
     {
         get
         {
-            // Reads a child of this transform, while the index comes from myGrid's children.
-            return this.transform.GetChild(CenterItemIndex);
+            // Reads a child of myGrid's transform, where the index comes from.
+            return this.myGrid.transform.GetChild(CenterItemIndex);
         }
     }
 
