@@ -91,10 +91,13 @@ public class DailyRewardView : MonoBehaviour, EatMe.DailyReward.IDailyRewardPopu
         {
             SetRewardvalue(rewards[remainingDays].rewards);
         }
-        // With totalDaysComeBack of 0 the index becomes -1 and this lookup throws, so callers are
-        // expected to pass at least 1.
-        AnimatedTick.transform.position = CheckImageList[remainingDays].transform.position;
-        TickAnimator.SetTrigger("Tick");
+        // With totalDaysComeBack of 0 the index becomes -1, so the tick is only placed and played
+        // when the index falls within the check slots.
+        if (remainingDays >= 0 && remainingDays < CheckImageList.Count)
+        {
+            AnimatedTick.transform.position = CheckImageList[remainingDays].transform.position;
+            TickAnimator.SetTrigger("Tick");
+        }
     }
 
     /// <summary>
