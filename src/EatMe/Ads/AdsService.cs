@@ -24,7 +24,6 @@ namespace EatMe.Ads
 
         private const string UNITY_REWARD_VIDEO_AD_ID = @"rewardedVideo";
         private InterstitialAd interstitial;
-        private readonly string zoneId = string.Empty;
         private readonly ShowOptions videoShowOptions = new ShowOptions();
         /// <summary>
         /// Starts at DateTime.MinValue, so the first interstitial is not held back by the interval.
@@ -78,7 +77,7 @@ namespace EatMe.Ads
             if (RewardableVideoAdReady)
             {
                 OnVideoWatched = callBack;
-                Advertisement.Show(zoneId, videoShowOptions);
+                Advertisement.Show(UNITY_REWARD_VIDEO_AD_ID, videoShowOptions);
             }
             else
             {
