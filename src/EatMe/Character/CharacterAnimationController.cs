@@ -76,7 +76,7 @@ namespace EatMe.Character
                     animOverrideController[anim.name] = anim;
                 }
 
-                animator.runtimeAnimatorController = SpineAnimationController;
+                animator.runtimeAnimatorController = animOverrideController;
 
                 resetSkeletonBehaviour = animator.GetBehaviour<ResetSkeletonBehaviour>();
                 // Resetting the skeleton in this state clears pose leftovers from the previous
@@ -253,12 +253,15 @@ namespace EatMe.Character
             // once; the same id is a no-op.
             if (SkinId != skinId)
             {
-                Singleton<FishSpineResources>.Instance.ReleaseSkeletonDataAsset(fishType, EvoId, SkinId);
+                if (SkinId >= 0)
+                {
+                    Singleton<FishSpineResources>.Instance.ReleaseSkeletonDataAsset(fishType, EvoId, SkinId);
+                }
                 skeletonAnimator.skeletonDataAsset = Singleton<FishSpineResources>.Instance.GetSkeletonDataAsset(fishType, EvoId, skinId);
                 skeletonAnimator.Initialize(true); 
-                // Reassigning the controller rebinds the Animator to the newly initialized
-                // skeleton.
-                animator.runtimeAnimatorController = SpineAnimationController;
+                // Rebinding points the Animator at the newly initialized skeleton and keeps the
+                // override controller.
+                animator.Rebind();
                 SkinId = skinId;
             }
         }
