@@ -98,13 +98,14 @@ namespace EatMe.FishBowl
 
 		private void OnRequestWatchVideoSpeedup()
 		{
-			// The callback can run after the popup has been hidden, when fishBowl may already be
-			// null.
+			// The bowl is kept here, as the callback can run after the popup has been hidden and
+			// fishBowl cleared.
+			FishBowl bowl = fishBowl;
 			MonoSingleton<AdsService>.Instance.ShowRewardableVideoAd(() =>
 			{
-				Debug.LogWarning(fishBowl);
-				Debug.LogWarning(fishBowl.SlotId);
-				Singleton<FishBowlService>.Instance.RequestSpeedUpUnlockFishBowl(fishBowl.SlotId);
+				Debug.LogWarning(bowl);
+				Debug.LogWarning(bowl.SlotId);
+				Singleton<FishBowlService>.Instance.RequestSpeedUpUnlockFishBowl(bowl.SlotId);
 			});
 		}
 
