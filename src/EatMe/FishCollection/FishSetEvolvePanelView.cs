@@ -34,6 +34,12 @@ namespace EatMe.FishCollection {
 			UpdateGrid(fishSet.Evolutions);
         }
 
+		void OnDestroy() {
+			if (fishSet != null) {
+				fishSet.OnUpdated -= OnFishSetUpdated;
+			}
+		}
+
 		/// <summary>
 		/// Re-entering UpdateFishSet with the same set removes and re-adds the handler, leaving one
 		/// subscription.
