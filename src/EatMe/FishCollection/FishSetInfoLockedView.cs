@@ -66,7 +66,7 @@ namespace EatMe.FishCollection {
         }
 
 		IEnumerator UpdateHatchTimerLoop() {
-			while(true) {
+			while(this != null) {
 				if(evolutionInfo != null && evolutionInfo.fishState == FishEvolutionState.BREEDING) {
 					UpdateHatchTimer();
                 }
