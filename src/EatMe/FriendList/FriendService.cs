@@ -611,9 +611,10 @@ public class FriendService : Singleton<FriendService>
 
     private void OnReceiveGameRequest(long hostId) {
         Debug.LogFormat("==== OnReceiveGameRequest from {0} ====", hostId);
-        // Find returns null if the host is not in friendsList, and then reading Name throws; the
-        // invite expires 20 s after it arrives.
-        gameRequests.Enqueue(new GameInvitation(hostId, friendsList.Find(f => f.PlayerId == hostId).Name, DateTime.Now.AddSeconds(20)));
+        // A host that is not in friendsList is ignored; the invite expires 20 s after it arrives.
+        var host = friendsList.Find(f => f.PlayerId == hostId);
+        if (host == null) return;
+        gameRequests.Enqueue(new GameInvitation(hostId, host.Name, DateTime.Now.AddSeconds(20)));
 
         if (Singleton<GameStateService>.Instance.CurrentState == Calleza.Enums.GameState.LOBBY)
             TryShowGameRequest();
