@@ -72,12 +72,11 @@ namespace EatMe.FriendList {
 		}
 
 		/// <summary>
-		/// This sends to each friend whose gift cooldown has passed. Friends not yet validated by
-		/// the server are included too and are sent with PlayerId 0.
+		/// This sends to each server-validated friend whose gift cooldown has passed.
 		/// </summary>
 		void OnRequestSendGiftToAllFriends ()
 		{
-			var giftFriends = Singleton<FriendService>.Instance.GetFriends ().Where (data => data.IsSendGiftAvailable).ToList ();
+			var giftFriends = Singleton<FriendService>.Instance.GetFriends ().Where (data => data.ServerValidatedFriend && data.IsSendGiftAvailable).ToList ();
 			giftFriends.ForEach (data => Singleton<GiftService>.Instance.SendGift (data.PlayerId));
 		}
 
