@@ -130,11 +130,16 @@ namespace EatMe.GameOver
         private void Move(RectTransformData data)
         {
             ChangeAnchor(data);
+            // Resolve the target anchored position into a localPosition for the tween.
+            var startPos = frameBtn.transform.localPosition;
+            frameRectTransform.anchoredPosition3D = data.anchoredPosition3D;
+            var targetPos = frameBtn.transform.localPosition;
+            frameBtn.transform.localPosition = startPos;
             // Only the move tween reports completion; scale and rotation are assumed to finish
             // with it.
             iTween.MoveTo(frameBtn.gameObject, iTween.Hash(
                 "islocal", true,
-                "position", data.anchoredPosition3D,
+                "position", targetPos,
                 "oncomplete", (Action)OnMoveCompleted));
             iTween.ScaleTo(frameBtn.gameObject, iTween.Hash("scale", data.localScale));
             iTween.RotateTo(frameBtn.gameObject, iTween.Hash("rotation", data.localEulerAngles));
