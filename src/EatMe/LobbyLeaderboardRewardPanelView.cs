@@ -42,6 +42,10 @@ namespace EatMe
 					{
 						rewardInfo = arr.FirstOrDefault(info => rank >= info.posStart && rank <= info.posEnd);
 					}
+					if(rewardInfo == null)
+					{
+						continue;
+					}
 
 					// A copy pinned to the single rank, so the top view shows "2" rather than the
 					// whole range.
