@@ -67,13 +67,17 @@ namespace EatMe.Mission
 
 		void UpdateSeenDailyTask()
 		{
-			// Throws KeyNotFoundException if the daily or weekly task has not arrived yet.
-			MissionPeriod [DailyTaskPeriod.DAILY].UnmarkNew();
-			MissionPeriod [DailyTaskPeriod.WEEKLY].UnmarkNew();
+			// A period whose task has not arrived yet is skipped.
+			if (MissionPeriod.ContainsKey(DailyTaskPeriod.DAILY))
+				MissionPeriod [DailyTaskPeriod.DAILY].UnmarkNew();
+			if (MissionPeriod.ContainsKey(DailyTaskPeriod.WEEKLY))
+				MissionPeriod [DailyTaskPeriod.WEEKLY].UnmarkNew();
             // Seen state for periodic tasks is the last seen task id, so a new task id rotated in
             // by the server shows as new again.
-            PlayerPrefs.SetInt(MISSION_DAILY_SEENID, MissionPeriod [DailyTaskPeriod.DAILY].TaskId);
-            PlayerPrefs.SetInt(MISSION_WEEKLY_SEENID, MissionPeriod[DailyTaskPeriod.WEEKLY].TaskId);
+            if (MissionPeriod.ContainsKey(DailyTaskPeriod.DAILY))
+                PlayerPrefs.SetInt(MISSION_DAILY_SEENID, MissionPeriod [DailyTaskPeriod.DAILY].TaskId);
+            if (MissionPeriod.ContainsKey(DailyTaskPeriod.WEEKLY))
+                PlayerPrefs.SetInt(MISSION_WEEKLY_SEENID, MissionPeriod[DailyTaskPeriod.WEEKLY].TaskId);
         }
 
 		private void OnJoinedLobby(Calleza.Enums.GameState gameState)
