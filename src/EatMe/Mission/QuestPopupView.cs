@@ -82,6 +82,7 @@ namespace EatMe.Mission
         {
             currentTab = ButtonState.AllQuest;
             showFishQuestsOnly = false;
+            isFishTab = false;
             // Lists only quests that are not fish-specific, with completed ones first; the stable
             // ordering keeps the sort from DisplayQuestPopup within each group.
             ShowQuests(missions.Where((quest) => !quest.IsFishSpecific).OrderByDescending((quest)=> (quest.Completed)?1:0).ToArray());
