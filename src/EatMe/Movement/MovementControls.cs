@@ -297,6 +297,9 @@ namespace EatMe.Movement
         }
         private MovementType GetCurrentMovementType()
         {
+            // WebGL always uses the tap controls, whatever the configured movement type.
+            if (Application.platform == RuntimePlatform.WebGLPlayer)
+                return MovementType.TAP;
             return MonoSingleton<ConfigService>.Instance.GetConfigEnum<MovementType>(ConfigNames.DEFAULT_CONTROLS);
         }
 
