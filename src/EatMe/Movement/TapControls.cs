@@ -149,7 +149,7 @@ namespace EatMe.Movement
                 // Example: the mouse at (1440,540) on 1920×1080 gives (0.25,0). It updates every
                 // frame until the pointer exits.
                 Vector3 newPosition = new Vector3(Input.mousePosition.x / Screen.width - 0.5f, Input.mousePosition.y / Screen.height - 0.5f, 0);
-                lastTouchPosition = IsPointTooCloseToCenter(newPosition) ? Vector3.zero : newPosition;
+                lastTouchPosition = IsPointTooCloseToCenter(Input.mousePosition) ? Vector3.zero : newPosition;
                 yield return null;
             }
         }
