@@ -70,6 +70,7 @@ namespace EatMe.OfflineReward
                 // During loading, the show is deferred until loading finishes.
                 if (Singleton<LoadingController>.Instance.isLoading)
                 {
+                    Singleton<LoadingController>.Instance.OnLoadingFinishedEvent -= ShowOfflineReward;
                     Singleton<LoadingController>.Instance.OnLoadingFinishedEvent += ShowOfflineReward;
                 }
                 else
