@@ -48,7 +48,7 @@ namespace EatMe.Pool
         /// </summary>
         protected void Disable(T item)
         {
-            if (item != null)
+            if (item != null && !_pooled.Contains(item))
             {
                 item.gameObject.SetActive(false);
                 _spawned.Remove(item);
