@@ -42,6 +42,8 @@ namespace EatMe.Profile
                 PopupController<ProfilePopupController>.Instance.Show(profileData.publicInfo, profileData.stats);
                 showProfilePopup = false;
             }
+            // The not-found callback from the same request is cleared too, so it cannot run later.
+            onRecieveProfileNotExistEvent = null;
             if (onReceivedProfileInfoEvent != null)
             {
                 onReceivedProfileInfoEvent(profileData);
@@ -54,11 +56,12 @@ namespace EatMe.Profile
         [PacketListener]
         private void OnReceivedProfileNotExistInfo(SM_PROFILE_NOT_EXIST_RESPONSE response)
         {
+            // The found callback from the same request is cleared too, so it cannot run later.
+            onReceivedProfileInfoEvent = null;
             if (onRecieveProfileNotExistEvent != null)
             {
                 onRecieveProfileNotExistEvent(response.uniqueId);
-                // Only the not-found callback is cleared here; a pending found callback from the
-                // same request stays set.
+                // The not-found callback runs once and is then cleared.
                 onRecieveProfileNotExistEvent = null;
             }
         }
