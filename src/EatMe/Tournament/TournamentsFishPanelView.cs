@@ -225,8 +225,8 @@ namespace EatMe.Tournament
     	}
     
     	/// <summary>
-    	/// If no card has this fish id, FindIndex returns -1 and the list lookup in
-    	/// OnRequestSelectItem throws.
+    	/// If no card has this fish id, the first card is selected instead; with no cards nothing
+    	/// is selected.
     	/// </summary>
     	private void SelectDefaultItem(sbyte selectedFishId)
     	{
@@ -234,6 +234,13 @@ namespace EatMe.Tournament
     		{
     			return view.fishId == selectedFishId;
     		});
+    
+    		if (index < 0)
+    		{
+    			if (this.list.Count == 0)
+    				return;
+    			index = 0;
+    		}
     
     		this.OnRequestSelectItem(index);
     	}
