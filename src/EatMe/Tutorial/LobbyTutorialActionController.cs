@@ -17,8 +17,8 @@ namespace EatMe.Tutorial
 
         const string VIEW_PARENT_TAG = "Popup";
         /// <summary>
-        /// Every controller ever built stays in this list; IsLockedInput and HideAllTooltips scan
-        /// all of them.
+        /// Controllers whose view has been destroyed are dropped from this list; IsLockedInput and
+        /// HideAllTooltips scan the rest.
         /// </summary>
         static List<LobbyTutorialActionController> controllers = new List<LobbyTutorialActionController>();
 
@@ -46,6 +46,7 @@ namespace EatMe.Tutorial
         {
             get
             {
+                RemoveDestroyed();
                 return controllers.Any(tutorial => tutorial.isLockedInput);
             }
         }
@@ -53,7 +54,13 @@ namespace EatMe.Tutorial
         public static void HideAllTooltips()
         {
             // Hides every controller that isn't locking input, including ones already hidden.
+            RemoveDestroyed();
             controllers.Where(popup => !popup.isLockedInput).ToList().ForEach(popup => popup.Hide());
+        }
+
+        static void RemoveDestroyed()
+        {
+            controllers.RemoveAll(c => c.View is UnityEngine.Object && (UnityEngine.Object)c.View == null);
         }
 
 		public override void Initialize()
