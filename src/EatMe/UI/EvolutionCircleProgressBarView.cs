@@ -46,9 +46,11 @@ namespace EatMe.UI {
 				// Every evolution after the first shares the cost of the last evolution entry,
 				// read once here.
 				nextEvolutionFoodCost = CurrectFishSet.GetEvolutionInfo(lastEvolutionIndex).data.evolutionFoodCost;
-				// Reset runs before the flag is set, so IsEvolutionUnlocked inside it reports only
-				// index 0 as unlocked.
+				// Reset clears the flag, so the bars are initialised again once it is set and
+				// IsEvolutionUnlocked reads the fish set.
 				ResetProgressBar();
+				initedOnGameStart = true;
+				InitProgressBars();
 				UpdateFishAndLockIcons(currentEvolutionIndex);
 				OnFishUpdate();
 				UpdateTooltipVisible();
