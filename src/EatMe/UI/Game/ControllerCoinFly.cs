@@ -23,8 +23,8 @@ namespace EatMe.UI.Game {
 
 
         public void StartFlying(Vector3 startPosition,Vector3 endPosition,bool animationPath) {
-            // Z is flattened before the position is applied, so the first path point lies on the z
-            // = 0 plane.
+            // Z is flattened before the position is applied, so the coin starts on the z = 0
+            // plane.
             startPosition.z = 0;
             transform.position = startPosition;
 			moveTowards = endPosition;
@@ -36,7 +36,7 @@ namespace EatMe.UI.Game {
 
 		private void CreateAnimationPath() {
             path = new Vector3[3];
-			path[0] = transform.position;
+			path[0] = transform.localPosition;
 			// Bend point sits 80% of the way from start to target; with start (0,0) and target
 			// (100,0) it is (80,0) before the vertical offset.
 			path[1] = iTween.PointOnPath(	new Vector3[]{transform.localPosition,moveTowards}
