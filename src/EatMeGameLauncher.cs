@@ -120,11 +120,7 @@ public class EatMeGameLauncher : MonoSingleton<EatMeGameLauncher>
             this.OnApplicationQuitEvent();
     }
 
-    /// <summary>
-    /// Unity's callback is OnApplicationPause; because of the name difference, this method is not a
-    /// Unity message.
-    /// </summary>
-    void OnApplicationPaused(bool isPaused)
+    void OnApplicationPause(bool isPaused)
     {
         if (this.OnApplicationPausedEvent != null)
             this.OnApplicationPausedEvent(isPaused);

@@ -69,6 +69,9 @@ namespace EatMeTests
             Assert.True(Engine.RunUntil(() => game.Player.SelectedFish == Shark, 5));
             Assert.Equal(Shark, StartPage.fishIcon.FishId);
             Assert.True(Cards(Shark).All(c => c.selectedImage.enabled));
+            // Going to the background keeps the chosen fish for the next start.
+            EatMeGameLauncher.Instance.gameObject.SendMessage("OnApplicationPause", true);
+            Assert.Equal(Shark, PlayerPrefs.GetInt(SavedDataNames.SELECTED_FISH.ToString()));
 
             OpenFish(Shark, 1);
             Locked.HatchBtn.onClick.Invoke();
