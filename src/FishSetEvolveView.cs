@@ -51,7 +51,7 @@ public class FishSetEvolveView : MonoBehaviour, IGetLobbyTutorialAction {
     }
 
 	IEnumerator UpdateHatchTimerLoop() {
-		while (true) {
+		while (this != null) {
 			// Only breeding stages count down; other states are left to SetFishData.
 			if (evolutionInfo != null && evolutionInfo.fishState == FishEvolutionState.BREEDING) {
 				UpdateHatchTimer();
