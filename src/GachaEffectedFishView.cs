@@ -142,7 +142,7 @@ public class GachaEffectedFishView : MonoBehaviour, EatMe.Tutorial.IGetLobbyTuto
         animationValue = Mathf.Lerp(this.beforeAmount, this.collectedAmount, 1f);
         UpdateProgressBar(animationValue);
 
-        // The pop plays only here, so a bar that fills through ProgressBarAnimation gets no pop.
+        // The pop plays here, when the bar animation ends or is skipped.
         if (this.progressBarFillAmount >= 1f)
         {
             HasPopAnimation = true;
@@ -171,7 +171,13 @@ public class GachaEffectedFishView : MonoBehaviour, EatMe.Tutorial.IGetLobbyTuto
         UpdateProgressBar(animationValue);
 
         // Returning false ends the repeatable task after the last step.
-        return this.animationTimer < this.animationTime;
+        if (this.animationTimer >= this.animationTime)
+        {
+            animationTask = null;
+            SkipAnimation();
+            return false;
+        }
+        return true;
     }
 
     protected void UpdateProgressBar(float currentValue)
