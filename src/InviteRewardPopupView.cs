@@ -51,8 +51,8 @@ public class InviteRewardPopupView : MonoBehaviour, IView {
 	}
 
     public void UpdateShellRewardText(int shells, int noOfFriends) {
-        GoldChest.SetActive (true);
-        ShellBucket.SetActive (false);
+        GoldChest.SetActive (false);
+        ShellBucket.SetActive (true);
         // The shell format takes the shell amount as {0} and the friend count as {1}.
         RewardText.text = string.Format(shellRewardString, shells, noOfFriends);
     }
