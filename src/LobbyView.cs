@@ -64,12 +64,9 @@ public class LobbyView : MonoBehaviour, IView
             inviteNotificationView.OnAccept += OnAcceptGameInvite;
             inviteNotificationView.OnDecline += OnDeclineGameInvite;
 
-            // The lambda is never unsubscribed, so the friend service keeps a reference to this
-            // view after it is destroyed.
-            Singleton<EatMe.FriendList.FriendService>.Instance.OnReceivedGameRequest += (invitation) =>
-            {
-                ShowGameInvite(invitation);
-            };
+            // The handler is unsubscribed in OnDestroy, so the friend service drops its reference
+            // to this view when it is destroyed.
+            Singleton<EatMe.FriendList.FriendService>.Instance.OnReceivedGameRequest += ShowGameInvite;
         }
         else
         {
@@ -108,6 +105,11 @@ public class LobbyView : MonoBehaviour, IView
         // Start runs after every Awake, so all controllers are wired before the first page is
         // shown.
         ChangePage(PageType.BATTLE);
+    }
+
+    private void OnDestroy()
+    {
+        Singleton<EatMe.FriendList.FriendService>.Instance.OnReceivedGameRequest -= ShowGameInvite;
     }
 
     void OnFishButtonClicked()
