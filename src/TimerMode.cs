@@ -46,7 +46,8 @@ public class TimerMode : MonoSingleton<TimerMode>
 	[PacketListener]
 	void OnReceiveWorldGameState(SM_WORLD_GAME_STATE worldGameState)
 	{
-        MonoSingleton<ConfigService>.Instance.SetPlayerPref(ConfigNames.SURVIVAL_START_FRAME, WorldService.Instance.CurrentRenderFrame);
+		if (MonoSingleton<ConfigService>.Instance.GetConfigInt(ConfigNames.SURVIVAL_START_FRAME) < 0)
+			MonoSingleton<ConfigService>.Instance.SetPlayerPref(ConfigNames.SURVIVAL_START_FRAME, WorldService.Instance.CurrentRenderFrame);
 
 		if (BranoVex.Util.Singleton<GameService>.Instance.GameType == GameType.PRACTICE)
 		{
