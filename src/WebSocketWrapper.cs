@@ -75,7 +75,9 @@ public class WebSocketWrapper : MonoBehaviour, Socket
     public void Send(byte[] byteArray, int startIndex, int endIndex)
     {
         BytesSent += endIndex - startIndex;
-        webSocket.Send(byteArray);
+        byte[] data = new byte[endIndex - startIndex];
+        Array.Copy(byteArray, startIndex, data, 0, endIndex - startIndex);
+        webSocket.Send(data);
     }
 
     public void BeginConnect(IPEndPoint ipEndPoint, Action<bool> OnConnectedResult)

@@ -183,9 +183,9 @@ namespace BranoVex.Network
             {
                 lock (socket)
                 {
-                    socket.Send(byteArray, startIndex, endIndex, System.Net.Sockets.SocketFlags.None);
+                    socket.Send(byteArray, startIndex, endIndex - startIndex, System.Net.Sockets.SocketFlags.None);
                 }
-                Interlocked.Add(ref bytesSent, endIndex);
+                Interlocked.Add(ref bytesSent, endIndex - startIndex);
             }
             catch (Exception e)
             {
