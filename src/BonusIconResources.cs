@@ -17,10 +17,10 @@ public class BonusIconResources : MonoBehaviour
     /// </summary>
     public Sprite GetBonusIcon(BonusType bonusType)
     {
-        var sprite = icons.FirstOrDefault(res => res.bonusType == bonusType);
+        var iconResource = icons.FirstOrDefault(res => res.bonusType == bonusType);
 
-        if (sprite != null)
-            return sprite.iconSprite;
+        if (iconResource != null)
+            return iconResource.iconSprite;
 
         Debug.LogWarningFormat("=== BonusIconResources GetBonusIcon not found. {0}", bonusType );
             return null;

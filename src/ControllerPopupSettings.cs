@@ -281,8 +281,8 @@ public class ControllerPopupSettings : PopupViewController<ControllerPopupSettin
         // Subject and body are escaped before going into the mailto URL. Unescaped line breaks or
         // '&' would cut or split the query parameters.
         string subject = BranoVex.Util.Extension.ExtString.EscapeURL(SUBJECT);
-        string bod = BranoVex.Util.Extension.ExtString.EscapeURL(body);
-        string url = new StringBuilder().AppendFormat("mailto:{0}?subject={1}&body={2}", email, subject, bod).ToString();
+        string escapedBody = BranoVex.Util.Extension.ExtString.EscapeURL(body);
+        string url = new StringBuilder().AppendFormat("mailto:{0}?subject={1}&body={2}", email, subject, escapedBody).ToString();
 
         Application.OpenURL(url);
     }

@@ -54,7 +54,7 @@ public class DailyRewardView : MonoBehaviour, EatMe.DailyReward.IDailyRewardPopu
         dayToClaim = Math.Min(dayToClaim, maxDayToClaim);
         // totalDaysComeBack counts from 1; the current day's slot index is one less, so 3 days
         // back means slot 2.
-        int remainingDays = totalDaysComeBack - 1;
+        int currentDayIndex = totalDaysComeBack - 1;
         bool isValidRewards = rewards != null && rewards.Length > 0;
 
         Debug.Log("View :: SetDailyRewardData==== dayToClaim : " + dayToClaim + "  totalDaysComeBack  " + totalDaysComeBack + " Date " + startDate + " - " + endDate);
@@ -68,7 +68,7 @@ public class DailyRewardView : MonoBehaviour, EatMe.DailyReward.IDailyRewardPopu
         // templates as there are highlight slots, and RewardImageList must be at least that long.
         for (int index = 0; index < HighlightDayImageList.Count; index++)
         {
-            HighlightDayImageList[index].gameObject.SetActive(index < remainingDays);
+            HighlightDayImageList[index].gameObject.SetActive(index < currentDayIndex);
             if (isValidRewards)
             {
                 RewardImageList[index].SetRewardData(rewards[index]);
@@ -89,13 +89,13 @@ public class DailyRewardView : MonoBehaviour, EatMe.DailyReward.IDailyRewardPopu
         // left as it was.
         if (totalDaysComeBack > 0 && isValidRewards)
         {
-            SetRewardvalue(rewards[remainingDays].rewards);
+            SetRewardvalue(rewards[currentDayIndex].rewards);
         }
         // With totalDaysComeBack of 0 the index becomes -1, so the tick is only placed and played
         // when the index falls within the check slots.
-        if (remainingDays >= 0 && remainingDays < CheckImageList.Count)
+        if (currentDayIndex >= 0 && currentDayIndex < CheckImageList.Count)
         {
-            AnimatedTick.transform.position = CheckImageList[remainingDays].transform.position;
+            AnimatedTick.transform.position = CheckImageList[currentDayIndex].transform.position;
             TickAnimator.SetTrigger("Tick");
         }
     }

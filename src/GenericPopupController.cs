@@ -16,13 +16,13 @@ public class GenericPopupController : PopupViewController<GenericPopupController
 	/// </summary>
 	public void ShowMessage(string title, string msg, string ok = "", System.Action action = null)
 	{
-		var yesClosure = new GenericButtonData{
+		var yesButton = new GenericButtonData{
 			color       = ButtonColor.GREEN,
 			text        = string.IsNullOrEmpty(ok) ?  LanguageManager.Instance.GetTextValue("OK") : ok,
 			callback    = action};
 
 		// The button goes in the left slot, so the middle and right buttons are hidden.
-		ShowPopup(title, msg, yesClosure, null, null);
+		ShowPopup(title, msg, yesButton, null, null);
 	}
 
 	/// <summary>
@@ -34,17 +34,17 @@ public class GenericPopupController : PopupViewController<GenericPopupController
 		string titleClosure = title;
 		string msgClosure = msg;
 		
-		var yesClosure = new GenericButtonData{
+		var yesButton = new GenericButtonData{
 			color       = ButtonColor.GREEN,
 			text        = string.IsNullOrEmpty(yes) ?  LanguageManager.Instance.GetTextValue("Yes") : yes,
 			callback    = yesCallback};
 		
-		var noClosure = new GenericButtonData{
+		var noButton = new GenericButtonData{
 			color       = ButtonColor.RED,
 			text        = string.IsNullOrEmpty(no) ? LanguageManager.Instance.GetTextValue("No") : no,
 			callback    = noCallback};
 
-		ShowPopup(titleClosure, msgClosure, yesClosure, noClosure, null);
+		ShowPopup(titleClosure, msgClosure, yesButton, noButton, null);
 	}
 
 	public void ShowPopup(string title, string msg, GenericButtonData left, GenericButtonData middle, GenericButtonData right)

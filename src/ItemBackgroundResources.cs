@@ -18,9 +18,9 @@ public class ItemBackgroundResources : MonoBehaviour
     /// </summary>
     public Sprite GetItemBackgroundSprite(Rarity rarity)
     {
-        var bgSprite = fishCardResources.FirstOrDefault(r => r.Rarity == rarity);
-        if (bgSprite != null)
-            return bgSprite.Background;
+        var backgroundResource = fishCardResources.FirstOrDefault(r => r.Rarity == rarity);
+        if (backgroundResource != null)
+            return backgroundResource.Background;
 
         return null;     
     }

@@ -245,9 +245,9 @@ public class LobbyTopBarView : MonoBehaviour
         PopupManager.Instance.OnAllPopupClosed += OnAllPopupClosed;
 
         // The plus icons are hidden on platforms without a shop.
-        foreach(var i in ShopPlusImages)
+        foreach(var plusImage in ShopPlusImages)
         {
-            i.gameObject.SetActive(EatMe.Shop.ShopService.IsShopSupported);
+            plusImage.gameObject.SetActive(EatMe.Shop.ShopService.IsShopSupported);
         }
     }
 

@@ -22,13 +22,13 @@ public class PlayerResultStats
 
     public int RankDiff;
 
-	public PlayerResultStats(int i, DeathMatchEndEntry result, int level, int exp)
+	public PlayerResultStats(int rank, DeathMatchEndEntry result, int level, int exp)
 	{
 		this.result = result;
 		
 		this.Level = level;
         this.Exp = exp;
-        this.rank = i;
+        this.rank = rank;
 	}
 
 	public long PlayerId
@@ -119,7 +119,7 @@ public class PlayerResultStats
         get
         {
             // Other players get 0 and BonusType.NONE because their fish set is null.
-            return IsMyPlayer ? PlayerFishSetSet.GetExpRequiredForNextLevel(this.Level) : 0;
+            return IsMyPlayer ? PlayerFishSet.GetExpRequiredForNextLevel(this.Level) : 0;
         }
     }
 
@@ -132,7 +132,7 @@ public class PlayerResultStats
     {
         get
         {
-			return this.IsMyPlayer ? PlayerFishSetSet.bonus : BonusType.NONE; 
+			return this.IsMyPlayer ? PlayerFishSet.bonus : BonusType.NONE; 
         }
     }
 
@@ -204,7 +204,7 @@ public class PlayerResultStats
         }
     }
 
-	FishSet PlayerFishSetSet
+	FishSet PlayerFishSet
 	{
 		get
 		{

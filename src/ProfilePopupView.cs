@@ -21,8 +21,8 @@ public class ProfilePopupView : MonoBehaviour, IProfilePopupView
     /// <summary>
     /// Localization keys, not display text.
     /// </summary>
-    private const string PlayerId = "GenericSetting_PlayerId";
-    private const string FishCardLevel = "FishCard_Level";
+    private const string PlayerIdKey = "GenericSetting_PlayerId";
+    private const string FishCardLevelKey = "FishCard_Level";
     
     public Text playerName;
     public TextMeshProUGUI trophyText;
@@ -77,7 +77,7 @@ public class ProfilePopupView : MonoBehaviour, IProfilePopupView
 
     protected void SetPlayerId(long id)
     {
-        playerId.text = string.Format(SmartLocalization.LanguageManager.Instance.GetTextValue(PlayerId), id);
+        playerId.text = string.Format(SmartLocalization.LanguageManager.Instance.GetTextValue(PlayerIdKey), id);
     }
 
     protected void SetGamePlayed(int gamesPlayed)
@@ -134,6 +134,6 @@ public class ProfilePopupView : MonoBehaviour, IProfilePopupView
 
     protected void SetFishLevel(int level)
     {
-        LevelTextl.text = string.Format(SmartLocalization.LanguageManager.Instance.GetTextValue(FishCardLevel), level);
+        LevelTextl.text = string.Format(SmartLocalization.LanguageManager.Instance.GetTextValue(FishCardLevelKey), level);
     }
 }

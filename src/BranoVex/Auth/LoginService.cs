@@ -92,7 +92,7 @@ namespace BranoVex.Auth
         /// The second argument is a device id, a Facebook access token or a server auth code,
         /// depending on the login type.
         /// </summary>
-        protected abstract void AttemptToAuthenticate(LoginType device, string uniqueIdUserId, string userId = "");
+        protected abstract void AttemptToAuthenticate(LoginType loginType, string uniqueIdUserId, string userId = "");
 
         private ISocialService socialService;
 

@@ -41,7 +41,7 @@ namespace BranoVex.Network
 			get;
 			private set;
 		}
-		private DateTime timeSinceDisconnection = DateTime.MinValue;
+		private DateTime lastDisconnectionTime = DateTime.MinValue;
 
 		public long PacketsSent { get; private set; }
 		public long PacketsReceived { get { return PacketReceivedService.PacketsReceived; } }
@@ -116,7 +116,7 @@ namespace BranoVex.Network
 		{
 			// A still-valid auth whose last drop was under 110 s ago reconnects straight to the
 			// known master host and skips guest login.
-			bool isReconnecting = AuthServer.Authed && (DateTime.Now - timeSinceDisconnection).TotalSeconds < 110; //110s
+			bool isReconnecting = AuthServer.Authed && (DateTime.Now - lastDisconnectionTime).TotalSeconds < 110; //110s
 			
 			if (isReconnecting)
 			{
@@ -207,7 +207,7 @@ namespace BranoVex.Network
 			auth.deviceType = GetDeviceType();
 			// Marks a resume only after at least one OK auth and a drop under 110 s ago, the same
 			// window as fast reconnection in DeviceLogin.
-			auth.resumingGame = hasAuthedBefore && (DateTime.Now - timeSinceDisconnection).TotalSeconds < 110;
+			auth.resumingGame = hasAuthedBefore && (DateTime.Now - lastDisconnectionTime).TotalSeconds < 110;
             auth.adKey = MonoSingleton<AdjustInitializer>.Instance.AdId;
             auth.clientVersion = MonoSingleton<ConfigService>.Instance.Config.AuthConfig.ClientVersion;
             auth.localTime = DateUtil.CurrentLocalEpocTimeMillis();
@@ -375,7 +375,7 @@ namespace BranoVex.Network
 		private void OnMasterDisconnected()
 		{
             // Sets the reference time for both 110 s resume windows.
-            timeSinceDisconnection = DateTime.Now;
+            lastDisconnectionTime = DateTime.Now;
             Fire(new EventDisconnectedFromMasterServer());
 		}
 	}

@@ -11,9 +11,9 @@ namespace Calleza.Packets
         protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
         {
             int portraitLen = protocol.ReadShort(buffer);
-            int portraitEnd = buffer.Position;
+            int portraitStart = buffer.Position;
             portrait = (PlayerPortrait)pf.CreatePacket(buffer, null);
-            buffer.position(portraitEnd + portraitLen);
+            buffer.position(portraitStart + portraitLen);
             base.ReadPacketData(protocol, buffer, pf);
         }
 

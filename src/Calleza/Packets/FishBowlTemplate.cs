@@ -96,10 +96,10 @@ namespace Calleza.Packets
                 // reward stays aligned.
                 int len = protocol.ReadShort(buffer);
 
-                int end = buffer.Position;
+                int start = buffer.Position;
                 rewards[i] = (FishBowlReward)pf.CreatePacket(buffer, null);
 
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             extraDraws = protocol.ReadSByte(buffer);
         }

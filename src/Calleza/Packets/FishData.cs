@@ -41,9 +41,9 @@ namespace Calleza.Packets
             respawnTime = protocol.ReadShort(buffer);
             // Length prefix of the skill sub-packet; position is reset past it after parsing.
             int pkDataLen2 = protocol.ReadShort(buffer);
-            int pkDataEndPos2 = buffer.Position;
+            int pkDataStartPos2 = buffer.Position;
             this.skill = (SM_SKILL_INFO)pf.CreatePacket(buffer, null);
-            buffer.position(pkDataEndPos2 + pkDataLen2);
+            buffer.position(pkDataStartPos2 + pkDataLen2);
         }
 
         protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)

@@ -19,9 +19,9 @@ namespace Calleza.Packets
             for (int i = 0; i < updates.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 updates[i] = (EaterAbnormalStateData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
         }
 

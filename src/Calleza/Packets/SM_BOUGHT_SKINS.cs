@@ -14,9 +14,9 @@ namespace Calleza.Packets
             for (int i = 0; i < skins.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 skins[i] = (SM_BOUGHT_SKIN)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
         }
 

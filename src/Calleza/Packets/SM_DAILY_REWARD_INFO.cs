@@ -23,9 +23,9 @@ namespace Calleza.Packets
             for (int i = 0; i < rewards.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 rewards[i] = (FishBowlTemplate)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             startDate = protocol.ReadString(buffer);
             endDate = protocol.ReadString(buffer);

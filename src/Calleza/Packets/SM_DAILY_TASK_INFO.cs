@@ -29,9 +29,9 @@ namespace Calleza.Packets
             progress = protocol.ReadInt(buffer);
             maxProgress = protocol.ReadInt(buffer);
             int rewardLen = protocol.ReadShort(buffer);
-            int rewardEnd = buffer.Position;
+            int rewardStart = buffer.Position;
             reward = (FishBowlTemplate)pf.CreatePacket(buffer, null);
-            buffer.position(rewardEnd + rewardLen);
+            buffer.position(rewardStart + rewardLen);
             fishId = protocol.ReadSByte(buffer);
         }
 

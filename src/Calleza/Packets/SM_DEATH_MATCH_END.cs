@@ -33,9 +33,9 @@ namespace Calleza.Packets
             for (int i = 0; i < result.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 result[i] = (DeathMatchEndEntry)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             coinReward = protocol.ReadShort(buffer);
             rewardedFishBlowSlot = protocol.ReadSByte(buffer);

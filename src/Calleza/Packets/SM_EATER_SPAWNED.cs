@@ -20,9 +20,9 @@ namespace Calleza.Packets
             for (int i = 0; i < eaters.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 eaters[i] = (EaterData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
         }
 

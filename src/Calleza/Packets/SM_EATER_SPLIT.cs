@@ -21,17 +21,17 @@ namespace Calleza.Packets
             for (int i = 0; i < updatedEaters.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 updatedEaters[i] = (EaterMovementUpdateData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             newEaters = new EaterData[buffer.getShort()];
             for (int i = 0; i < newEaters.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 newEaters[i] = (EaterData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
         }
 

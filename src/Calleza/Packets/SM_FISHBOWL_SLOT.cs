@@ -20,9 +20,9 @@ namespace Calleza.Packets
             state = (FishBowlSlotState)protocol.ReadEnum(buffer, typeof(FishBowlSlotState));
             stateChangeTimeLeftSec = protocol.ReadInt(buffer);
             int itemLen = protocol.ReadShort(buffer);
-            int itemEnd = buffer.Position;
+            int itemStart = buffer.Position;
             item = (FishBowlTemplate)pf.CreatePacket(buffer, null);
-            buffer.position(itemEnd + itemLen);
+            buffer.position(itemStart + itemLen);
             mayOpenByVideo = protocol.ReadBool(buffer);
             maySpeedUpByVideo = protocol.ReadBool(buffer);
         }

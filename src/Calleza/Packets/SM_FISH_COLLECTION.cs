@@ -23,11 +23,11 @@ namespace Calleza.Packets
             for (int i = 0; i < fishes.Length; ++i)
             {
                 int pkDataLen = protocol.ReadShort(buffer);
-                int pkDataEndPos = buffer.Position;
+                int pkDataStartPos = buffer.Position;
                 this.fishes[i] = (SM_FISH_INFO)pf.CreatePacket(buffer, null);
                 // Skipping by the declared length keeps the loop aligned even if a fish entry is
                 // longer than this client parses.
-                buffer.position(pkDataEndPos + pkDataLen);
+                buffer.position(pkDataStartPos + pkDataLen);
             }
         }
 

@@ -160,14 +160,14 @@ namespace Calleza.Packets
             for (int i = 0; i < unlockCosts.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 unlockCosts[i] = (SM_ITEM_INFO)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             int dataLen = protocol.ReadShort(buffer);
-            int dataEnd = buffer.Position;
+            int dataStart = buffer.Position;
             data = (FishData)pf.CreatePacket(buffer, null);
-            buffer.position(dataEnd + dataLen);
+            buffer.position(dataStart + dataLen);
         }
 
         protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)

@@ -29,9 +29,9 @@ namespace Calleza.Packets
             for (int i = 0; i < lvlInfos.Length; ++i)
             {
                 int pkDataLen = protocol.ReadShort(buffer);
-                int pkDataEndPos = buffer.Position;
+                int pkDataStartPos = buffer.Position;
                 lvlInfos[i] = (FishLevelTemplate)pf.CreatePacket(buffer, null);
-                buffer.position(pkDataEndPos + pkDataLen);
+                buffer.position(pkDataStartPos + pkDataLen);
             }
 
             // Evolutions follow the level list directly; the second count is read only after every
@@ -40,9 +40,9 @@ namespace Calleza.Packets
             for (int i = 0; i < evolutions.Length; ++i)
             {
                 int pkDataLen = protocol.ReadShort(buffer);
-                int pkDataEndPos = buffer.Position;
+                int pkDataStartPos = buffer.Position;
                 evolutions[i] = (SM_FISH_EVOLUTION_INFO)pf.CreatePacket(buffer, null);
-                buffer.position(pkDataEndPos + pkDataLen);
+                buffer.position(pkDataStartPos + pkDataLen);
             }
 
             // Stats and then base info come last, so the derived fields precede the inherited ones

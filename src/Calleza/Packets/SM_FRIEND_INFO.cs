@@ -30,13 +30,13 @@ namespace Calleza.Packets
 			// Each nested packet is preceded by its length, and the position is moved past it
 			// afterwards so later fields line up.
 			int pkDataLen4 = protocol.ReadShort(buffer);
-			int pkDataEndPos4 = buffer.Position;
+			int pkDataStartPos4 = buffer.Position;
 			this.publicInfo = (EMPublicPlayerInfoPD)pf.CreatePacket(buffer, null);
-			buffer.position(pkDataEndPos4 + pkDataLen4);
+			buffer.position(pkDataStartPos4 + pkDataLen4);
 				int pkDataLen5 = protocol.ReadShort(buffer);
-			int pkDataEndPos5 = buffer.Position;
+			int pkDataStartPos5 = buffer.Position;
 			this.stats = (EatMePlayerStatsPD)pf.CreatePacket(buffer, null);
-			buffer.position(pkDataEndPos5 + pkDataLen5);
+			buffer.position(pkDataStartPos5 + pkDataLen5);
 				this.activity = (FriendActivity)protocol.ReadEnum(buffer, typeof(FriendActivity));
 			// Seconds left in the friend's game, held in a short, so at most 32767.
 			this.gameEndSecLeft = protocol.ReadShort(buffer);
@@ -88,9 +88,9 @@ namespace Calleza.Packets
             for (int i = 0; i < friendsList.Length; ++i)
             {
                 int pkDataLen = protocol.ReadShort(buffer);
-                int pkDataEndPos = buffer.Position;
+                int pkDataStartPos = buffer.Position;
                 this.friendsList[i] = (FriendPD)pf.CreatePacket(buffer, null);
-                buffer.position(pkDataEndPos + pkDataLen);
+                buffer.position(pkDataStartPos + pkDataLen);
             }
 
             // The flag is read after every friend entry has been skipped by length.
@@ -126,11 +126,11 @@ namespace Calleza.Packets
         protected override void ReadPacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
         {
             int pkDataLen = protocol.ReadShort(buffer);
-            int pkDataEndPos = buffer.Position;
+            int pkDataStartPos = buffer.Position;
             this.friendData = (FriendPD)pf.CreatePacket(buffer, null);
             // Moving past the declared length puts the reader at the notification flag regardless
             // of how much the friend data consumed.
-            buffer.position(pkDataEndPos + pkDataLen);
+            buffer.position(pkDataStartPos + pkDataLen);
 
             this.supressNotification = protocol.ReadBool(buffer);
         }

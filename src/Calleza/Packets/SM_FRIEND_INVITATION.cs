@@ -11,9 +11,9 @@ namespace Calleza.Packets
         protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
         {
             int inviterDataLen = protocol.ReadShort(buffer);
-            int inviterDataEnd = buffer.Position;
+            int inviterDataStart = buffer.Position;
             inviterData = (FriendDataBasePD)pf.CreatePacket(buffer, null);
-            buffer.position(inviterDataEnd + inviterDataLen);
+            buffer.position(inviterDataStart + inviterDataLen);
         }
 
         protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)

@@ -14,9 +14,9 @@ namespace Calleza.Packets
             for (int i = 0; i < pendingRequests.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 pendingRequests[i] = (FriendDataBasePD)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
         }
 

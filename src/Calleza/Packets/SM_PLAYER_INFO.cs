@@ -27,9 +27,9 @@ namespace Calleza.Packets
             chips = protocol.ReadLong(buffer);
             premiumCurrency = protocol.ReadLong(buffer);
             int playerStatsLen = protocol.ReadShort(buffer);
-            int playerStatsEnd = buffer.Position;
+            int playerStatsStart = buffer.Position;
             playerStats = (EatMePlayerStatsPD)pf.CreatePacket(buffer, null);
-            buffer.position(playerStatsEnd + playerStatsLen);
+            buffer.position(playerStatsStart + playerStatsLen);
             receivedFbConnectBonus = protocol.ReadBool(buffer);
             referralRewardCnt = protocol.ReadInt(buffer);
             testPlayer = protocol.ReadBool(buffer);

@@ -12,13 +12,13 @@ namespace Calleza.Packets
         protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
         {
             int publicInfoLen = protocol.ReadShort(buffer);
-            int publicInfoEnd = buffer.Position;
+            int publicInfoStart = buffer.Position;
             publicInfo = (EMPublicPlayerInfoPD)pf.CreatePacket(buffer, null);
-            buffer.position(publicInfoEnd + publicInfoLen);
+            buffer.position(publicInfoStart + publicInfoLen);
             int statsLen = protocol.ReadShort(buffer);
-            int statsEnd = buffer.Position;
+            int statsStart = buffer.Position;
             stats = (EatMePlayerStatsPD)pf.CreatePacket(buffer, null);
-            buffer.position(statsEnd + statsLen);
+            buffer.position(statsStart + statsLen);
         }
 
         protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)

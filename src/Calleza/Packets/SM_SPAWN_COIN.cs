@@ -19,9 +19,9 @@ namespace Calleza.Packets
             for (int i = 0; i < coins.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 coins[i] = (CoinData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
         }
 

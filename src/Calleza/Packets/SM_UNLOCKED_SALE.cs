@@ -11,9 +11,9 @@ namespace Calleza.Packets
         protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
         {
             int saleLen = protocol.ReadShort(buffer);
-            int saleEnd = buffer.Position;
+            int saleStart = buffer.Position;
             sale = (SalePacketData)pf.CreatePacket(buffer, null);
-            buffer.position(saleEnd + saleLen);
+            buffer.position(saleStart + saleLen);
         }
 
         protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)

@@ -31,73 +31,73 @@ namespace Calleza.Packets
             for (int i = 0; i < eaters.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 eaters[i] = (EaterMovementUpdateData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             coins = new CoinData[buffer.getShort()];
             for (int i = 0; i < coins.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 coins[i] = (CoinData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             fishEggs = new FishEggData[buffer.getShort()];
             for (int i = 0; i < fishEggs.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 fishEggs[i] = (FishEggData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             eatenEaters = new EaterEatData[buffer.getShort()];
             for (int i = 0; i < eatenEaters.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 eatenEaters[i] = (EaterEatData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             eatenFood = new ItemEatenData[buffer.getShort()];
             for (int i = 0; i < eatenFood.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 eatenFood[i] = (ItemEatenData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             newFood = new FoodData[buffer.getShort()];
             for (int i = 0; i < newFood.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 newFood[i] = (FoodData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             eatenCoins = new ItemEatenData[buffer.getShort()];
             for (int i = 0; i < eatenCoins.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 eatenCoins[i] = (ItemEatenData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             eatenFishEggs = new ItemEatenData[buffer.getShort()];
             for (int i = 0; i < eatenFishEggs.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 eatenFishEggs[i] = (ItemEatenData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             newSeaWeeds = new SeaWeedData[buffer.getShort()];
             for (int i = 0; i < newSeaWeeds.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 newSeaWeeds[i] = (SeaWeedData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
         }
 

@@ -21,41 +21,41 @@ namespace Calleza.Packets
         protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
         {
             int worldDataLen = protocol.ReadShort(buffer);
-            int worldDataEnd = buffer.Position;
+            int worldDataStart = buffer.Position;
             WorldData = (WorldData)pf.CreatePacket(buffer, null);
-            buffer.position(worldDataEnd + worldDataLen);
+            buffer.position(worldDataStart + worldDataLen);
             frame = protocol.ReadInt(buffer);
             food = new FoodData[buffer.getShort()];
             for (int i = 0; i < food.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 food[i] = (FoodData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             coins = new CoinData[buffer.getShort()];
             for (int i = 0; i < coins.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 coins[i] = (CoinData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             fishEggs = new FishEggData[buffer.getShort()];
             for (int i = 0; i < fishEggs.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 fishEggs[i] = (FishEggData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
             seaWeeds = new SeaWeedData[buffer.getShort()];
             for (int i = 0; i < seaWeeds.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 seaWeeds[i] = (SeaWeedData)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
         }
 

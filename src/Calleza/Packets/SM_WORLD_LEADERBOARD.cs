@@ -18,9 +18,9 @@ namespace Calleza.Packets
             for (int i = 0; i < topPlayers.Length; i++)
             {
                 int len = protocol.ReadShort(buffer);
-                int end = buffer.Position;
+                int start = buffer.Position;
                 topPlayers[i] = (WorldLeaderboardEntry)pf.CreatePacket(buffer, null);
-                buffer.position(end + len);
+                buffer.position(start + len);
             }
         }
 

@@ -14,26 +14,26 @@ namespace BranoVex.Network.Compression
         private static int outputSize = 16 * 1024;
 
         private byte[] outBuf;
-        private ZlibCodec compressor;
+        private ZlibCodec inflater;
 
 		public void enable()
 		{
-		    if (compressor == null)
+		    if (inflater == null)
 		    {
 		        outBuf = new byte[outputSize];
-		        compressor = new ZlibCodec();
+		        inflater = new ZlibCodec();
 		        // The codec is kept across calls, so inflate state from earlier messages carries
 		        // over to later ones.
-		        compressor.InitializeInflate(false);
+		        inflater.InitializeInflate(false);
 		    }
 		}
 
         public void disable()
 	    {
-	        if (compressor != null)
+	        if (inflater != null)
 	        {
 	            outBuf = null;
-                compressor = null;
+                inflater = null;
 	        }
 	    }
 
@@ -44,27 +44,27 @@ namespace BranoVex.Network.Compression
 		/// </summary>
 		public ByteBuffer decompress(ByteBuffer compressed)
 	    {
-	        if (compressor == null)
+	        if (inflater == null)
 	        {
                 return compressed;
 	        }
 
-	        compressor.InputBuffer = compressed.array();
-            compressor.AvailableBytesIn = compressed.remaining();
-            compressor.NextIn = compressed.arrayOffset() + compressed.Position;
-            compressor.OutputBuffer = outBuf;
+	        inflater.InputBuffer = compressed.array();
+            inflater.AvailableBytesIn = compressed.remaining();
+            inflater.NextIn = compressed.arrayOffset() + compressed.Position;
+            inflater.OutputBuffer = outBuf;
             int resultLength = 0;
-            compressor.AvailableBytesOut = outBuf.Length;
-            compressor.NextOut = 0;
+            inflater.AvailableBytesOut = outBuf.Length;
+            inflater.NextOut = 0;
             inflateAll();
-            resultLength = outBuf.Length - compressor.AvailableBytesOut;
-            compressor.InputBuffer = SYNC_FLUSH;
-            compressor.AvailableBytesIn = SYNC_FLUSH.Length;
-            compressor.NextIn = 0;
-            compressor.AvailableBytesOut = outBuf.Length - resultLength;
-            compressor.NextOut = resultLength;
+            resultLength = outBuf.Length - inflater.AvailableBytesOut;
+            inflater.InputBuffer = SYNC_FLUSH;
+            inflater.AvailableBytesIn = SYNC_FLUSH.Length;
+            inflater.NextIn = 0;
+            inflater.AvailableBytesOut = outBuf.Length - resultLength;
+            inflater.NextOut = resultLength;
             inflateAll();
-            resultLength = outBuf.Length - compressor.AvailableBytesOut;
+            resultLength = outBuf.Length - inflater.AvailableBytesOut;
             ByteBuffer buf = ByteBuffer.wrap(outBuf);
             buf.limit(resultLength);
             return buf;
@@ -72,16 +72,16 @@ namespace BranoVex.Network.Compression
 
         private void inflateAll()
         {
-            compressor.Inflate(FlushType.Sync);
-            while (compressor.AvailableBytesOut == 0)
+            inflater.Inflate(FlushType.Sync);
+            while (inflater.AvailableBytesOut == 0)
             {
                 byte[] bigger = new byte[outBuf.Length * 2];
                 System.Array.Copy(outBuf, bigger, outBuf.Length);
-                compressor.OutputBuffer = bigger;
-                compressor.NextOut = outBuf.Length;
-                compressor.AvailableBytesOut = bigger.Length - outBuf.Length;
+                inflater.OutputBuffer = bigger;
+                inflater.NextOut = outBuf.Length;
+                inflater.AvailableBytesOut = bigger.Length - outBuf.Length;
                 outBuf = bigger;
-                compressor.Inflate(FlushType.Sync);
+                inflater.Inflate(FlushType.Sync);
             }
         }
     }

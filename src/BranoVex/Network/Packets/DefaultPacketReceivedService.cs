@@ -81,12 +81,12 @@ namespace BranoVex.Network.Packets
 
         private void ReadPayload(ByteBuffer payload, SocketContext socketContext)
         {
-            var data = socketContext.Compressor.decompress(payload);
+            var data = socketContext.Decompressor.decompress(payload);
             var packet = packetFactory.CreatePacket(data);
             Interlocked.Increment(ref packetsReceived);
             if (packet is SM_ENABLE_STREAM_COMPRESSION)
             {
-                socketContext.Compressor.enable();
+                socketContext.Decompressor.enable();
             }
             receivedPackets.Enqueue(packet);
         }

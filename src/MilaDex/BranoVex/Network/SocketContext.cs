@@ -8,6 +8,6 @@ namespace MilaDex.BranoVex.Network
 		/// <summary>
 		/// Only decompression state is kept per socket.
 		/// </summary>
-		public StreamDecompressor Compressor = new StreamDecompressor ();
+		public StreamDecompressor Decompressor = new StreamDecompressor ();
     }
 }
