@@ -162,10 +162,10 @@ public class LobbyShopView : MonoBehaviour, IShopView, IGetLobbyTutorialAction
         if (isStartInited) {
             switch (type) {
                 case ProductType.CHIPS:
-                    (dynamicHeightLayout.transform as RectTransform).anchoredPosition = new Vector2(0, - CoinLine.anchoredPosition.y);
+                    dynamicHeightLayout.anchoredPosition = new Vector2(0, - CoinLine.anchoredPosition.y);
                     break;
                 case ProductType.PREMIUM_CURRENCY:
-                    (dynamicHeightLayout.transform as RectTransform).anchoredPosition = new Vector2(0, -SeaShellLine.anchoredPosition.y);
+                    dynamicHeightLayout.anchoredPosition = new Vector2(0, -SeaShellLine.anchoredPosition.y);
                     break;
 
             }

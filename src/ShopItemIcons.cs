@@ -62,7 +62,7 @@ public class ShopItemIcons : MonoBehaviour
         try
         {
             // Id 3000 is checked first, so it always returns the ticket icon.
-            if (itemId == Mathf.FloorToInt(3000f)) return TicketeIcon;
+            if (itemId == 3000) return TicketeIcon;
 
             // Index 0 is excluded from the normal range because it is the fallback icon.
             if (itemId > 0 && itemId < ItemIcons.Length)

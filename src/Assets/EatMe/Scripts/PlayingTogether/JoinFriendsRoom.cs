@@ -35,7 +35,7 @@ namespace Assets.EatMe.Scripts.PlayingTogether
 
             // Tells the server this player is now a PEER of friendId; the host's room view counts
             // players in exactly this state.
-            var cm_PWF_SET_STATE = new CM_PWF_SET_STATE {state = PWF_STATE.PEER, hostId = (long)friendId};
+            var cm_PWF_SET_STATE = new CM_PWF_SET_STATE {state = PWF_STATE.PEER, hostId = friendId};
             
             Server.INSTANCE.SendPacket(cm_PWF_SET_STATE);
 
