@@ -80,7 +80,6 @@ public class CoinsSpawner : PoolSpawner<CoinController, CoinData>
 
     public CoinController GetCoin(long CoinId)
     {
-        CoinController coin = GetItem(CoinId);
-        return coin;
+        return GetItem(CoinId);
     }
 }

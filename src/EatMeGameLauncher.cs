@@ -66,8 +66,6 @@ public class EatMeGameLauncher : MonoSingleton<EatMeGameLauncher>
 
         var tutorialStateService = TutorialStateService.Instance;
 
-        // FishBowlService has already been created above, so this fetches the same instance again.
-        var fishBowlGetService = FishBowlService.Instance;
         
         var shopService = BranoVex.Util.Singleton<EatMe.Shop.ShopService>.Instance;
 

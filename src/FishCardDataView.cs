@@ -45,7 +45,6 @@ public class FishCardDataView : MonoBehaviour
 
         private string GetTimerString(int time)
         {
-		    string timeStr = string.Empty;
-		return timeStr;
+		return string.Empty;
         }
 }

@@ -31,7 +31,6 @@ public class FishCardGridDynamicSpacing : MonoBehaviour {
 
             var newOffset = new Vector2(defaultWidthOffset + additionalWidth, 0);
 
-            var newCellSize = Grid.cellSize + newOffset;
             Grid.spacing = newOffset;
         }
     }

@@ -7,14 +7,12 @@ public class ProCamera2DParallaxScaler : MonoBehaviour {
 	public ProCamera2DParallax ParallaxX;
 	public ProCamera2DParallax ParallaxY;
 
-	float worldScale;
 	float max;
 	public void OnReceivedWorldData(WorldData worldData){
 		SetWorldSize(worldData.WorldWidthAndHeight);
 	}
 
 	void SetWorldSize(float WorldWidthAndHeight){
-		worldScale = 1.0f*WorldWidthAndHeight/600;
 		max = WorldWidthAndHeight/2;
 		ParallaxX.ParallaxLayers.ForEach(layer=>{
 			var parallaxLayerSize = layer.CameraTransform.GetComponentInChildren<ParallaxLayerSize>();

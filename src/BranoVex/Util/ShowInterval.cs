@@ -45,8 +45,7 @@ namespace BranoVex.Util
             {
                 return args.ToList().TrueForAll(delegate(bool arg)
                 {
-                    var b = true;
-                    return arg == b;
+                    return arg;
                 });
             }
 
