@@ -38,7 +38,7 @@ public class ShopItem
     /// </summary>
     public int FishId => (ItemId - 1) / MAX_SKIN_CAN_BUY;
 	public int SkinId => (ItemId - 1) % MAX_SKIN_CAN_BUY + 1;
-    public int  SkinTypeId => FishId * 5 + SkinId;
+    public int  SkinTypeId => FishId * FishSet.MAX_SKIN + SkinId;
 
 	public string FishName => Singleton<FishCollectionService>.Instance.GetCollectedFish(FishId).Name;
 

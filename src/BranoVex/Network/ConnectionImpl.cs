@@ -29,7 +29,7 @@ namespace BranoVex.Network
         /// One reusable send buffer. A whole frame must fit in 16 KB, and StartSendPacket clears it
         /// after every packet.
         /// </summary>
-        private ByteBuffer writeBuffer = ByteBuffer.allocate(16 * 1024);
+        private ByteBuffer writeBuffer = ByteBuffer.allocate(ConnectionSettings.BUFFER_SIZE);
 
         public ConnectionImpl(IProtocol protocol, IPacketFactory packetFactory, SocketProvider socketProvider, string connectionName)
         {
