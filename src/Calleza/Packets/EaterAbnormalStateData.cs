@@ -6,8 +6,6 @@ using Calleza.Enums;
 
 namespace Calleza.Packets
 {
-    using TypeShort = Int16;
-
     /// <summary>
     /// The full set of abnormal states one eater is in after a frame; a state missing from the set
     /// has ended.
@@ -20,7 +18,7 @@ namespace Calleza.Packets
         protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
         {
             eaterId = protocol.ReadLong(buffer);
-            TypeShort stateElementCount = buffer.getShort();
+            short stateElementCount = buffer.getShort();
             state = new AbnormalStateType[stateElementCount];
             for (int i = 0; i < state.Length; i++)
             {

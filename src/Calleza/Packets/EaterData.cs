@@ -9,8 +9,6 @@ using UnityEngine;
 
 namespace Calleza.Packets
 {
-	using TypeShort = Int16;
-
 	/// <summary>
 	/// Extends the movement data with owner and state fields. These are read before the base
 	/// fields, so the wire order is this class's fields first.
@@ -60,7 +58,7 @@ namespace Calleza.Packets
 			GodModeTillFrame = protocol.ReadInt(buffer);
 			// The state count is read straight from the buffer as a 16-bit value and sets the
 			// array length. It must not be negative.
-			TypeShort stateElementCount = buffer.getShort();
+			short stateElementCount = buffer.getShort();
 			state = new AbnormalStateType[stateElementCount];
 			for (int i = 0; i < state.Length; i++)
 			{
