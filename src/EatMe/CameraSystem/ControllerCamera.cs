@@ -54,7 +54,7 @@ namespace EatMe.CameraSystem
         RepeatableTask smoothCameraTask;
         float smoothTimer;
 
-        private Vector3 pp;
+        private Vector3 shakePosition;
         private float xMin;
         private float yMin;
         private float xMax;
@@ -272,19 +272,19 @@ namespace EatMe.CameraSystem
 
             if (IsShaking)
             {
-                // Because of operator precedence the ternary takes the whole sum, so pp.x becomes
-                // 1 or -1 rather than an offset; quakeAmt only feeds the parity test.
+                // Because of operator precedence the ternary takes the whole sum, so shakePosition.x
+                // becomes 1 or -1 rather than an offset; quakeAmt only feeds the parity test.
                 quakeAmt = UnityEngine.Random.Range(800, 1000);
-                pp = originalCameraPosition;
-                pp.x += quakeAmt * UnityEngine.Random.Range(0, 1000) % 2 == 0 ? 1 : -1;
-                pp.y += quakeAmt * UnityEngine.Random.Range(0, 1000) % 2 == 0 ? 1 : -1;
+                shakePosition = originalCameraPosition;
+                shakePosition.x += quakeAmt * UnityEngine.Random.Range(0, 1000) % 2 == 0 ? 1 : -1;
+                shakePosition.y += quakeAmt * UnityEngine.Random.Range(0, 1000) % 2 == 0 ? 1 : -1;
                 // Lerp factor deltaTime * 8 moves about an eighth of the gap per frame at 60 fps
                 // instead of snapping.
                 transform.position = new Vector3(Mathf.Lerp(transform.position.x, 
-                    pp.x, 
+                    shakePosition.x, 
                     Time.deltaTime * 8.0f), 
                     Mathf.Lerp(transform.position.y, 
-                        pp.y, 
+                        shakePosition.y, 
                         Time.deltaTime * 8.0f), 
                     transform.position.z);
             }

@@ -252,10 +252,11 @@ namespace EatMe.Character
                     OwnerEaterId = eaterCharacter.OwnerId;
                 }
                 var mainEaterId = newPrimaryEaterId;
-                // The fish counts as part of a split when its owner differs from the eater's
-                // owner. An unknown eater gives owner 0.
-                var isPartOfSplit = eater.OwnerId != OwnerEaterId;
-                eater.BeEaten(isPartOfSplit);
+                // The death animation shows only when the fish is eaten by another player (the
+                // owners differ); a fish merged back by its own owner's split does not show it.
+                // An unknown eater gives owner 0.
+                var eatenByAnotherPlayer = eater.OwnerId != OwnerEaterId;
+                eater.BeEaten(eatenByAnotherPlayer);
                 // The eater is removed before the IsMyPlayer check, so that check has to rely on
                 // state that RemoveCharacter does not clear.
                 RemoveCharacter(eater);

@@ -120,13 +120,13 @@ namespace EatMe.FishBowl
                 callback = LoginService.Instance.LoginToSocialPlatform
             };
             // Has no callback, so pressing it only dismisses the generic popup.
-            var leftASButton = new GenericButtonData
+            var notNowButton = new GenericButtonData
             {
                 color = ButtonColor.GRAY,
                 text = SmartLocalization.LanguageManager.Instance.GetTextValue("PWF_Popup_NotNow")
             };
 
-            targetPopupController.ShowPopup(title, msg, fbButton, gpButton, leftASButton);
+            targetPopupController.ShowPopup(title, msg, fbButton, gpButton, notNowButton);
         }
     }
 }

@@ -316,11 +316,9 @@ namespace EatMe.FishBowl
             }
             Debug.LogFormat("Requesting to speed up unlock FishBowl slot {0}, at time {1}", slotId, timeLeft);
 
-            // Despite its name this holds whole minutes: integer division already floors, so 150 s
-            // gives 2. It is compared against a config value that is also in minutes.
-            int hoursLeft = Mathf.FloorToInt(timeLeft / 60);
+            int minutesLeft = Mathf.FloorToInt(timeLeft / 60);
             // speed up
-            if (hoursLeft > MonoSingleton<ConfigService>.Instance.GetConfigInt(ConfigNames.BOWL_SPEED_UP_AMOUNT_MINS))
+            if (minutesLeft > MonoSingleton<ConfigService>.Instance.GetConfigInt(ConfigNames.BOWL_SPEED_UP_AMOUNT_MINS))
             {
                 Server.INSTANCE.SendPacket(new CM_SPEED_UP_FISHBOWL_SLOT
                 {

@@ -516,10 +516,10 @@ namespace EatMe.FishCollection
             Debug.LogFormat("=== Sending CM_CLAIM_FISH_NOW to SpeedupBreeding {0} | {1} | {2} ===", fishId, evolutionId, timeLeftMs);
             // Seconds are truncated. Example: 1999 ms is sent as 1.
             Server.INSTANCE.SendPacket(new CM_CLAIM_FISH_NOW { fishId = fishId, evolutionId = evolutionId, timeLeftSec = (int)(timeLeftMs / 1000) });
-            var fish = fishCollection[fishId].GetEvolutionInfo(evolutionId);
+            var evolution = fishCollection[fishId].GetEvolutionInfo(evolutionId);
             // The evolution is shown as finished at once, before any server reply.
-            fish.fishState = FishEvolutionState.UNLOCKED;
-            Singleton<AnalyticsService>.Instance.SendClientEventWithFloatValue(ClientAnalyticEvent.SPEEDUP_BREEDING, fish.Name, GetCostToSpeedupBreeding(timeLeftMs));
+            evolution.fishState = FishEvolutionState.UNLOCKED;
+            Singleton<AnalyticsService>.Instance.SendClientEventWithFloatValue(ClientAnalyticEvent.SPEEDUP_BREEDING, evolution.Name, GetCostToSpeedupBreeding(timeLeftMs));
         }
         public void ClaimEvolution(sbyte fishId, sbyte evolutionId)
         {

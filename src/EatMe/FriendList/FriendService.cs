@@ -258,9 +258,9 @@ public class FriendService : Singleton<FriendService>
 
                 // A HostId of -1 means the player is not already in a friend's room, so the invite
                 // is only raised when the player is free and has played enough battles.
-                var isopen = JoinFriendsRoom.Instance.HostId == -1;
-                var isfriednd = GameDataContainer.PlayerData.PlayerStats.gamesPlayed >= MonoSingleton<ConfigService>.Instance.GetConfigInt(ConfigNames.BATTLE_COUNT_TO_UNLOCK_FRIEND);
-                if (isopen && isfriednd) {
+                var isNotInFriendsRoom = JoinFriendsRoom.Instance.HostId == -1;
+                var hasPlayedEnoughBattles = GameDataContainer.PlayerData.PlayerStats.gamesPlayed >= MonoSingleton<ConfigService>.Instance.GetConfigInt(ConfigNames.BATTLE_COUNT_TO_UNLOCK_FRIEND);
+                if (isNotInFriendsRoom && hasPlayedEnoughBattles) {
                     OnReceiveGameRequest(packet.friendId);
                 }
 

@@ -130,14 +130,14 @@ namespace EatMe.GameState
         }
 
         [EventListener]
-        private void OnEventCouldConnectToAuth (EventMasterServerReconnectionGaveUp evt)
+        private void OnEventMasterServerReconnectionGaveUp (EventMasterServerReconnectionGaveUp evt)
         {
             Debug.Log("#popup EventMasterServerReconnectionGaveUp connection gave up");
             OnConnectionGaveUp ();
         }
 
         [EventListener]
-        private void OnEventCouldConnectToAuth(EventAuthFailed evt)
+        private void OnEventAuthFailed(EventAuthFailed evt)
         {
             Debug.Log("#popup OnEventCouldConnectToAuth connection gave up");
             OnConnectionGaveUp();
@@ -152,7 +152,7 @@ namespace EatMe.GameState
         }
 
         [EventListener]
-        private void OnEventDisconnectedToMasterServer(EventCouldntConnectToMasterServer evt)
+        private void OnEventCouldntConnectToMasterServer(EventCouldntConnectToMasterServer evt)
         {
             SetState(Calleza.Enums.GameState.OFFLINE);
         }
