@@ -378,7 +378,7 @@ namespace EatMe.CameraSystem
 
             // With no food the default size is used, skipping the formula, which at 0 food would
             // give a value below the default.
-            targetSize = (foodCount > 0 ? (float)newCameraSize : settingsData.DefaultCamSize);
+            targetSize = (foodCount > 0 ? newCameraSize : settingsData.DefaultCamSize);
 
             // The 0.01 dead zone stops SmoothDamp from nudging the size forever for unseen
             // changes.

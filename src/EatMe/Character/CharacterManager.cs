@@ -83,7 +83,7 @@ namespace EatMe.Character
 
                 if (eater == null)
                 {
-                    eater = GetPooledCharacter((sbyte)eaterData.FishId);
+                    eater = GetPooledCharacter(eaterData.FishId);
 
                     if (eater == null)
                     {

@@ -41,7 +41,7 @@ namespace EatMe.Character
 
         public GameObject createElement(GameObject element, Vector3 pos)
         {
-            GameObject temp = Instantiate(element, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject temp = Instantiate(element, Vector3.zero, Quaternion.identity);
             temp.transform.SetParent(canvas);
             temp.GetComponent<Text>().text = fishName;
             temp.transform.localScale = new Vector3(1f, 1f, 1f);

@@ -474,7 +474,7 @@ namespace EatMe.FishCollection
         public void UpdateFishSkinInfo(sbyte fishId, short SkinId, long Cost)
         {
             FishSet fishSet = null;
-            if (fishCollection.TryGetValue((sbyte)fishId, out fishSet))
+            if (fishCollection.TryGetValue(fishId, out fishSet))
             {
                 fishSet.UpdateFishSkinInfo((sbyte)SkinId, (int)Cost);
             }

@@ -70,7 +70,7 @@ namespace EatMe.FishEggs
 				if(egg != null && egg.processedAtFrame < frame) {
 					egg.processedAtFrame = frame;
 					egg.UpdatePosition((UnityEngine.Vector3) data.StartPosition.ToVector2(),
-					                   (UnityEngine.Vector2) data.EndPosition.ToVector2(),
+					                   data.EndPosition.ToVector2(),
 					                   (UnityEngine.Vector3) data.Velocity.ToVector2());
 				}
 			}

@@ -205,7 +205,7 @@ namespace EatMe.GameOver
 				{
 					// Rank change is the stored rank minus the new position, so moving from 12 to
 					// 9 gives +3; a positive value means the player climbed.
-					stats.UpdateRankUpInfo((int) leaderboardData.currentPlayerPoints, (rankBeforeGame - leaderboardData.currentPlayerPosition));
+					stats.UpdateRankUpInfo(leaderboardData.currentPlayerPoints, (rankBeforeGame - leaderboardData.currentPlayerPosition));
 					View.StartScreen();
 					// Unsubscribes itself so the handler runs once, on the first leaderboard load
 					// after this match, and a later load does not restart the screen.

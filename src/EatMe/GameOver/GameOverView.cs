@@ -389,7 +389,7 @@ namespace EatMe.GameOver
 			{
 				if(GoldEffect == null)
 				{
-					Partical = Instantiate(GoldEffectPrefab) as GameObject;
+					Partical = Instantiate(GoldEffectPrefab);
 					Partical.transform.SetParent(UIParticalCamera);
 					Partical.transform.localPosition = new Vector3(0, 0, 10);
 					GoldEffect = Partical.GetComponent<MedalEffects>();
@@ -400,7 +400,7 @@ namespace EatMe.GameOver
 			{
 				if(SilverEffect == null)
 				{
-					Partical = Instantiate(SilverEffectPrefab) as GameObject;
+					Partical = Instantiate(SilverEffectPrefab);
 					Partical.transform.SetParent(UIParticalCamera);
 					Partical.transform.localPosition = new Vector3(0, 0, 10);
 					SilverEffect = Partical.GetComponent<MedalEffects>();
@@ -411,7 +411,7 @@ namespace EatMe.GameOver
 			{
 				if(BronzeEffect == null)
 				{
-					Partical = Instantiate(BronzeEffectPrefab) as GameObject;
+					Partical = Instantiate(BronzeEffectPrefab);
 					Partical.transform.SetParent(UIParticalCamera);
 					Partical.transform.localPosition = new Vector3(0, 0, 10);
 					BronzeEffect = Partical.GetComponent<MedalEffects>();

@@ -106,8 +106,7 @@ namespace EatMe.Gifting
         [PacketListener()]
         private void OnReceivedSelfGiftCount(SM_SELF_GIFT_COUNT packet)
         {
-            // The count is narrowed to sbyte, so values above 127 wrap to negative.
-            GameDataContainer.PlayerData.GiftCount = (sbyte) packet.count;
+            GameDataContainer.PlayerData.GiftCount = packet.count;
             if (OnSelfGiftCountUpdated != null)
             {
                 OnSelfGiftCountUpdated(packet.count);
