@@ -28,7 +28,6 @@ namespace EatMe
 
 			private LobbyLeaderboardRankItemView bottomPlayerDockRankItem;
 			private LobbyLeaderboardRankItemView playerRankItemInGrid;
-			private float rankItemHeight;
 
 			public event Action<long> OnRequestProfilePopupEvent;
 
@@ -39,7 +38,6 @@ namespace EatMe
 				scrollView.onValueChanged.AddListener(OnScrollViewValueChanged);
 				// The dock row is built from the grid prefab, so its height matches the grid rows.
 				bottomPlayerDockRankItem = GameObjectUtil.InstantiatePrefabInChildren<LobbyLeaderboardRankItemView>(bottomPlayerDock, prefab);
-				rankItemHeight = (bottomPlayerDockRankItem.transform as RectTransform).rect.height;
 				bottomPlayerDockRankItem.SetDockItem();
 				Localization();
 			}

@@ -160,11 +160,10 @@ namespace EatMe.Ads
         {
             float showEveryXSeconds =
                 ConfigService.Instance.GetConfigFloat(ConfigNames.SHOW_AD_EVENT_INTERVAL_SECONDS);
-            int disabledValue = SHOW_AD_EVENT_INTERVAL_SECONDS_DISABLE_VALUE;
             bool couldShowAd = false;
             // A configured value of -1 turns interstitials off entirely; for example, an interval
             // of 60 allows one show per minute.
-            if (showEveryXSeconds != disabledValue)
+            if (showEveryXSeconds != SHOW_AD_EVENT_INTERVAL_SECONDS_DISABLE_VALUE)
             {
                 DateTime nextShowTime = this.lastShowAdDateTime.AddSeconds(showEveryXSeconds);
                 var couldShowAdTime = DateTime.Now >= nextShowTime;

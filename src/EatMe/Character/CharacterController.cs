@@ -115,7 +115,6 @@ namespace EatMe.Character
 
         #endregion
 
-        private bool IsDancePartyAffected;
         private float DancePartyRotateInAngle;
         private bool IsFlashShaderEnable;
 
@@ -134,7 +133,6 @@ namespace EatMe.Character
         public GameObject evolutionEffect;
         private Spine.Unity.SkeletonAnimation evoEffectAnimation;
         private float eatingStartTimeSeconds;
-        private bool isDamageEffectActive;
         #endregion
 
         private List<BaseSkill> skills;
@@ -326,8 +324,6 @@ namespace EatMe.Character
             processedAtFrame = -1;
             SetFishScale( Vector3.one );
             currScale = 0;
-            isDamageEffectActive = false;
-            IsDancePartyAffected = false;
 
             bubbles.gameObject.SetActive(false);
             tail.gameObject.SetActive( false );

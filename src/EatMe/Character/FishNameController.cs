@@ -12,19 +12,14 @@ namespace EatMe.Character
     {
         public string fishName;
         Transform canvas;
-        RectTransform canvasRectTransform;
         private GameObject nameLabel;
-        RectTransform nameRectTransform;
         public GameObject nameObject;
         public Transform fish;
-
-        Text nameText;
 
         // Use this for initialization
         void Start()
         {
             canvas = GameObject.FindWithTag(Tags.MainCanvas).transform;
-            canvasRectTransform = canvas.GetComponent<RectTransform>();
 
             // createElement gives the label the fishName current at this moment. SetName calls
             // made after Start do not change the label.
@@ -33,7 +28,6 @@ namespace EatMe.Character
             nameLabel.GetComponent<Text>().CrossFadeAlpha(0f, 0f, false);
             nameLabel.GetComponent<Text>().CrossFadeAlpha(1f, 2f, false);
 
-            nameRectTransform = nameLabel.GetComponent<RectTransform>();
             // The label is parented to the canvas first and then to this fish, so it follows the
             // fish as it moves.
             nameLabel.transform.SetParent(this.transform);
@@ -45,7 +39,6 @@ namespace EatMe.Character
             temp.transform.SetParent(canvas);
             temp.GetComponent<Text>().text = fishName;
             temp.transform.localScale = new Vector3(1f, 1f, 1f);
-            nameText = temp.GetComponent<Text>();
 
             return temp;
         }

@@ -92,10 +92,6 @@ namespace EatMe.FishBowl
 		public event Action OnReadyForLobbyTutorial;
 		public event Action OnRequestWatchVideoEvent;
 
-		private string HourString;
-		private string MinString;
-		private string SecString;
-
 		private LobbyTutorialState currentLobbyTutorialState;
 		private Coroutine coroutine;
 
@@ -131,9 +127,6 @@ namespace EatMe.FishBowl
 
 			timeTitle.text = LanguageManager.Instance.GetTextValue("UnlockingTakes");
 			tooManyFishBowlProgesssText.text = LanguageManager.Instance.GetTextValue("AnotherFishBowlProgressing");
-			HourString = LanguageManager.Instance.GetTextValue("hour");
-			MinString = LanguageManager.Instance.GetTextValue("min");
-			SecString = LanguageManager.Instance.GetTextValue("sec");
 			
 			GoldView.SetTitle(LanguageManager.Instance.GetTextValue("Gold"));
 			ShellView.SetTitle(LanguageManager.Instance.GetTextValue("Shell"));

@@ -217,8 +217,7 @@ namespace EatMe.FishBowl
 
         protected void SetTime(int time)
         {
-            string timeText = GetTimeString(time);
-            lockedTimeText.text = timeText;
+            lockedTimeText.text = GetTimeString(time);
         }
 
         protected void SetDirectOpenCost(int cost)

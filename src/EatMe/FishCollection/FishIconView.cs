@@ -31,8 +31,6 @@ namespace EatMe.FishCollection
         public event Action<int> OnButtonClickedWithIndexEvent;
 
         private FishType currentFishType;
-        
-        private string FishName;
 
         private void Awake()
         {
@@ -57,7 +55,6 @@ namespace EatMe.FishCollection
 
         public void SetFishIcon(FishType fishType, sbyte evolutionId, sbyte skinId, string fishName)
         {
-            FishName = fishName;
             fishIcon.SetFish(fishType, evolutionId, skinId);
             FishNameText.text = fishName;
         }

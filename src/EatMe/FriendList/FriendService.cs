@@ -36,7 +36,6 @@ public class FriendService : Singleton<FriendService>
     public CurrencyType inviteCurrency;
     public bool sameServer;
     private string fbName;
-    private string inviteSentString;
     private bool isFBLoaded;
 
     private bool isSocialLoaded;
@@ -81,8 +80,6 @@ public class FriendService : Singleton<FriendService>
             if (OnFriendRequestListUpdatedEvent != null) OnFriendRequestListUpdatedEvent();
         };
         Singleton<GameOverController>.Instance.OnClosedGameOverEvent += OnReturnedToLobby;
-
-        inviteSentString = LanguageManager.Instance.GetTextValue("Invite_sent");
     }
 
     public event Action OnFriendRequestListUpdatedEvent;

@@ -85,7 +85,6 @@ namespace EatMe.GameOver
 		private string discardString;
 		private string fishBowlLostString;
 		private string claimString;
-		private string okString;
 		
 		private bool hasReward;
 		private bool isFromLobby;
@@ -212,7 +211,6 @@ namespace EatMe.GameOver
 
 		private void InitLocalisation()
 		{
-			okString = LanguageManager.Instance.GetTextValue("Button_Ok");
 			RewardPopupView.Localization();
 		}
 		#endregion Initialization
@@ -551,7 +549,6 @@ namespace EatMe.GameOver
 			
 			// The reward counts as locked only when the slot equals unlockNowSlot.
 			bool isLocked = slot == unlockNowSlot;
-			bool isCommonFishBowl = rarity != null && rarity == FishBowlRarity.COMMON;
 			// A reward exists if there is a fish bowl or any coins. Arrows are hidden then, so the
 			// player cannot browse while a reward is pending.
 			this.hasReward = rarity != null || coins > 0  ;

@@ -19,15 +19,10 @@ namespace EatMe.Gifting
     public class GiftService : Singleton<GiftService>
     {
         public event Action<sbyte> OnSelfGiftCountUpdated; 
-        /// <summary>
-        /// Set to -1 and never read within this class.
-        /// </summary>
-        int giftTemplateId = -1;
 
         string karmaString;
         string karmaErrorHeading;
         string karmaErrorMessage;
-        string noItemHeading;
         string noItemMessage;
         string buttonOk;
 
@@ -42,7 +37,6 @@ namespace EatMe.Gifting
             karmaString = LanguageManager.Instance.GetTextValue("Gift_karmaIncreased");
             karmaErrorHeading = LanguageManager.Instance.GetTextValue("Gift_karmaErrorHeading");
             karmaErrorMessage = LanguageManager.Instance.GetTextValue("Gift_karmaErrorMessage");
-            noItemHeading = LanguageManager.Instance.GetTextValue("Gift_noItemHeading");
             noItemMessage = LanguageManager.Instance.GetTextValue("Gift_noItemMessage");
             buttonOk = LanguageManager.Instance.GetTextValue("Button_Ok");
         }

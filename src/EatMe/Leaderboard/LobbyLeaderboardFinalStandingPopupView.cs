@@ -28,7 +28,6 @@ namespace EatMe.Leaderboard
 
         private LobbyLeaderboardRankItemView bottomPlayerDockRankItem;
         private LobbyLeaderboardRankItemView playerRankItemInGrid;
-        private float rankItemHeight;
 
         public event Action OnCloseClickedEvent;
 
@@ -42,8 +41,6 @@ namespace EatMe.Leaderboard
             scrollView.onValueChanged.AddListener(OnScrollViewValueChanged);
 
             bottomPlayerDockRankItem = GameObjectUtil.InstantiatePrefabInChildren<LobbyLeaderboardRankItemView>(bottomPlayerDock, prefab);
-            // Unused here.
-            rankItemHeight = ((bottomPlayerDockRankItem.transform as RectTransform).rect.height);
 
             Localization();
 
