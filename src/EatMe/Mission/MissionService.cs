@@ -230,14 +230,14 @@ namespace EatMe.Mission
 			string text = MonoSingleton<ConfigService>.Instance.GetPlayerPref(ConfigNames.SEEN_QUESTS, string.Empty);
 			// An empty pref splits into one empty entry, which fails parsing and logs a warning
 			// instead of adding an id.
-			string[] array = text.Split(',');
-			for (int i = 0; i < array.Length; i++)
+			string[] questIds = text.Split(',');
+			for (int i = 0; i < questIds.Length; i++)
 			{
-				string id = array[i];
-				int num = 0;
-				if (int.TryParse(id, out num))
+				string id = questIds[i];
+				int questId = 0;
+				if (int.TryParse(id, out questId))
 				{
-					this.seenQuests.Add(num);
+					this.seenQuests.Add(questId);
 				}
 				else
 				{

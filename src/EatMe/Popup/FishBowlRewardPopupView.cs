@@ -286,11 +286,11 @@ namespace EatMe.Popup
 
             for (int i = 0; i < displayingViewSize; i++)
             {
-                bool isAlive = i < evolutionInfos.Length;
+                bool hasEvolutionInfo = i < evolutionInfos.Length;
                 GachaEffectedFishView gachaEffectedFish = GetGachaEffectedFishView(i);
-                gachaEffectedFish.SetActive(isAlive);
+                gachaEffectedFish.SetActive(hasEvolutionInfo);
 
-                if (isAlive)
+                if (hasEvolutionInfo)
                 {
                     gachaEffectedFish.UpdateEffectedFish(evolutionInfos[i], rewardCount, itemId);
                 }

@@ -188,11 +188,11 @@ namespace EatMe.Tournament
     
     		// Available means owned with no cooldown left; the text is shown only when more than
     		// one fish is available.
-    		var count = fishSets.Count((fish) => { return fish.OwnsFish && fish.coolDownRemainTimeInSec <= 0; });
+    		var availableCount = fishSets.Count((fish) => { return fish.OwnsFish && fish.coolDownRemainTimeInSec <= 0; });
     		var totalCount = fishSets.Count((fish) => { return fish.OwnsFish; });
     
-    		this.AvailableFishText.enabled = count > 1;
-    		this.AvailableFishText.text = string.Format(SmartLocalization.LanguageManager.Instance.GetTextValue(AVAILABLE_FISH_FORMAT_KEY), count, totalCount);
+    		this.AvailableFishText.enabled = availableCount > 1;
+    		this.AvailableFishText.text = string.Format(SmartLocalization.LanguageManager.Instance.GetTextValue(AVAILABLE_FISH_FORMAT_KEY), availableCount, totalCount);
     
             UpdateGrid(fishSets);
             // One-time tooltip: shown when the player has no tickets and owns more than one fish,

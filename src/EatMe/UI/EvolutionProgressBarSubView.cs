@@ -135,10 +135,10 @@ namespace EatMe.UI {
 			}
 			UpdateTexts();
 			UpdateRedBarVisible();
-			var flag  = timer < TWEEN_TIME_IN_SEC;
+			var isStillTweening  = timer < TWEEN_TIME_IN_SEC;
 			// Clearing the reference lets UpdateProgressBarRatio see that no tween is running.
-			if(!flag) tweenTask = null;
-			return flag;
+			if(!isStillTweening) tweenTask = null;
+			return isStillTweening;
 		}
 
 		protected void UpdateRedBarVisible() {

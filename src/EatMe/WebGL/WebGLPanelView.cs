@@ -74,14 +74,14 @@ namespace EatMe.WebGL
                 Debug.Log("Facebook SDK: Initialized successfully!");
             });
 
-            StartCoroutine(IsLoggedInFacebook());
+            StartCoroutine(WaitForFacebookLogin());
         }
 
         /// <summary>
         /// Polls every frame with no timeout until the SDK is initialized and logged in, then hides
         /// the button and starts the game loader once.
         /// </summary>
-        IEnumerator IsLoggedInFacebook()
+        IEnumerator WaitForFacebookLogin()
         {
             while (true)
             {

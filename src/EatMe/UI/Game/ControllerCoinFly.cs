@@ -22,13 +22,13 @@ namespace EatMe.UI.Game {
         }
 
 
-        public void StartFlying(Vector3 startPosition,Vector3 endPosition,bool animationPath) {
+        public void StartFlying(Vector3 startPosition,Vector3 endPosition,bool isNegativePath) {
             // Z is flattened before the position is applied, so the coin starts on the z = 0
             // plane.
             startPosition.z = 0;
             transform.position = startPosition;
 			moveTowards = endPosition;
-			isNegativePath = animationPath;
+			this.isNegativePath = isNegativePath;
             CreateAnimationPath();
             StartAnimation();
 		}

@@ -270,14 +270,14 @@ namespace EatMe.UI.Game
                 var splittedCharacters = MonoSingleton<CharacterManager>.Instance.GetAllSplitCharactersForOwner(MonoSingleton<CharacterManager>.Instance.MyCharacterController.OwnerId);
                 // The limit counts every current piece of the owner, so splitting stops once that
                 // many pieces exist.
-                var validSplitCount = splittedCharacters.Count() < _maxSplitAllowed;
+                var isBelowSplitLimit = splittedCharacters.Count() < _maxSplitAllowed;
                 // At least one piece must have eaten the required food; any piece inside a shell
                 // blocks the split.
                 var weCanSplit = splittedCharacters.Any(character => character.FoodEatenCount >= GameDataContainer.WorldData.SplitFoodRequired);
                 var weArentInShell = !splittedCharacters.Any(character => character.IsFishProtectingByShell);
                 // Splitting is also blocked while the skill timer runs.
                 var skillsAreAvailable = !View.IsSkillTimerRunning;
-                if (validSplitCount && weCanSplit && weArentInShell && skillsAreAvailable)
+                if (isBelowSplitLimit && weCanSplit && weArentInShell && skillsAreAvailable)
                     return true;
             }
             return false;

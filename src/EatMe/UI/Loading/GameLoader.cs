@@ -91,21 +91,21 @@ namespace EatMe.UI.Loading
             yield return null;
             Resources.UnloadUnusedAssets();
 
-            var rr = Resources.LoadAsync(isTournamentWorld ? TOURNAMENT_CAMERA_PATH : MAIN_CAMERA_PATH);
-            yield return rr;
+            var loadRequest = Resources.LoadAsync(isTournamentWorld ? TOURNAMENT_CAMERA_PATH : MAIN_CAMERA_PATH);
+            yield return loadRequest;
 
-            mainCamera = Object.Instantiate(rr.asset);
+            mainCamera = Object.Instantiate(loadRequest.asset);
 
             // Parallax scalers need the world data right after instantiation, before the
             // environment loads.
-            var arr = ((GameObject)mainCamera).GetComponentsInChildren<ProCamera2DParallaxScaler>();
-            System.Array.ForEach(arr,
+            var parallaxScalers = ((GameObject)mainCamera).GetComponentsInChildren<ProCamera2DParallaxScaler>();
+            System.Array.ForEach(parallaxScalers,
                     scaler => scaler.OnReceivedWorldData(GameDataContainer.WorldData));
 
-            rr = Resources.LoadAsync(isTournamentWorld ? TOURNAMENT_ENV_PATH : MAIN_ENV_PATH);
-            yield return rr;
+            loadRequest = Resources.LoadAsync(isTournamentWorld ? TOURNAMENT_ENV_PATH : MAIN_ENV_PATH);
+            yield return loadRequest;
 
-            Env = Object.Instantiate(rr.asset);
+            Env = Object.Instantiate(loadRequest.asset);
 
             // Both flags are set only after the environment is instantiated, so a failed load
             // leaves loadingGameWorld true and blocks later loads.
