@@ -289,7 +289,7 @@ namespace EatMe.Mission
                 case LobbyTutorialState.TAP_QUEST_CLIAM_REWARD:
                     // Assumes at least one item has been created; the first item in the pool is
                     // the first one shown.
-                    return (questItemList[0] as IGetLobbyTutorialAction).GetLobbyTutorialAction(state);
+                    return questItemList[0].GetLobbyTutorialAction(state);
                 case LobbyTutorialState.INTRO_QUEST_1:
                     var evoQuest = questItemList.FirstOrDefault(q => q.IsCompleteEvoTutorialQuest);
                     if (evoQuest != null) return evoQuest.GetLobbyTutorialAction(state);

@@ -70,7 +70,7 @@ namespace EatMe.Shop
                 BuyProduct(item);
             }
             else if(product.ProductType == ProductType.CHEST) {
-                PopupController<BuyShopItemPopupController>.Instance.ShowBuyPremiumShopItem(productId, product.ItemId, (int)product.Cost);
+                PopupController<BuyShopItemPopupController>.Instance.ShowBuyPremiumShopItem(productId, product.ItemId, product.Cost);
             }
             else if (product.ProductType == ProductType.CHIPS ||
                      product.ProductType == ProductType.PREMIUM_CURRENCY) {
