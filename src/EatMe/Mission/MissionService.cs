@@ -82,8 +82,6 @@ namespace EatMe.Mission
 
 		private void OnJoinedLobby(Calleza.Enums.GameState gameState)
 		{
-			// Despite its name, this variable holds a completed mission and is not read.
-			Mission incompleteMission = this.missionPeriodLists.Values.FirstOrDefault(m => m.Completed);
 			bool isDailyComplete = missionPeriodLists.ContainsKey(DailyTaskPeriod.DAILY) && missionPeriodLists[DailyTaskPeriod.DAILY].Completed;
 			bool isWeeklyComplete = missionPeriodLists.ContainsKey(DailyTaskPeriod.WEEKLY) && missionPeriodLists[DailyTaskPeriod.WEEKLY].Completed;
 

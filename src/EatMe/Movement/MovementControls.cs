@@ -218,8 +218,7 @@ namespace EatMe.Movement
         private Vector2 GetDirectionForMovement(Vector2 touchPos)
         {
             float angle = Mathf.Atan2(touchPos.y - screenCenter.y, touchPos.x - screenCenter.x);
-            var direction = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
-            return direction;
+            return new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
         }
 
         private Vector3 GetDirectionFromPlayer(Vector3 position)
@@ -321,12 +320,9 @@ namespace EatMe.Movement
         {
             if (!direction.Equals(Vector2.zero))
             {
-                Vector2 hitPoint;
                 float cameraSize = Camera.main.orthographicSize * 2;
                 Vector2 cameraPosition = new Vector2(Camera.main.transform.position.x, Camera.main.transform.position.y);
-                hitPoint = LineCircleIntersection (cameraPosition, cameraSize, direction);
-
-                return hitPoint;
+                return LineCircleIntersection (cameraPosition, cameraSize, direction);
             }
             return Vector2.zero;
         }

@@ -14,8 +14,6 @@ namespace EatMe.Movement
     /// </summary>
     public class TapControls : MonoBehaviour, EventSystems.IPointerDownHandler, EventSystems.IPointerUpHandler, EventSystems.IDragHandler, EventSystems.IPointerEnterHandler, EventSystems.IPointerExitHandler
     {
-        protected Coroutine _singleTap;
-        protected DateTime _lastClickTime;
         protected GameObject clickEffect;
         public bool isFollowingTouch = false;
         Coroutine followMouseCoroutine;
@@ -133,8 +131,7 @@ namespace EatMe.Movement
         {
             if (clickEffect != null && screenPosition != Vector2.zero)
             {
-                Vector3 position = mainCamera.ScreenToWorldPoint(screenPosition);
-                clickEffect.transform.position = position;
+                clickEffect.transform.position = mainCamera.ScreenToWorldPoint(screenPosition);
                 clickEffect.SetActive(true);
                 yield return new WaitForSeconds(0.4f);
                 clickEffect.SetActive(false);

@@ -39,8 +39,7 @@ namespace EatMe.Popup
             {
                 if (showingPopups.Count > 0)
                 {
-                    var popup = showingPopups.Last();
-                    return popup;
+                    return showingPopups.Last();
                 }
                 return null;
             }
@@ -114,8 +113,7 @@ namespace EatMe.Popup
                 else if (popupsToShow.Count > 0)
                 {
                     // Only one popup is dequeued per call; the rest wait for the next hide.
-                    var popup = popupsToShow.Dequeue();
-                    popup.Show();
+                    popupsToShow.Dequeue().Show();
                 }
             }
         }

@@ -18,8 +18,6 @@ namespace EatMe.WebGL
         public Image MuteIcon;
         public Sprite[] MuteSoundSprites;
 
-        private bool isLoggedInFacebook = false;
-
         public event Action OnLoginFacebookClickedEvent;
         public event Action OnMuteClickedEvent;
 

@@ -452,9 +452,7 @@ namespace EatMe.UI.Game
 
 			// Throws if no handler subscribes to CanSplit, since it is invoked without a null
 			// check.
-			var canSplitResult = CanSplit();
-
-			ButtonSplit.interactable = canSplitResult;
+			ButtonSplit.interactable = CanSplit();
 			ButtonSplitImage.color = ButtonSplit.interactable ? ButtonSplit.colors.normalColor : ButtonSplit.colors.disabledColor;
 		}
 
@@ -465,11 +463,9 @@ namespace EatMe.UI.Game
 				return;
 			}
 
-			var canPoopResult = CanPoop();
-
 			// The button stays usable while a toggle or active skill is running, so the player can
 			// act on it even when CanPoop is false.
-			ButtonPoop.interactable = canPoopResult || toggleSkillEffect.IsToggleActive || activeSkillEffect.IsSkillActivated;
+			ButtonPoop.interactable = CanPoop() || toggleSkillEffect.IsToggleActive || activeSkillEffect.IsSkillActivated;
 			ButtonSkillImage.color = ButtonPoop.interactable ? ButtonPoop.colors.normalColor : ButtonPoop.colors.disabledColor;
 		}
 

@@ -90,7 +90,6 @@ namespace EatMe.UI.Lobby {
         /// <summary>
         /// hasFriends decides whether the list view and its buttons may show at all.
         /// </summary>
-        private int giftRequestCount;
         private bool hasFriends;
         private string socialPlatform;
         /// <summary>
@@ -357,13 +356,11 @@ namespace EatMe.UI.Lobby {
 
         private void UpdateOnlineCount(List<FriendData> friendsList)
 	    {
-            int _onlineFriendCount = friendsList.Count(t => t.IsOnline);
-            FiendOnlineCountText.text = string.Format(FRIENDS_COUNT_FORMAT, _onlineFriendCount, friendsList.Count);			
+            FiendOnlineCountText.text = string.Format(FRIENDS_COUNT_FORMAT, friendsList.Count(t => t.IsOnline), friendsList.Count);			
 
 			// Send-all can be clicked only when at least one friend can take a gift now. An empty
 			// list disables it.
-			bool _sendGiftAllowed = friendsList.Any(friendData => friendData.IsSendGiftAvailable);
-			SendAllGiftButton.interactable = _sendGiftAllowed;
+			SendAllGiftButton.interactable = friendsList.Any(friendData => friendData.IsSendGiftAvailable);
 		}
 
         public Text FiendOnlineCountText;

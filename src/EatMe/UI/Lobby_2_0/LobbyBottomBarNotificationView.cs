@@ -16,7 +16,6 @@ namespace EatMe.UI.Lobby_2_0
         /// </summary>
         private int              MaxNotification = 99;
 
-        private int upgradableFishes;
         private int onlineFriends;
 
         public GameObject       FriendNotificationGroup;
