@@ -42,7 +42,7 @@ namespace EatMe.Mission
             get
             {
                 // Counts tasks not yet claimed; an empty map yields true.
-                var incompleteCount = missionPeriodLists.Values.Count(m =>m.Progress != -1);
+                var incompleteCount = missionPeriodLists.Values.Count(m => !m.HasClaimed);
                 return incompleteCount == 0;
             }
         }
