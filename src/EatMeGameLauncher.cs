@@ -66,7 +66,6 @@ public class EatMeGameLauncher : MonoSingleton<EatMeGameLauncher>
 
         var tutorialStateService = TutorialStateService.Instance;
 
-        
         var shopService = BranoVex.Util.Singleton<EatMe.Shop.ShopService>.Instance;
 
        

@@ -272,8 +272,9 @@ namespace EatMe.CameraSystem
 
             if (IsShaking)
             {
-                // Because of operator precedence the ternary takes the whole sum, so shakePosition.x
-                // becomes 1 or -1 rather than an offset; quakeAmt only feeds the parity test.
+                // Because of operator precedence the ternary takes the whole product, so
+                // shakePosition moves 1 or -1 from the original on each axis; quakeAmt only feeds
+                // the parity test.
                 quakeAmt = UnityEngine.Random.Range(800, 1000);
                 shakePosition = originalCameraPosition;
                 shakePosition.x += quakeAmt * UnityEngine.Random.Range(0, 1000) % 2 == 0 ? 1 : -1;
