@@ -67,18 +67,20 @@ namespace EatMe.Mission
 
 		void UpdateSeenDailyTask()
 		{
-			// A period whose task has not arrived yet is skipped.
-			if (MissionPeriod.ContainsKey(DailyTaskPeriod.DAILY))
-				MissionPeriod [DailyTaskPeriod.DAILY].UnmarkNew();
-			if (MissionPeriod.ContainsKey(DailyTaskPeriod.WEEKLY))
-				MissionPeriod [DailyTaskPeriod.WEEKLY].UnmarkNew();
-            // Seen state for periodic tasks is the last seen task id, so a new task id rotated in
-            // by the server shows as new again.
-            if (MissionPeriod.ContainsKey(DailyTaskPeriod.DAILY))
-                PlayerPrefs.SetInt(MISSION_DAILY_SEENID, MissionPeriod [DailyTaskPeriod.DAILY].TaskId);
-            if (MissionPeriod.ContainsKey(DailyTaskPeriod.WEEKLY))
-                PlayerPrefs.SetInt(MISSION_WEEKLY_SEENID, MissionPeriod[DailyTaskPeriod.WEEKLY].TaskId);
-        }
+			// A period whose task has not arrived yet is skipped. Seen state for periodic tasks is
+			// the last seen task id, so a new task id rotated in by the server shows as new again.
+			Mission task;
+			if (MissionPeriod.TryGetValue(DailyTaskPeriod.DAILY, out task))
+			{
+				task.UnmarkNew();
+				PlayerPrefs.SetInt(MISSION_DAILY_SEENID, task.TaskId);
+			}
+			if (MissionPeriod.TryGetValue(DailyTaskPeriod.WEEKLY, out task))
+			{
+				task.UnmarkNew();
+				PlayerPrefs.SetInt(MISSION_WEEKLY_SEENID, task.TaskId);
+			}
+		}
 
 		private void OnJoinedLobby(Calleza.Enums.GameState gameState)
 		{
