@@ -82,11 +82,10 @@ public class ControllerLobbyBottomBar : MonoSingleton<ControllerLobbyBottomBar>
 
     private void OnGameStateUpdated(GameState state)
     {
-        // Unsubscribes on the first state update, even when that state is not LOBBY, so the gift
-        // hook attaches only if the first update is LOBBY.
-        Singleton<GameStateService>.Instance.OnGameStateUpdated -= OnGameStateUpdated;
+        // Waits for the first LOBBY state, attaches the gift hook once and then unsubscribes.
         if (state == GameState.LOBBY && !isInited)
         { 
+            Singleton<GameStateService>.Instance.OnGameStateUpdated -= OnGameStateUpdated;
             Singleton<GiftService>.Instance.OnSelfGiftCountUpdated += (count) =>
             {
                 // The gift notice appears only once the self-gift count reaches the configured

@@ -109,10 +109,9 @@ public class WebSocketWrapper : MonoBehaviour, Socket
         // Each connection is a new stream from the server, so its decompression starts afresh.
         context = new SocketContext();
         yield return StartCoroutine(webSocket.Connect());
-        // Connected is set only after the connect coroutine finishes, and the result reported is
-        // always true.
-        Connected = true;
-        OnConnectedResult.Invoke(true);
+        // Connected is set only after the connect coroutine finishes, from whether it failed.
+        Connected = webSocket.error == null;
+        OnConnectedResult.Invoke(Connected);
         StartCoroutine(ReceiveData());
     }
 

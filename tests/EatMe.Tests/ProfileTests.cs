@@ -122,6 +122,9 @@ namespace EatMeTests
             Assert.True(Engine.RunUntil(() => PopupController<LobbyLeaderboardFinalStandingPopupController>.Instance.isVisible, 5));
             var standing = Object.FindObjectOfType<LobbyLeaderboardFinalStandingPopupView>();
             Assert.Equal(new[] { "1", game.Player.Name }, new[] { standing.top3RankItems[0].rankText.text, standing.top3RankItems[0].nameText.text });
+            // The player's docked copy shows the rank change where its row shows stars.
+            var dock = standing.bottomPlayerDock.GetComponentInChildren<LobbyLeaderboardRankItemView>();
+            Assert.Equal(new[] { true, false }, new[] { dock.rankDiffView.gameObject.activeSelf, dock.starsView.gameObject.activeSelf });
             standing.closeBtn.onClick.Invoke();
             reward.claimBtn.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => PopupManager.Instance.activePopup == null, 5), "left open: " + PopupManager.Instance.activePopup);

@@ -83,6 +83,30 @@ namespace EatMeTests
             WebSocketWrapper.Instance.EnableWebSocket = true;
             try
             {
+                // A WebSocket that cannot connect reports the failure, and the game gives up with the
+                // can't-connect popup; signed out, its retry signs in again.
+                bool? result = null;
+                Action<bool> first = connected => result = result ?? connected;
+                var wsPort = game.Server.Options.WsPort;
+                game.Server.Options.WsPort = TestEnvironment.FreePort();
+                var cantConnect = PopupController<GenericPopupController>.Instance;
+                try
+                {
+                    SignOut(game);
+                    Server.INSTANCE.GetMasterServerConnection().OnConnectedEvent += first;
+                    LoginService.Instance.Login();
+                    Assert.True(Engine.RunUntil(() => result != null, 10));
+                    Assert.False(result);
+                    Assert.True(Engine.RunUntil(() => cantConnect.isVisible, 15));
+                }
+                finally
+                {
+                    Server.INSTANCE.GetMasterServerConnection().OnConnectedEvent -= first;
+                    game.Server.Options.WsPort = wsPort;
+                }
+                SignOut(game);
+                cantConnect.GetComponentInChildren<GenericPopupView>().ButtonsParent.GetComponentsInChildren<GenericButtonView>()[0].button.onClick.Invoke();
+                Assert.True(BackInLobby());
                 for (var i = 0; i < 2; i++)
                 {
                     SignOut(game);

@@ -45,7 +45,7 @@ namespace EatMeTests
                 Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

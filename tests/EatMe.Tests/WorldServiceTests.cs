@@ -83,6 +83,24 @@ namespace EatMeTests
             Leave();
         }
 
+        [Fact]
+        public void StateChangesWhileAPingAwaitsItsPongSendNoSecondPing()
+        {
+            var me = game.Player.Id;
+            var pings = 0;
+            System.Action<GameServer.Connection, Packet> received = (connection, packet) => { if (packet is CM_PING && connection.Account != null && connection.Account.Id == me) System.Threading.Interlocked.Increment(ref pings); };
+            game.Server.PacketReceived += received;
+            lock (game.Server.Sync) // the server answers no ping meanwhile
+            {
+                Assert.True(Engine.RunUntil(() => pings == 1, 5));
+                Enter();
+                Leave();
+            }
+            System.Threading.Thread.Sleep(500); // the server reads what the game sent meanwhile
+            game.Server.PacketReceived -= received;
+            Assert.Equal(1, pings);
+        }
+
         /// <summary>The game at a table in a world at frame F, with a frame of 300 ms.</summary>
         private void Enter(params Packet[] more)
         {

@@ -518,6 +518,8 @@ namespace EatMe.Character
                         StartCoroutine(DisableEvolutionEffect(1.5f));
                         animationController.SetActive(false);
                         eaterData.evolution = evolutionId;
+                        _fishSkillType = SkillType.NONE;
+                        _fishSkillCooldownInSeconds = 0;
                         animationController.SetActive(true);
                         animationController.SetSkinId(SkinId);
                         animationController.PlayMergeAnimation();
@@ -532,6 +534,8 @@ namespace EatMe.Character
                     EvolutionAnimationControllers[i].Initialize(i == evolutionId, SkinId);
                 }
                 eaterData.evolution = evolutionId;
+                _fishSkillType = SkillType.NONE;
+                _fishSkillCooldownInSeconds = 0;
             }
         }
 

@@ -41,6 +41,7 @@ namespace EatMe.Leaderboard
             scrollView.onValueChanged.AddListener(OnScrollViewValueChanged);
 
             bottomPlayerDockRankItem = GameObjectUtil.InstantiatePrefabInChildren<LobbyLeaderboardRankItemView>(bottomPlayerDock, prefab);
+            bottomPlayerDockRankItem.SetDockItem();
 
             Localization();
 

@@ -234,6 +234,7 @@ namespace EatMe.Movement
                 // stopping.
                 lastMovementDirection = joystick.JoystickPosition.Equals(Vector2.zero) ? lastMovementDirection : joystick.JoystickPosition;
 
+                isCentreTap = joystick.JoystickPosition.Equals(Vector2.zero);
                 if (isCentreTap)
                     centerTapTime = Time.time;
             }

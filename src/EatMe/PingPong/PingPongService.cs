@@ -183,11 +183,10 @@ namespace EatMe.PingPong
 
     /// <summary>
     /// Sends one ping at once, then tries every 2 seconds. Tries made while a pong is still
-    /// outstanding do nothing.
+    /// outstanding do nothing, the one made here included.
     /// </summary>
     private void StartPingPong()
     {
-      canSendPing = true;
       Ping();
       InvokeRepeating("Ping", RepeatIntervalSeconds, RepeatIntervalSeconds);
     }
