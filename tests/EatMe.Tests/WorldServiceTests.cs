@@ -106,6 +106,7 @@ namespace EatMeTests
         {
             var data = game.Server.Data.world;
             var info = new WorldData { WorldWidthAndHeight = data.WorldWidthAndHeight, FrameDuration = 300, SplitFoodRequired = data.SplitFoodRequired, DefaultFoodRadius = data.DefaultFoodRadius };
+            Engine.RunFrame(); // else the frame that reads these could take a whole frame's time from a pause before
             Send(new Packet[] { new SM_GAME_STATE { gameState = GameState.TABLE }, new SM_WORLD_INFO { WorldData = info, frame = F, food = new FoodData[0], coins = new CoinData[0], fishEggs = new FishEggData[0], seaWeeds = new SeaWeedData[0] } }.Concat(more).ToArray());
             Assert.True(Engine.RunUntil(() => EatMe.GameState.GameStateService.Instance.CurrentState == GameState.TABLE && world.CurrentRenderFrame == F, 5));
         }

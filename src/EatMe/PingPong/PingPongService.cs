@@ -249,9 +249,9 @@ namespace EatMe.PingPong
     void Pong(SM_PONG packet)
     {
       DateTime now = DateTime.Now;
-      // A pong with no ping waiting has no send time to measure from: the second of two pings,
-      // sent when a state update restarted the pings with one still out. Measured from MinValue
-      // it made the average a large negative, which put every friend "in game" (FriendService).
+      // A pong with no ping waiting has no send time to measure from: one whose ping went out
+      // before a pause or focus loss cleared the send time. Measured from MinValue it made the
+      // average a large negative, which put every friend "in game" (FriendService).
       if (lastSentPingTime != DateTime.MinValue)
       {
         // Round trip from this ping's send time to the moment the pong arrives.
