@@ -187,8 +187,15 @@ namespace EatMeTests
                 message.ButtonsParent.GetComponentsInChildren<GenericButtonView>()[0].button.onClick.Invoke();
                 Assert.False(popup.isVisible);
 
-                // Linked, the game signs in again as Facebook.
-                Logged(view.FacebookLoginObject.onClick.Invoke, l => l.Contains("[SM_MASTER_AUTH_RESPONSE] SUCCESS"));
+                // Linked, the game signs in again as Facebook. The link goes out on the old connection
+                // first, and the server takes it before the game goes on: the stand-in's threads could
+                // let the new connection's sign-in, which closes the old one, come first.
+                Logged(() =>
+                {
+                    view.FacebookLoginObject.onClick.Invoke();
+                    Assert.True(Engine.RunUntil(() => LoginService.Instance.ConnectedToFacebook, 5));
+                    Assert.True(System.Threading.SpinWait.SpinUntil(() => { lock (game.Server.Sync) return account.ReceivedFbConnectBonus; }, 5000));
+                }, l => l.Contains("[SM_MASTER_AUTH_RESPONSE] SUCCESS"));
                 var paid = coins + game.Server.Data.settings.FBConnectBonus;
                 Assert.True(Engine.RunUntil(() => GameFixture.InLobby && GameDataContainer.PlayerData.coin == paid, 5));
                 Assert.True(LoginService.Instance.IsLoggedInToFacebook);
