@@ -232,9 +232,9 @@ namespace EatMe.Movement
             {
                 // While held, a zero joystick reading keeps the previous direction instead of
                 // stopping.
-                lastMovementDirection = joystick.JoystickPosition.Equals(Vector2.zero) ? lastMovementDirection : joystick.JoystickPosition;
-
                 isCentreTap = joystick.JoystickPosition.Equals(Vector2.zero);
+                lastMovementDirection = isCentreTap ? lastMovementDirection : joystick.JoystickPosition;
+
                 if (isCentreTap)
                     centerTapTime = Time.time;
             }
